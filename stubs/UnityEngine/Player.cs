@@ -101,9 +101,10 @@ namespace UnityEngine
                 }
             foreach (MonoBehaviour b in Live()) Call(b, "Update");
             controls = new List<Control>();
+            // One event for the frame: a component that uses it takes it from those after it.
+            Event.current = new Event { type = key != KeyCode.None ? EventType.KeyDown : EventType.Repaint, keyCode = key, mousePosition = new Vector2(Input.mousePosition.x, Camera.main == null ? 0 : Camera.main.pixelHeight - Input.mousePosition.y) };
             foreach (MonoBehaviour b in Live())
             {
-                Event.current = new Event { type = key != KeyCode.None ? EventType.KeyDown : EventType.Repaint, keyCode = key, mousePosition = new Vector2(Input.mousePosition.x, Camera.main == null ? 0 : Camera.main.pixelHeight - Input.mousePosition.y) };
                 GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, 1));
                 GUI.color = Color.white;
                 GUI.enabled = true;
