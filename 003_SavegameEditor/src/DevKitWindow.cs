@@ -81,7 +81,7 @@ public class DevKitWindow : MonoBehaviour {
 
         // LanguageSelector and BackgroundFader are only created here, after a successful load, and
         // OnGUI and ShowWindow use them without a null check.
-        if (Configuration.Load () == LoadResult.OK) {
+        if (Configuration.Load () == ResultCode.OK) {
             LanguageSelector = new ComboBox ();
             LanguageSelector.Items = new List<GUIContent> ();
             foreach (Configuration.Language low in Configuration.Languages.Values) {

@@ -1,5 +1,17 @@
 using UnityEngine;
 
+/// <summary>
+/// Anything a GUILayer draws: DevKitWindow keeps one layer per number and draws its visible
+/// elements.
+/// </summary>
+public interface GUIElement {
+	void DrawGUI();
+	bool IsVisible();
+	void SetVisible(bool v);
+	void SetGUILayer(int layer);
+	int GetGUILayer();
+}
+
 public class BaseGUIElement : MonoBehaviour, GUIElement {
 
 	public Vector2 Size = new Vector2(), Pos = new Vector2();

@@ -6,7 +6,7 @@ using System.IO;
 
 /// <summary>
 /// Settings subpanel for the loaded save: its name, two limit flags, and a backup list read from
-/// SavePath\Backups_&lt;Name&gt;\ as &lt;backup name&gt;.bkp files.
+/// SavePath/Backups_&lt;Name&gt;/ as &lt;backup name&gt;.bkp files.
 /// </summary>
 public class SavegameSettingsPanel : SubPanel 
 {	
@@ -111,7 +111,7 @@ public class SavegameSettingsPanel : SubPanel
 				
 				// Same folder layout as CreateBackup, RemoveBackup and RemoveAllBackups use; they
 				// must stay in step.
-				string path = SavegameEditor.Configuration.Get("SavePath") + "\\Backups_" + CurrentSavegame.Name + "\\";
+				string path = SavegameEditor.Configuration.Get("SavePath") + "/Backups_" + CurrentSavegame.Name + "/";
 				
 				// always add current savegame
 				if (CurrentSavegame.BackupName!=string.Empty) {
@@ -212,7 +212,7 @@ public class SavegameSettingsPanel : SubPanel
 					{
 						// Entries show the file name, so the time is read again from the .bkp
 						// file.
-						DateTime FileTime = System.IO.File.GetCreationTime(path + "\\" + List[files[i]] +".bkp");
+						DateTime FileTime = System.IO.File.GetCreationTime(path + "/" + List[files[i]] +".bkp");
 					
 						GUI.Label(new Rect(ViewPos.width-150,i*40+10,150,20),FileTime.ToString("yyyy/MM/dd HH:mm:ss"));
 					}
@@ -285,7 +285,7 @@ public class SavegameSettingsPanel : SubPanel
 		try{
 			if (CurrentSavegame!=null && CurrentSavegame.isLoaded)
 			{						
-				string path = SavegameEditor.Configuration.Get("SavePath") + "\\Backups_" + CurrentSavegame.Name + "\\";
+				string path = SavegameEditor.Configuration.Get("SavePath") + "/Backups_" + CurrentSavegame.Name + "/";
 				string fullname = path + BackupName + ".bkp";
 				
 				
@@ -298,7 +298,7 @@ public class SavegameSettingsPanel : SubPanel
 				// The backup is a copy of PlayerPrefsFile_<Name>.dat; an existing backup with the
 				// same name is replaced.
 				File.Copy(
-					SavegameEditor.Configuration.Get("SavePath") + "\\PlayerPrefsFile_"+CurrentSavegame.Name + ".dat",
+					SavegameEditor.Configuration.Get("SavePath") + "/PlayerPrefsFile_"+CurrentSavegame.Name + ".dat",
 					fullname,
 					true);						
 			}
@@ -313,7 +313,7 @@ public class SavegameSettingsPanel : SubPanel
 		try{
 			if (CurrentSavegame!=null && CurrentSavegame.isLoaded)
 			{						
-				string path = SavegameEditor.Configuration.Get("SavePath") + "\\Backups_" + CurrentSavegame.Name + "\\";
+				string path = SavegameEditor.Configuration.Get("SavePath") + "/Backups_" + CurrentSavegame.Name + "/";
 				
 				// remove
 				if (Directory.Exists(path))
@@ -341,7 +341,7 @@ public class SavegameSettingsPanel : SubPanel
 		try{
 			if (CurrentSavegame!=null && CurrentSavegame.isLoaded)
 			{						
-				string path = SavegameEditor.Configuration.Get("SavePath") + "\\Backups_" + CurrentSavegame.Name + "\\";
+				string path = SavegameEditor.Configuration.Get("SavePath") + "/Backups_" + CurrentSavegame.Name + "/";
 				string fullname = path + Name  + ".bkp";
 								
 				// remove

@@ -74,7 +74,7 @@ namespace SavegameEditor {
             Languages = new Dictionary<string, Language>();
 
             // Paths below are built by concatenation and rely on this trailing separator.
-            if (!ProgramPath.EndsWith("\\")) ProgramPath += "\\";
+            if (!ProgramPath.EndsWith("/")) ProgramPath += "/";
 
             if (Directory.Exists("langs")) {
                 string[] Files = Directory.GetFiles(ProgramPath + "langs");
@@ -83,7 +83,7 @@ namespace SavegameEditor {
                 List<string> LangFiles = new List<string>();
 
                 for (int i = 0; i < Files.Length; i++) {
-                    string s = Files[i].Replace(ProgramPath + "langs\\", string.Empty);
+                    string s = Files[i].Replace(ProgramPath + "langs/", string.Empty);
                     if (Files[i].EndsWith(".lang")) {
                         s = s.Substring(0, s.Length - 5);
                         LangFiles.Add(s);
@@ -101,7 +101,7 @@ namespace SavegameEditor {
                     if (IconFiles.Contains(LangFiles[i])) {
                         try {
                             Texture2D Ic = new Texture2D(IconWidth, IconHeight, TextureFormat.RGB24, true);
-                            Ic.LoadImage(File.ReadAllBytes(ProgramPath + "langs\\" + LangFiles[i] + ".png"));
+                            Ic.LoadImage(File.ReadAllBytes(ProgramPath + "langs/" + LangFiles[i] + ".png"));
                             // Forces every icon to 36x26 so the pixel region and indices below
                             // stay in range.
                             if (Ic.width != IconWidth || Ic.height != IconHeight) {
@@ -136,7 +136,7 @@ namespace SavegameEditor {
                     Icon.Apply();
 
                     Language Lang = new Language(Icon, LangFiles[i]);
-                    string[] lines = File.ReadAllLines(ProgramPath + "langs\\" + LangFiles[i] + ".lang");
+                    string[] lines = File.ReadAllLines(ProgramPath + "langs/" + LangFiles[i] + ".lang");
                     for (int j = 0; j < lines.Length; j++) {
                         int k = lines[j].IndexOf("=");
                         if (k > 0) {

@@ -77,14 +77,14 @@ namespace SavegameEditor
 			if (InterpolationUpdater==null)
 			{
 				InterpolationUpdater = new GameObject("InterpolationUpdater");	
-				InterpolationUpdater.AddComponent<SavegameEditor.InterpolationUpdater>();
+				InterpolationUpdater.AddComponent<global::SavegameEditor.InterpolationUpdater>();
 			}
 			
 			// The Contains check keeps an interpolator from being advanced twice per frame when To
 			// is called again.
-			if (!InterpolationUpdater.GetComponent<SavegameEditor.InterpolationUpdater>().Interpolaters.Contains(this))
+			if (!InterpolationUpdater.GetComponent<global::SavegameEditor.InterpolationUpdater>().Interpolaters.Contains(this))
 			{
-				InterpolationUpdater.GetComponent<SavegameEditor.InterpolationUpdater>().Interpolaters.Add(this);
+				InterpolationUpdater.GetComponent<global::SavegameEditor.InterpolationUpdater>().Interpolaters.Add(this);
 			}
 		}
 		
@@ -92,10 +92,10 @@ namespace SavegameEditor
 			if (InterpolationUpdater==null)
 			{
 				InterpolationUpdater = new GameObject("InterpolationUpdater");	
-				InterpolationUpdater.AddComponent<SavegameEditor.InterpolationUpdater>();
+				InterpolationUpdater.AddComponent<global::SavegameEditor.InterpolationUpdater>();
 			}
 			
-			InterpolationUpdater.GetComponent<SavegameEditor.InterpolationUpdater>().Interpolaters.Remove(this);						
+			InterpolationUpdater.GetComponent<global::SavegameEditor.InterpolationUpdater>().Interpolaters.Remove(this);						
 		}
 		
 		/// <summary>

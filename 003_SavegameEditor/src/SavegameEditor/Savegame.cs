@@ -406,22 +406,22 @@ namespace SavegameEditor
                     // added. Example: ArmNeeded 3 and Arm 1 show 4 needed and 1 added, and Save
                     // subtracts again to give 3. These values have no range, so only the
                     // non-negative rule applies.
-                    ArmsNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.ArmNeeded + Structure.Arm));
-                    ArmsAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Arm);
-                    HeadsNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.HeadNeeded + Structure.Head));
-                    HeadsAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Head);
-                    LeavesNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.LeavesNeeded + Structure.LeavesAdded));
-                    LeavesAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.LeavesAdded);
-                    LegsNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.LegNeeded + Structure.Leg));
-                    LegsAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Leg);
-                    LogsNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.WoodNeeded + Structure.WoodAdded));
-                    LogsAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.WoodAdded);
-                    SticksNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.StickNeeded + Structure.StickAdded));
-                    SticksAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.StickAdded);
-                    RocksNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.RockNeeded + Structure.RockAdded));
-                    RocksAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.RockAdded);
-                    RopesNeeded = new SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.RopeNeeded + Structure.RopeAdded));
-                    RopesAdded = new SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.RopeAdded);
+                    ArmsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.ArmNeeded + Structure.Arm));
+                    ArmsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Arm);
+                    HeadsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.HeadNeeded + Structure.Head));
+                    HeadsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Head);
+                    LeavesNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.LeavesNeeded + Structure.LeavesAdded));
+                    LeavesAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.LeavesAdded);
+                    LegsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.LegNeeded + Structure.Leg));
+                    LegsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Leg);
+                    LogsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.WoodNeeded + Structure.WoodAdded));
+                    LogsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.WoodAdded);
+                    SticksNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.StickNeeded + Structure.StickAdded));
+                    SticksAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.StickAdded);
+                    RocksNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.RockNeeded + Structure.RockAdded));
+                    RocksAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.RockAdded);
+                    RopesNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.RopeNeeded + Structure.RopeAdded));
+                    RopesAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.RopeAdded);
                     return true;
                 }
                 return false;
@@ -1631,9 +1631,9 @@ namespace SavegameEditor
                     // The file about to be overwritten is first copied to Backup_Save.dat. The
                     // copy is deleted only after every later step succeeds; the catch block copies
                     // it back and then removes it.
-                    if (File.Exists(Configuration.Get("SavePath") + @"\" + "PlayerPrefsFile_" + Hash + ".dat"))
+                    if (File.Exists(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat"))
                     {
-                        File.Copy(Configuration.Get("SavePath") + @"\" + "PlayerPrefsFile_" + Hash + ".dat", Configuration.Get("SavePath") + @"\" + "Backup_Save.dat",true);
+                        File.Copy(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat", Configuration.Get("SavePath") + "/" + "Backup_Save.dat",true);
                     }
                     // Re-serializes the top-level player and world objects into their existing
                     // StoredData. Other StoredData keep their loaded bytes unless a blueprint or
@@ -1719,7 +1719,7 @@ namespace SavegameEditor
 
                     
 
-                    File.WriteAllText(Configuration.Get("SavePath") + @"\" + "PlayerPrefsFile_" + Hash + ".dat", dataString);
+                    File.WriteAllText(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat", dataString);
 
                     // Baselines are reset only after the file is written, so an exception above
                     // leaves the edits still marked as changed.
@@ -1754,11 +1754,11 @@ namespace SavegameEditor
                         {
                             if (Name != string.Empty)
                             {
-                                if (Directory.Exists(Configuration.Get("SavePath") + @"\" + "Backups_" + Name))
+                                if (Directory.Exists(Configuration.Get("SavePath") + "/" + "Backups_" + Name))
                                 {
-                                    Directory.Move(Configuration.Get("SavePath") + @"\" + "Backups_" + Name, Configuration.Get("SavePath") + @"\" + "Backups_" + Hash);
+                                    Directory.Move(Configuration.Get("SavePath") + "/" + "Backups_" + Name, Configuration.Get("SavePath") + "/" + "Backups_" + Hash);
                                 }
-                                File.Delete(Configuration.Get("SavePath") + @"\" + "PlayerPrefsFile_" + Name + ".dat");
+                                File.Delete(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Name + ".dat");
                             }
                         }
                     }
@@ -1768,9 +1768,9 @@ namespace SavegameEditor
                     // loaded under.
                     Name = Hash;
 
-                    if (File.Exists(Configuration.Get("SavePath") + @"\" + "Backup_Save.dat"))
+                    if (File.Exists(Configuration.Get("SavePath") + "/" + "Backup_Save.dat"))
                     {
-                        File.Delete(Configuration.Get("SavePath") + @"\" + "Backup_Save.dat");
+                        File.Delete(Configuration.Get("SavePath") + "/" + "Backup_Save.dat");
                     }
 
                 }
@@ -1780,10 +1780,10 @@ namespace SavegameEditor
 
                     // Puts the pre-save copy back under the current Name and removes it, then
                     // reports ERROR_UNKNOWN.
-                    if (File.Exists(Configuration.Get("SavePath") + @"\" + "Backup_Save.dat"))
+                    if (File.Exists(Configuration.Get("SavePath") + "/" + "Backup_Save.dat"))
                     {
-                        File.Copy(Configuration.Get("SavePath") + @"\" + "Backup_Save.dat", Configuration.Get("SavePath") + @"\" + "PlayerPrefsFile_" + Name + ".dat", true);
-                        File.Delete(Configuration.Get("SavePath") + @"\" + "Backup_Save.dat");
+                        File.Copy(Configuration.Get("SavePath") + "/" + "Backup_Save.dat", Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Name + ".dat", true);
+                        File.Delete(Configuration.Get("SavePath") + "/" + "Backup_Save.dat");
                     }
                     
                     SaveResultCode = ResultCode.ERROR_UNKNOWN;
@@ -1897,15 +1897,15 @@ namespace SavegameEditor
         {
             isLoaded = false;
             LoadedTransformData = new List<TransformData>();
-            string path = Configuration.Get("SavePath") + @"\" + "PlayerPrefsFile_" + Name + ".dat";
+            string path = Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Name + ".dat";
             if (Name == "__RESUME__")
             {
                 IsMain = true;
             }
-            // A backup is read from Backups_<Name>\<BackupName>.bkp instead of the live file.
+            // A backup is read from Backups_<Name>/<BackupName>.bkp instead of the live file.
             if(BackupName!= string.Empty)
             {
-                path = Configuration.Get("SavePath") + @"\" + "Backups_" + Name + "\\" + BackupName + ".bkp";
+                path = Configuration.Get("SavePath") + "/" + "Backups_" + Name + "/" + BackupName + ".bkp";
             }
 
             Items = new PlayerItems();

@@ -291,7 +291,7 @@ namespace SavegameEditor
             GUI.FocusControl("NoFocus");
             if (LoaderIndicator != null)
                 LoaderIndicator.Close();
-            if (CurrentSavegame.LoadResultCode == Savegame.LoadResultCodes.SUCCESS)
+            if (CurrentSavegame.LoadResultCode == ResultCode.OK)
             {
                 CurrentSavegame.AfterLoad();
             }
@@ -374,7 +374,7 @@ namespace SavegameEditor
         {
             // The resume save's file is the test for a valid save folder. While it is missing, the
             // path dialog keeps reopening unless the user chose to ignore it.
-            bool SelectedPath = File.Exists(Configuration.Get("SavePath") + "\\PlayerPrefsFile___RESUME__.dat");
+            bool SelectedPath = File.Exists(Configuration.Get("SavePath") + "/PlayerPrefsFile___RESUME__.dat");
             if (!DevKitWindow.ignoredSelectPath && !PopupWindow.IsOpen(typeof(SelectPathWindow)) && !SelectedPath)
             {
                 SelectPathWindow win = new SelectPathWindow();
@@ -423,7 +423,7 @@ namespace SavegameEditor
             // on the scan does not repeat, because the list is no longer null.
             if (SelectedPath && Savegames == null && !PopupWindow.IsOpen(typeof(SelectPathWindow)))
             {
-                if (File.Exists(Configuration.Get("SavePath") + "\\PlayerPrefsFile___RESUME__.dat"))
+                if (File.Exists(Configuration.Get("SavePath") + "/PlayerPrefsFile___RESUME__.dat"))
                 {
                     // The resume save is always at index 0 and is marked IsMain. Delete is
                     // disabled for it, so index 0 survives removals, and RemoveSavegame and the
@@ -437,10 +437,10 @@ namespace SavegameEditor
                     string[] Files = Directory.GetFiles(Configuration.Get("SavePath"));
                     for (int i = 0; i < Files.Length; i++)
                     {
-                        // Folder prefix and leading backslash are stripped so the prefix and
+                        // Folder prefix and leading separator are stripped so the prefix and
                         // suffix tests see the bare file name.
                         Files[i] = Files[i].Replace(Configuration.Get("SavePath"), string.Empty);
-                        if (Files[i].StartsWith("\\"))
+                        if (Files[i].StartsWith("/"))
                             Files[i] = Files[i].Substring(1);
                         if (Files[i].StartsWith("PlayerPrefsFile_") && Files[i].EndsWith(".dat"))
                         {
@@ -458,7 +458,7 @@ namespace SavegameEditor
                                 // Two encoded layers. The file text is base64 for a SaveEntry. The
                                 // entry's Data, after its "NOCOMPRESSION" prefix is cut off, is
                                 // base64 again for the LevelData.
-                                string s = File.ReadAllText(Configuration.Get("SavePath") + "\\PlayerPrefsFile_" + Name + ".dat");
+                                string s = File.ReadAllText(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + Name + ".dat");
                                 byte[] l1 = Convert.FromBase64String(s);
                                 LevelSerializer.SaveEntry l2 = (LevelSerializer.SaveEntry)UnitySerializer.Deserialize(l1);
                                 string l3 = l2.Data.Substring("NOCOMPRESSION".Length);
@@ -650,9 +650,9 @@ namespace SavegameEditor
                 string md5st = sb.ToString();
                 if (SaveName == "__RESUME__")
                     md5st = "__RESUME__";
-                if(File.Exists(Configuration.Get("SavePath") + "\\PlayerPrefsFile_" + md5st + ".dat"))
+                if(File.Exists(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + md5st + ".dat"))
                 {
-                    string Path = Configuration.Get("SavePath") + "\\Backups_" + md5st + "\\";
+                    string Path = Configuration.Get("SavePath") + "/Backups_" + md5st + "/";
                     string File1 = Path + BackupName + ".bkp";
                     if(File.Exists(File1))
                     {
@@ -662,7 +662,7 @@ namespace SavegameEditor
                     {
                         Directory.CreateDirectory(Path);
                     }
-                    File.Copy(Configuration.Get("SavePath") + "\\PlayerPrefsFile_" + md5st + ".dat", File1, true);
+                    File.Copy(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + md5st + ".dat", File1, true);
                 }
             }
             // Same display name means a plain save. Otherwise Name is cleared and SaveAs is set,
@@ -687,10 +687,10 @@ namespace SavegameEditor
         /// </summary>
         public void RemoveSavegame()
         {
-            File.Delete(Configuration.Get("SavePath") + "\\PlayerPrefsFile_" + CurrentSavegame.Name + ".dat");
-            if (Directory.Exists(Configuration.Get("SavePath") + "\\Backups_" + CurrentSavegame.Name))
+            File.Delete(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + CurrentSavegame.Name + ".dat");
+            if (Directory.Exists(Configuration.Get("SavePath") + "/Backups_" + CurrentSavegame.Name))
             {
-                Directory.Delete(Configuration.Get("SavePath") + "\\Backups_" + CurrentSavegame.Name, true);
+                Directory.Delete(Configuration.Get("SavePath") + "/Backups_" + CurrentSavegame.Name, true);
             }
             CurrentSavegame.Destroy();
             Savegames.Remove(CurrentSavegame);

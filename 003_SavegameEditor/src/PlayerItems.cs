@@ -1,0 +1,5 @@
+public class PlayerItems
+{
+    [SerializeThis]
+    public float BatteryCharge;
+}
