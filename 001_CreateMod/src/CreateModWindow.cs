@@ -84,10 +84,10 @@ namespace CreateMod
             {
                 // These paths resolve against the parent of the current working directory, not the
                 // executable's folder.
-                string BaseModLibPath = Path.GetFullPath("./../") + @"\ModLib\BaseModLib.dll";
+                string BaseModLibPath = Path.GetFullPath("./../") + "ModLib/BaseModLib.dll";
                 Console.WriteLine(BaseModLibPath);
                 ModuleDefinition BaseModLib = ModuleDefinition.ReadModule(BaseModLibPath);
-                ModuleDefinition BaseModToolLib = ModuleDefinition.ReadModule(Path.GetFullPath("./../") + @"\ModLib\BaseModLibTools.dll");
+                ModuleDefinition BaseModToolLib = ModuleDefinition.ReadModule(Path.GetFullPath("./../") + "ModLib/BaseModLibTools.dll");
 
                 ModuleDefinition exampleMod = ModuleDefinition.ReadModule(textBox2.Text);
                 Dictionary<string, MethodReference> AttributeInfo = new Dictionary<string, MethodReference>();
@@ -160,7 +160,7 @@ namespace CreateMod
                 }
                 foreach (string assemblyFile in includedAssemblies)
                 {
-                    ModuleDefinition tempDef = ModuleDefinition.ReadModule(directory + @"\" + assemblyFile);
+                    ModuleDefinition tempDef = ModuleDefinition.ReadModule(directory + "/" + assemblyFile);
                     string tempFileName = Path.GetFileName(assemblyFile);
                     // The file names of included assemblies must be unique, because Dictionary.Add
                     // throws on a repeat.
@@ -180,6 +180,13 @@ namespace CreateMod
                         }
                     }
                 }
+                // The mod's dependencies (the engine and the game assemblies) load from the game's
+                // folder of the included assemblies.
+                AppDomain.CurrentDomain.AssemblyResolve += (s, args) =>
+                {
+                    string dependency = directory + "/" + Path.GetDirectoryName(includedAssemblies[0]) + "/" + new System.Reflection.AssemblyName(args.Name).Name + ".dll";
+                    return File.Exists(dependency) ? System.Reflection.Assembly.LoadFrom(dependency) : null;
+                };
                 System.Reflection.Assembly original = System.Reflection.Assembly.LoadFile(BaseModLibPath);
                 System.Reflection.Assembly dll = System.Reflection.Assembly.LoadFile(textBox2.Text);
                 Console.WriteLine(original.GetTypes().Count());
