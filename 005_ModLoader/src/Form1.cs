@@ -206,7 +206,7 @@ namespace ModLoader
                     // The target name comes from the unreplaced element value. Example:
                     // "Managed/X.dll" becomes "X.dll.dll" and then "X.dll", which matches the name
                     // read back when the modules are loaded.
-                    File.Copy(dir + "\\" + path, "Original/" + Path.GetFileNameWithoutExtension(ele.Value + ".dll"), true);
+                    File.Copy(dir + "/" + path, "Original/" + Path.GetFileNameWithoutExtension(ele.Value + ".dll"), true);
                 }
             }
 
@@ -260,7 +260,7 @@ namespace ModLoader
 
             foreach (string p in injectList)
             {
-                ModuleDefinition oMod = ModuleDefinition.ReadModule("Original\\" + Path.GetFileNameWithoutExtension(p) + ".dll");
+                ModuleDefinition oMod = ModuleDefinition.ReadModule("Original/" + Path.GetFileNameWithoutExtension(p) + ".dll");
                 // Modules are keyed by file name only. Two includeAssembly entries with the same
                 // file name make Add throw.
                 string name = Path.GetFileName(p);
@@ -482,8 +482,8 @@ namespace ModLoader
                             type.Methods.Add(newMethodToInsert);
 
                             // Locals are copied in their original order so the mod's IL local
-                            // indices stay valid. MODLIB_EX and MODLIB_RET are appended after
-                            // them.
+                            // indices stay valid. MODLIB_EX and, unless the method returns void,
+                            // MODLIB_RET are appended after them.
                             foreach (VariableDefinition var2 in inject.MethodDef.Body.Variables)
                             {
                                 string typeName = var2.VariableType.FullName;
@@ -522,9 +522,10 @@ namespace ModLoader
                             varException.Name = "MODLIB_EX";
                             newMethodToInsert.Body.Variables.Add(varException);
 
-                            if (methodToCut.ReturnType != null)
+                            VariableDefinition varRet = null;
+                            if (methodToCut.ReturnType.FullName != "System.Void")
                             {
-                                VariableDefinition varRet = new VariableDefinition(methodToCut.ReturnType);
+                                varRet = new VariableDefinition(methodToCut.ReturnType);
                                 varRet.Name = "MODLIB_RET";
                                 newMethodToInsert.Body.Variables.Add(varRet);
                             }
@@ -555,7 +556,7 @@ namespace ModLoader
                             Instruction OrigStart = inject.MethodDef.Body.Instructions[0];
                             Instruction OrigEnd = inject.MethodDef.Body.Instructions[inject.MethodDef.Body.Instructions.Count - 1];
                             Instruction Finally = OrigEnd;
-                            Instruction AfterFinally1 = null;
+                            Instruction AfterFinally1 = varRet != null ? Instruction.Create(OpCodes.Ldloc_S, varRet) : Instruction.Create(OpCodes.Ret);
 
                             TypeReference ex = newModule[inject.Assembly].Import((TypeReference)mscorlib.GetType("System.Exception"));
 
@@ -625,7 +626,7 @@ namespace ModLoader
                                 // BaseModLibTools by full name, a method of the same type already
                                 // in the target module, then System types from
                                 // ModLib/mscorlib.dll, then a plain import.
-                                if (instruction.Operand != null && instruction.Operand.GetType() == typeof(MethodReference))
+                                if (instruction.Operand is MethodReference)
                                 {
                                     MethodReference met = (MethodReference)instruction.Operand;
 
@@ -698,10 +699,10 @@ namespace ModLoader
                                 if (instruction.OpCode == OpCodes.Ret)
                                 {
                                     newMethodToInsert.Body.GetILProcessor().Append(
-                                        newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Stloc_S, "MODLIB_RET"));
+                                        varRet != null ? Instruction.Create(OpCodes.Stloc_S, varRet) : Instruction.Create(OpCodes.Nop));
                                     newMethodToInsert.Body.GetILProcessor().Append(newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Leave_S, AfterFinally1));
 
-                                    OrigEnd = newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Stloc_S, "MODLIB_EX");
+                                    OrigEnd = newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Stloc_S, varException);
                                     Finally = OrigEnd;
                                     newMethodToInsert.Body.GetILProcessor().Append(OrigEnd);
 
@@ -731,11 +732,15 @@ namespace ModLoader
                                 }
                             }
 
-                            AfterFinally1 = newMethodToInsert.Body.Instructions[newMethodToInsert.Body.Instructions.Count - 1];
+                            newMethodToInsert.Body.GetILProcessor().Append(AfterFinally1);
+                            if (varRet != null)
+                            {
+                                newMethodToInsert.Body.GetILProcessor().Append(Instruction.Create(OpCodes.Ret));
+                            }
 
                             // One catch of System.Exception spans from the mod method's first
-                            // instruction to the last handler block, ending at the last appended
-                            // instruction.
+                            // instruction to the last handler block, which ends where the leaves
+                            // go: the return appended after it.
                             ExceptionHandler exc2 = new ExceptionHandler(ExceptionHandlerType.Catch);
                             exc2.TryStart = OrigStart;
                             exc2.TryEnd = OrigEnd;
