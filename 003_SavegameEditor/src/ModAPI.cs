@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using CreateMod;
 using ICSharpCode.SharpZipLib.GZip;
 using Microsoft.Win32;
 using SavegameEditor;
@@ -75,7 +76,7 @@ public class ModAPI : Panel
         if (gp != string.Empty)
             s.Add(gp);
 
-        string dir = Path.GetFullPath(".") + "\\";
+        string dir = Path.GetFullPath(".") + "/";
         string steamdir = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\Valve\\Steam\\", "SteamPath", string.Empty);
         string sourcedir = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\Valve\\Steam\\", "SourceModInstallPath", string.Empty);
         if (steamdir != string.Empty)
@@ -496,7 +497,7 @@ public class ModAPI : Panel
             {
                 // Compares the stored ticks with Assembly-CSharp.dll. Any difference prompts again
                 // each frame until the window is open.
-                if (time != File.GetLastWriteTime(Path.GetDirectoryName(GamePath) + "\\theforest_data\\Managed\\Assembly-CSharp.dll").Ticks)
+                if (time != File.GetLastWriteTime(Path.GetDirectoryName(GamePath) + "/TheForest_Data/Managed/Assembly-CSharp.dll").Ticks)
                 {
                     new AssembliesChangedWindow().Show();
                 }
