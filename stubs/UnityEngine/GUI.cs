@@ -204,10 +204,10 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
-        internal static bool mouseClicked;
-        // A click presses and releases the left button within the frame.
-        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseClicked; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseClicked; }
+        internal static bool mouseDown, mouseUp;
+        // A click presses and releases the left button within the frame (see Player).
+        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
     }
 
     public static class Time

@@ -90,7 +90,7 @@ namespace UnityEngine
             pending = new List<Typed>();
             // A click puts the mouse on the middle of its control (y counted from the bottom).
             Control clicked = lastFrame.FirstOrDefault(c => inputs.Any(t => t.command == "click" && t.number == c.number));
-            Input.mouseClicked = clicked != null;
+            Input.mouseDown = Input.mouseUp = clicked != null;
             if (clicked != null && Camera.main != null)
                 Input.mousePosition = new Vector3(clicked.screen.x + clicked.screen.width / 2, Camera.main.pixelHeight - clicked.screen.y - clicked.screen.height / 2);
             foreach (MonoBehaviour b in Live())
@@ -100,8 +100,28 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             foreach (MonoBehaviour b in Live()) Call(b, "Update");
+            // As in the engine, a click is two GUI events: the mouse goes down in a first pass and
+            // comes up in a second one, which presses the control.
+            if (clicked != null)
+            {
+                List<Typed> given = inputs;
+                inputs = new List<Typed>();
+                Input.mouseUp = false;
+                OnGUI();
+                inputs = given;
+                Input.mouseDown = false;
+                Input.mouseUp = true;
+            }
+            OnGUI();
+            lastFrame = controls;
+            key = KeyCode.None;
+            PumpForms();
+        }
+
+        static void OnGUI()
+        {
             controls = new List<Control>();
-            // One event for the frame: a component that uses it takes it from those after it.
+            // One event for the pass: a component that uses it takes it from those after it.
             Event.current = new Event { type = key != KeyCode.None ? EventType.KeyDown : EventType.Repaint, keyCode = key, mousePosition = new Vector2(Input.mousePosition.x, Camera.main == null ? 0 : Camera.main.pixelHeight - Input.mousePosition.y) };
             foreach (MonoBehaviour b in Live())
             {
@@ -111,9 +131,6 @@ namespace UnityEngine
                 GUI.offsets.Clear();
                 Call(b, "OnGUI");
             }
-            lastFrame = controls;
-            key = KeyCode.None;
-            PumpForms();
         }
 
         static void PumpForms()
