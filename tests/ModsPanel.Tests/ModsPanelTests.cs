@@ -1,0 +1,184 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Mono.Cecil;
+using Xunit;
+
+/// <summary>
+/// Follows the mods panel's jobs in the launcher, started as its own process in a working folder
+/// (langs/, Mods/, and the game stand-in when given) and driven by typed commands. Its HOME is that
+/// folder, so the registry it writes is its own.
+/// </summary>
+public class ModsPanelTests
+{
+    static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+    static readonly string Root = Path.GetFullPath(Bin + "../../../../../");
+    static readonly string Game = Root + "stubs/Game/bin/";
+    static readonly string CoreHooks = Root + "002_CoreHooks/bin/Debug/net48/CoreHooks.dll";
+
+    class Launcher : IDisposable
+    {
+        Process Process;
+        public string Output = string.Empty;
+
+        public Launcher(string folder)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Bin + "SavegameEditor.exe\"") { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            info.EnvironmentVariables["HOME"] = folder;
+            Process = Process.Start(info);
+            Command("frames 60");
+        }
+
+        // Everything printed up to the stand-in's answer to an unknown command.
+        public string Command(string line)
+        {
+            Process.StandardInput.WriteLine(line + "\nmark");
+            StringBuilder text = new StringBuilder();
+            string l;
+            while ((l = Process.StandardOutput.ReadLine()) != null && l != "Unknown command: mark")
+                text.AppendLine(l);
+            Output += text;
+            return text.ToString();
+        }
+
+        public string Screen()
+        {
+            return Command("screen");
+        }
+
+        // Number of the control drawn at the given distance from the first one starting with text.
+        public int Find(string text, int offset = 0)
+        {
+            string[] lines = Screen().Split('\n');
+            int i = Array.FindIndex(lines, l => l.Substring(l.IndexOf(' ') + 1).StartsWith(text));
+            Assert.True(i >= 0, text + " not drawn");
+            return int.Parse(lines[i + offset].Split(' ')[0]);
+        }
+
+        public void Click(string text, int offset = 0)
+        {
+            Command("click " + Find(text, offset));
+            Command("frames 30");
+        }
+
+        public void Type(string text)
+        {
+            Command("type " + Find("TextField") + " " + text);
+            Command("frames 5");
+        }
+
+        public void Dispose()
+        {
+            Command("quit");
+            Process.WaitForExit();
+        }
+    }
+
+    static string Folder(bool game)
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+        Directory.CreateDirectory(folder + "Mods");
+        Directory.CreateDirectory(folder + "langs");
+        foreach (string lang in Directory.GetFiles(Bin + "langs"))
+            File.Copy(lang, folder + "langs/" + Path.GetFileName(lang));
+        if (game)
+            Copy(Game, folder);
+        return folder;
+    }
+
+    static void Copy(string from, string to)
+    {
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(to + file.Substring(from.Length)));
+            File.Copy(file, to + file.Substring(from.Length));
+        }
+    }
+
+    static string Config(string folder)
+    {
+        return File.ReadAllText(folder + "config.dat");
+    }
+
+    [Fact]
+    public void GamePathIsAskedForRefusedWhenMissingIgnoredOrKept()
+    {
+        string folder = Folder(false);
+        using (Launcher launcher = new Launcher(folder))
+        {
+            launcher.Click("Button Ignore");
+            launcher.Command("frames 60");
+            Assert.DoesNotContain("Window Game path", launcher.Screen());
+        }
+        using (Launcher launcher = new Launcher(folder))
+        {
+            launcher.Type(folder + "TheForest.exe");
+            launcher.Click("Button OK");
+            Assert.Contains("Window Game path", launcher.Screen());
+            launcher.Type(Game + "TheForest.exe");
+            launcher.Click("Button OK");
+            Assert.DoesNotContain("Window Game path", launcher.Screen());
+        }
+        Assert.Contains("gamepath=" + Game + "TheForest.exe", Config(folder));
+    }
+
+    [Fact]
+    public void ModLibraryIsCreatedAndRebuiltWhenTheGameChanges()
+    {
+        string folder = Folder(true);
+        using (Launcher launcher = new Launcher(folder))
+        {
+            // The game in the working folder is found, and without the library no project is made.
+            Assert.DoesNotContain("Window Game path", launcher.Screen());
+            launcher.Click("Button Create mod project");
+            Assert.DoesNotContain("Window", launcher.Screen());
+
+            launcher.Click("Button Create mod library");
+            launcher.Click("Button OK");
+            launcher.Click("Button Create mod project");
+            Assert.Contains("Window Create mod project", launcher.Screen());
+        }
+        foreach (string file in new[] { "BaseModLib.dll", "BaseModLibTools.dll", "config.xml", "mscorlib.dll" })
+            Assert.True(File.Exists(folder + "ModAPI/ModLib/" + file), file);
+        string assembly = folder + "TheForest_Data/Managed/Assembly-CSharp.dll";
+        Assert.Contains("lastwritetime=" + File.GetLastWriteTime(assembly).Ticks, Config(folder));
+        Assert.Contains("name=\"TheForestPath\"\ntype=\"string\">" + folder + "TheForest.exe<", File.ReadAllText(folder + ".mono/registry/CurrentUser/software/jalrevo/modtool/values.xml"));
+
+        File.SetLastWriteTime(assembly, DateTime.Now.AddMinutes(1));
+        using (Launcher launcher = new Launcher(folder))
+        {
+            launcher.Click("Button Rebuild");
+            launcher.Click("Button OK");
+            Assert.DoesNotContain("Window", launcher.Screen());
+        }
+        Assert.Contains("lastwritetime=" + File.GetLastWriteTime(assembly).Ticks, Config(folder));
+    }
+
+    [Fact]
+    public void ModProjectIsMadeAndBuildsAModDll()
+    {
+        string folder = Folder(true);
+        using (Launcher launcher = new Launcher(folder))
+        {
+            launcher.Click("Button Create mod library");
+            launcher.Click("Button OK");
+            launcher.Click("Button Create mod project");
+            launcher.Click("Button Create");
+            Assert.Contains("Window Create mod project", launcher.Screen());
+            launcher.Type("MyMod");
+            launcher.Click("Button Create");
+        }
+        Process build = Process.Start(new ProcessStartInfo("dotnet", "build") { WorkingDirectory = folder + "ModProjects/MyMod", UseShellExecute = false });
+        build.WaitForExit();
+        Assert.Equal(0, build.ExitCode);
+
+        ModuleDefinition mod = ModuleDefinition.ReadModule(folder + "ModProjects/MyMod/bin/Debug/net48/MyMod.dll");
+        string info = Encoding.UTF8.GetString(((EmbeddedResource)mod.Resources.Single(r => r.Name.EndsWith("ModInfo.xml"))).GetResourceData());
+        Assert.StartsWith("\uFEFF<mod id=\"MyMod\">", info);
+    }
+}
