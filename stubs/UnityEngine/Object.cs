@@ -27,7 +27,7 @@ namespace UnityEngine
             {
                 GameObject go = (GameObject)obj;
                 foreach (Component c in go.components) c.destroyed = true;
-                GameObject.all.Remove(go);
+                lock (GameObject.all) GameObject.all.Remove(go);
             }
             else if (obj is Component)
                 ((Component)obj).gameObject.components.Remove((Component)obj);
@@ -38,13 +38,15 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return GameObject.all.SelectMany(go => go.components).OfType<T>().ToArray();
+            return GameObject.All().SelectMany(go => go.components).OfType<T>().ToArray();
         }
     }
 
     public class GameObject : Object
     {
         internal static List<GameObject> all = new List<GameObject>();
+        // Objects may be made on worker threads (the launcher saves on one), so the list is locked.
+        internal static GameObject[] All() { lock (all) return all.ToArray(); }
         internal List<Component> components = new List<Component>();
         public Transform transform { get; private set; }
 
@@ -52,7 +54,7 @@ namespace UnityEngine
         {
             this.name = name;
             transform = AddComponent<Transform>();
-            all.Add(this);
+            lock (all) all.Add(this);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

@@ -80,7 +80,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Live()
         {
-            return GameObject.all.ToList().SelectMany(go => go.components.ToList()).OfType<MonoBehaviour>().Where(b => b.enabled && b).ToList();
+            return GameObject.All().SelectMany(go => go.components.ToList()).OfType<MonoBehaviour>().Where(b => b.enabled && b).ToList();
         }
 
         static void Frame()
