@@ -181,4 +181,101 @@ public class ModsPanelTests
         string info = Encoding.UTF8.GetString(((EmbeddedResource)mod.Resources.Single(r => r.Name.EndsWith("ModInfo.xml"))).GetResourceData());
         Assert.StartsWith("\uFEFF<mod id=\"MyMod\">", info);
     }
+
+    /// <summary>
+    /// Packs a mod DLL with CreateMod, working as it does from a folder whose parent holds ModLib/,
+    /// and puts the .mod into the launcher's Mods/.
+    /// </summary>
+    static void Pack(string dll, string folder)
+    {
+        string parent = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+        Copy(Root + "bin/ModLib/", parent + "ModLib/");
+        Directory.CreateDirectory(parent + "work");
+        Directory.SetCurrentDirectory(parent + "work");
+        Registry.SetValue(@"HKEY_CURRENT_USER\Software\Jalrevo\ModTool\", "TheForestPath", Game + "TheForest.exe");
+        using (CreateMod.CreateModWindow window = new CreateMod.CreateModWindow())
+        {
+            window.Show();
+            window.Controls["textBox2"].Text = dll;
+            ((Button)window.Controls["button1"]).PerformClick();
+        }
+        Copy(parent + "Mods/", folder + "Mods/");
+    }
+
+    [Fact]
+    public void ModsAreListedSelectedBoundAndStartTheGame()
+    {
+        string folder = Folder(true);
+        // CoreHooks.dll again, as a mod "Other" with a description and a key binding.
+        AssemblyDefinition other = AssemblyDefinition.ReadAssembly(CoreHooks);
+        EmbeddedResource info = (EmbeddedResource)other.MainModule.Resources.Single(r => r.Name.EndsWith("ModInfo.xml"));
+        other.MainModule.Resources.Remove(info);
+        other.MainModule.Resources.Add(new EmbeddedResource(info.Name, info.Attributes, Encoding.UTF8.GetBytes("\uFEFF<mod id=\"Other\"><name><EN>Other</EN></name><description><EN>An example</EN><DE>Ein Beispiel</DE></description><version>2.0</version><button standard=\"F1\"><id>open</id><name><EN>Open menu</EN></name></button></mod>")));
+        other.Write(folder + "Other.dll");
+        Pack(CoreHooks, folder);
+        Pack(folder + "Other.dll", folder);
+
+        using (Launcher launcher = new Launcher(folder))
+        {
+            // Core's row has no toggle; Other's row is toggle, button, toggle, name, version.
+            Assert.Contains("Label Core\n", launcher.Screen());
+            Assert.Contains("Label Version 2.0", launcher.Screen());
+            launcher.Click("Label Other", -3);
+        }
+        Assert.Contains("Other.2.0", Config(folder));
+
+        using (Launcher launcher = new Launcher(folder))
+        {
+            Assert.Contains("Toggle [x]", launcher.Screen());
+            launcher.Click("Label Other", -2);
+            Assert.Contains("Label An example", launcher.Screen());
+            launcher.Click("Button  english");
+            launcher.Click("Button  german");
+            Assert.Contains("Label Ein Beispiel", launcher.Screen());
+
+            launcher.Click("Button Tasten");
+            launcher.Click("Label Open menu", 1);
+            launcher.Command("key F5");
+            launcher.Command("frames 30");
+            Assert.Contains("TextField F5", launcher.Screen());
+
+            // Without a mod library it is made first, then the game starts.
+            launcher.Click("Button Spiel starten");
+            launcher.Click("Button OK");
+            for (int i = 0; i < 100 && !launcher.Output.Contains("TitleScreen: TitleScreen"); i++)
+            {
+                launcher.Command("frames 1");
+                Thread.Sleep(50);
+            }
+            Assert.Contains("Argument: Other.2.0{general}", launcher.Output);
+            Assert.Contains("Argument: Core.1.0{general}", launcher.Output);
+        }
+
+        using (Launcher launcher = new Launcher(folder))
+        {
+            launcher.Click("Label Other", -2);
+            launcher.Click("Button Keys");
+            Assert.Contains("TextField F5", launcher.Screen());
+        }
+    }
+
+    [Fact]
+    public void CreateModOpensTheCreateModWindowWhichAnswersInput()
+    {
+        string folder = Folder(true);
+        Directory.CreateDirectory(folder + "ModAPI/ModLib");
+        Directory.CreateDirectory(folder + "ModProjects/MyMod");
+        Directory.SetCurrentDirectory(folder);
+        global::Launcher.Build();
+        UnityEngine.Player.Command("frames 60");
+        string button = UnityEngine.Player.Command("screen").Split('\n').Single(l => l.EndsWith(" Button Create mod"));
+        UnityEngine.Player.Command("click " + button.Split(' ')[0]);
+        UnityEngine.Player.Command("frames 30");
+
+        Form window = Application.OpenForms.OfType<CreateMod.CreateModWindow>().Single();
+        window.BeginInvoke((MethodInvoker)(() => window.Controls["textBox2"].Text = "answered"));
+        UnityEngine.Player.Command("frames 1");
+        Assert.Equal("answered", window.Controls["textBox2"].Text);
+        window.Close();
+    }
 }
