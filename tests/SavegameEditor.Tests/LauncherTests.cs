@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using SavegameEditor;
+using Serialization;
 using Xunit;
 
 /// <summary>
@@ -56,18 +58,42 @@ public class LauncherTests : IDisposable
     }
 
     /// <summary>
-    /// Number of the first control drawn whose kind and text start as given, e.g. "Button  Save".
+    /// Number of the first control drawn whose kind and text start as given, e.g. "Button  Save",
+    /// after the one starting with after, when given.
     /// </summary>
-    protected int Find(string control)
+    protected int Find(string control, string after = "")
     {
-        string line = Screen().Split('\n').First(l => l.Substring(l.IndexOf(' ') + 1).StartsWith(control));
-        return int.Parse(line.Substring(0, line.IndexOf(' ')));
+        string[] lines = Screen().Split('\n').Select(l => l.Substring(l.IndexOf(' ') + 1)).ToArray();
+        int from = Array.FindIndex(lines, l => l.StartsWith(after));
+        return Array.FindIndex(lines, from, l => l.StartsWith(control));
     }
 
-    protected void Click(string control, int frames = 20)
+    protected void Click(string control, int frames = 20, string after = "")
     {
-        Launcher.Command("click " + Find(control));
+        Launcher.Command("click " + Find(control, after));
         Launcher.Command("frames " + frames);
+    }
+
+    /// <summary>
+    /// Types into the first text field after the control starting with label.
+    /// </summary>
+    protected void Type(string label, string text)
+    {
+        Launcher.Command("type " + Find("TextField", label) + " " + text);
+        Launcher.Command("frames 5");
+    }
+
+    /// <summary>
+    /// Runs frames until the control is drawn, or with gone until it is no longer drawn.
+    /// </summary>
+    protected void Until(string control, bool gone = false)
+    {
+        for (int i = 0; i < 100 && Find(control) < 0 != gone; i++)
+        {
+            Launcher.Command("frames 10");
+            System.Threading.Thread.Sleep(10);
+        }
+        Assert.True(Find(control) < 0 == gone, control + (gone ? " still" : " not") + " drawn:\n" + Screen());
     }
 
     [Fact]
@@ -89,5 +115,226 @@ public class LauncherTests : IDisposable
         Click("Button  german");
         Assert.Contains("Box Spielstände", Screen());
         Assert.Contains("Button   Spielstand-Editor", Screen());
+    }
+
+    protected string Saves_ { get { return Path.Combine(Folder, "saves"); } }
+
+    /// <summary>
+    /// A save folder with the main save (health 50) and, when other is given, a second save named so
+    /// with health 70; the launcher is started on it and shows the loaded main save.
+    /// </summary>
+    protected void OpenEditor(string other = null)
+    {
+        Directory.CreateDirectory(Saves_);
+        Saves.Write(Path.Combine(Saves_, "PlayerPrefsFile___RESUME__.dat"), 50);
+        if (other != null)
+            Saves.Write(Path.Combine(Saves_, "PlayerPrefsFile_" + other + ".dat"), 70);
+        File.WriteAllText(Path.Combine(Folder, "config.dat"), "savepath=" + Saves_);
+        Start();
+        Click("Button Ignore");
+        Click("Button   Savegame editor");
+        Until("Label Health");
+    }
+
+    protected LevelSerializer.LevelData Written(string key)
+    {
+        return Saves.Read(Path.Combine(Saves_, "PlayerPrefsFile_" + key + ".dat"));
+    }
+
+    protected void Save()
+    {
+        Click("Button  Save", 5);
+        Until("Label Saving savegame...", true);
+    }
+
+    [Fact]
+    public void SaveFolderIsAskedForAndKept()
+    {
+        Directory.CreateDirectory(Saves_);
+        Saves.Write(Path.Combine(Saves_, "PlayerPrefsFile_Other.dat"), 70);
+        Start();
+        Click("Button Ignore");
+        Click("Button   Savegame editor");
+        Type("Window Savegame folder", Saves_);
+        Click("Button  OK");
+        Assert.Contains("Window Savegame folder", Screen());
+
+        Saves.Write(Path.Combine(Saves_, "PlayerPrefsFile___RESUME__.dat"), 50);
+        Launcher.Command("frames 5");
+        Click("Button  OK");
+        Until("Label Health");
+        Assert.Contains("savepath=" + Saves_, File.ReadAllText(Path.Combine(Folder, "config.dat")));
+        Click("Button Main savegame", 10);
+        Assert.Matches("Button Main savegame\n\\d+ Button Other\n", Screen());
+    }
+
+    [Fact]
+    public void PlayerAndInventoryEditsAreSaved()
+    {
+        OpenEditor();
+        Type("Label Health", "55");
+        Type("Label Sun rotation", "0.5");
+        Launcher.Command("slide " + Find("HorizontalSlider", "Label Time of day") + " -90");
+        Launcher.Command("frames 5");
+        Click("Button Inventory");
+        Click("Toggle [x] Tools");
+        Assert.Equal(-1, Find("Label Lizard skins"));
+        Type("Label Search", "rock");
+        Assert.Equal(-1, Find("Label Ropes"));
+        Type("Label Rocks", "99");
+        Assert.Equal(Find("Label Rocks") + 1, Find("TextField [field0] 5"));
+
+        Click("Button Settings");
+        Click("Toggle", 20, "Label Ignore inventory maximums");
+        Click("Button Inventory");
+        Type("Label Rocks", "99");
+        Save();
+
+        LevelSerializer.LevelData level = Written("__RESUME__");
+        Assert.Equal(55, level.Get<PlayerStats>("player").Health);
+        Assert.Equal(270, level.Get<TheForestAtmosphere>("atmosphere").TimeOfDay);
+        Assert.Equal(0.5f, level.Get<TheForestAtmosphere>("atmosphere").RotationSpeed);
+        Assert.Equal(99, level.Get<PlayerInventory>("player").Rocks);
+    }
+
+    [Fact]
+    public void UnsavedChangesAskBeforeAnotherSaveLoads()
+    {
+        OpenEditor("Other");
+        Type("Label Health", "55");
+        Save();
+        Type("Label Health", "60");
+        Click("Button Main savegame", 10);
+        Click("Button Other");
+        Click("Button  Cancel");
+        Assert.Equal(-1, Find("Window Unsaved changes"));
+        Assert.True(Find("TextField [field0] 60") > 0 && Find("Button Main savegame") > 0 && Find("Button Other") < 0, Screen());
+
+        Click("Button Main savegame", 10);
+        Click("Button Other");
+        Click("Button  Continue");
+        Until("TextField [field0] 70");
+        Click("Button Other", 10);
+        Click("Button Main savegame");
+        Until("TextField [field0] 55");
+    }
+
+    [Fact]
+    public void BuildingEditsReachTheFile()
+    {
+        OpenEditor();
+        Click("Button Buildings");
+        Assert.Equal(Find("Label Wall") + 1, Find("Label {x:1; y:2; z:3}"));
+        Launcher.Command("click " + (Find("Label Wall") - 1));
+        Launcher.Command("frames 10");
+        Type("Label Position", "7");
+        Type("Label Scale", "2");
+        Click("Button Wall", 10);
+        Click("Button Storages", 10);
+        Click("Button Log holder");
+        Type("Label Logs", "5");
+        Launcher.Command("click " + (Find("Label Stick holder") - 1));
+        Launcher.Command("frames 10");
+        Click("Button  Remove building");
+        Click("Button  Remove");
+        Save();
+
+        LevelSerializer.LevelData level = Written("__RESUME__");
+        Transform wall = new GameObject("wall").transform;
+        UnitySerializer.DeserializeInto(level.StoredItems.First(d => d.Name == "wall").Data, wall);
+        Assert.Equal(7, wall.localPosition.x);
+        Assert.Equal(2, wall.localScale.x);
+        Assert.Equal(Constants.BuiltClassIDs[230], level.StoredObjectNames.First(i => i.Name == "wall").ClassId);
+        Assert.Equal(5, level.Get<LogHolder>("LogHolder1_0").Logs);
+        Assert.Equal("1111100", string.Concat(Enumerable.Range(1, 7).Select(i => level.StoredObjectNames.First(o => o.Name == "LogHolder1_" + i).Active ? 1 : 0)));
+        Assert.DoesNotContain(level.StoredObjectNames, i => i.Name == "sh" || i.Name == "sh_0");
+        Assert.Equal(6, level.Get<Craft_Structure>("bp").WoodNeeded);
+        Assert.Equal(4, level.Get<Craft_Structure>("bp").WoodAdded);
+    }
+
+    /// <summary>
+    /// The file key of a named save: the MD5 of its name in upper-case hex.
+    /// </summary>
+    protected static string Key(string name)
+    {
+        byte[] hash = System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.Default.GetBytes(name));
+        return string.Concat(hash.Select(b => b.ToString("X2")));
+    }
+
+    protected string[] Backups(string name)
+    {
+        return Directory.GetFiles(Path.Combine(Saves_, "Backups_" + Key(name))).Select(Path.GetFileName).ToArray();
+    }
+
+    [Fact]
+    public void RenameAndBackups()
+    {
+        OpenEditor("Other");
+        Click("Button Main savegame", 10);
+        Click("Button Other");
+        Until("TextField [field0] 70");
+        Click("Button Settings");
+        Click("Button  Create backup");
+        Type("Window Create backup", "b1");
+        Click("Button  Create backup");
+        Click("Button Player");
+        Type("Label Health", "80");
+        Click("Button Settings");
+        Type("Label Name", "Renamed");
+        Save();
+        Assert.Equal(80, Written(Key("Renamed")).Get<PlayerStats>("player").Health);
+        Assert.False(File.Exists(Path.Combine(Saves_, "PlayerPrefsFile_" + Key("Other") + ".dat")));
+        Assert.Equal(new[] { "b1.bkp" }, Backups("Renamed"));
+
+        Click("Button b1");
+        Click("Button  Load backup");
+        Until("Label Loading savegame...", true);
+        Save();
+        Assert.Equal(70, Written(Key("Renamed")).Get<PlayerStats>("player").Health);
+
+        Click("Button  Create backup");
+        Type("Window Create backup", "b2");
+        Click("Button  Create backup");
+        Click("Button b2");
+        Click("Button  Remove backup");
+        Click("Button  Remove");
+        Assert.Equal(new[] { "b1.bkp" }, Backups("Renamed"));
+        Click("Button  Remove all backups");
+        Click("Button  Remove");
+        Assert.Empty(Backups("Renamed"));
+    }
+
+    [Fact]
+    public void SaveAsAndDelete()
+    {
+        OpenEditor();
+        Click("Button  Save as");
+        Type("Window Save as", "Copy");
+        Click("Toggle [x]");
+        Click("Button  Save", 5);
+        Until("Label Saving savegame...", true);
+        Assert.Equal(50, Written(Key("Copy")).Get<PlayerStats>("player").Health);
+        Until("Button Copy");
+
+        Click("Button Copy", 10);
+        Click("Button Main savegame");
+        Until("Label Loading savegame...", true);
+        Type("Label Health", "65");
+        Click("Button  Save as");
+        Type("Window Save as", "Copy");
+        Click("Button  Save", 5);
+        Until("Label Saving savegame...", true);
+        Assert.Equal(65, Written(Key("Copy")).Get<PlayerStats>("player").Health);
+        Assert.Single(Backups("Copy"));
+        Click("Button Copy", 10);
+        Assert.Equal(2, Screen().Split('\n').Count(l => l.EndsWith("Button Copy")));
+
+        Click("Button  Delete");
+        Click("Button  Remove");
+        Until("Label Loading savegame...", true);
+        Assert.False(File.Exists(Path.Combine(Saves_, "PlayerPrefsFile_" + Key("Copy") + ".dat")));
+        Assert.False(Directory.Exists(Path.Combine(Saves_, "Backups_" + Key("Copy"))));
+        Click("Button  Delete");
+        Assert.Equal(-1, Find("Window Delete savegame"));
     }
 }

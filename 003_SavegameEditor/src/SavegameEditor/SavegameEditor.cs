@@ -726,7 +726,7 @@ namespace SavegameEditor
             LoaderIndicator = new Loader("#savegameEditor.loaders.loading");
             LoadSavegameTime = 2.0f;
             SavegamePlane.SetVisible(false);
-            DevKitWindow.Layers[-3].Activated = false;
+            DevKitWindow.Layers[5].Activated = false;
         }
         /// <summary>
         /// Items are rebuilt in Savegames order, so a combo index is also a Savegames index.
