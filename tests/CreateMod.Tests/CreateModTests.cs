@@ -42,6 +42,28 @@ namespace CreateMod.Tests
             }
         }
 
+        // CoreHooks.dll with its ModInfo.xml's version element replaced (the first character, a
+        // byte-order mark, stays as CreateMod expects).
+        static string WithVersion(string parent, string version)
+        {
+            AssemblyDefinition mod = AssemblyDefinition.ReadAssembly(CoreHooks);
+            EmbeddedResource info = (EmbeddedResource)mod.MainModule.Resources.Single(r => r.Name.EndsWith("ModInfo.xml"));
+            string xml = Encoding.UTF8.GetString(info.GetResourceData());
+            mod.MainModule.Resources.Remove(info);
+            mod.MainModule.Resources.Add(new EmbeddedResource(info.Name, info.Attributes, Encoding.UTF8.GetBytes(xml.Replace("<version>1.0</version>", version))));
+            mod.Write(parent + "/Mod.dll");
+            return parent + "/Mod.dll";
+        }
+
+        static XElement ModInfo(string file)
+        {
+            using (StreamReader reader = new StreamReader(new GZipStream(File.OpenRead(file), CompressionMode.Decompress)))
+            {
+                string text = reader.ReadToEnd();
+                return XDocument.Parse(text.Substring(0, text.IndexOf("</mod>\r\n") + 6)).Root;
+            }
+        }
+
         [Fact]
         public void CreateWritesTheModFileWithItsInjectEntryAndTheRewrittenDll()
         {
@@ -68,14 +90,7 @@ namespace CreateMod.Tests
         public void ModInfoWithoutVersionShowsTheMessageAndWritesNothing()
         {
             string parent = Enter();
-            // CoreHooks.dll with a ModInfo.xml that lacks the version (the first character, a
-            // byte-order mark, stays as CreateMod expects).
-            AssemblyDefinition mod = AssemblyDefinition.ReadAssembly(CoreHooks);
-            EmbeddedResource info = (EmbeddedResource)mod.MainModule.Resources.Single(r => r.Name.EndsWith("ModInfo.xml"));
-            string xml = Encoding.UTF8.GetString(info.GetResourceData());
-            mod.MainModule.Resources.Remove(info);
-            mod.MainModule.Resources.Add(new EmbeddedResource(info.Name, info.Attributes, Encoding.UTF8.GetBytes(xml.Replace("<version>1.0</version>", ""))));
-            mod.Write(parent + "/NoVersion.dll");
+            string noVersion = WithVersion(parent, "");
 
             string shown = null;
             Timer timer = new Timer { Interval = 100 };
@@ -88,11 +103,20 @@ namespace CreateMod.Tests
                 }
             };
             timer.Start();
-            Create(parent + "/NoVersion.dll");
+            Create(noVersion);
             timer.Stop();
 
             Assert.Equal("Error!", shown);
             Assert.False(Directory.Exists(parent + "/Mods"));
+        }
+    
+        [Fact]
+        public void VersionLettersCountAfterTheirNumber()
+        {
+            string parent = Enter();
+            Create(WithVersion(parent, "<version>0.2b</version>"));
+            // (2 * 25 + 2) * 4951: the letter b adds 2 to the second part
+            Assert.Equal("257452", ModInfo(parent + "/Mods/Core.0.2b.mod").Element("versionNumber").Value);
         }
     }
 }
