@@ -15,9 +15,19 @@ namespace CreateMod
 {
     public partial class CreateModWindow : Form
     {
+        // The folder the mod library is read from and the one the .mod is written to; on its own
+        // CreateMod uses those beside its working folder, the launcher hands in its own.
+        protected string ModLibPath = "./../ModLib/", ModsPath = "../Mods/";
+
         public CreateModWindow()
         {
             InitializeComponent();
+        }
+
+        public CreateModWindow(string modLibPath, string modsPath) : this()
+        {
+            ModLibPath = modLibPath;
+            ModsPath = modsPath;
         }
         /// <summary>
         /// An entry ending in "*" matches any name that starts with the text before the star. Other
@@ -82,12 +92,12 @@ namespace CreateMod
         {
             try
             {
-                // These paths resolve against the parent of the current working directory, not the
-                // executable's folder.
-                string BaseModLibPath = Path.GetFullPath("./../") + "ModLib/BaseModLib.dll";
+                // These paths resolve against the current working directory, not the executable's
+                // folder.
+                string BaseModLibPath = Path.GetFullPath(ModLibPath) + "BaseModLib.dll";
                 Console.WriteLine(BaseModLibPath);
                 ModuleDefinition BaseModLib = ModuleDefinition.ReadModule(BaseModLibPath);
-                ModuleDefinition BaseModToolLib = ModuleDefinition.ReadModule(Path.GetFullPath("./../") + "ModLib/BaseModLibTools.dll");
+                ModuleDefinition BaseModToolLib = ModuleDefinition.ReadModule(Path.GetFullPath(ModLibPath) + "BaseModLibTools.dll");
 
                 ModuleDefinition exampleMod = ModuleDefinition.ReadModule(textBox2.Text);
                 Dictionary<string, MethodReference> AttributeInfo = new Dictionary<string, MethodReference>();
@@ -102,7 +112,7 @@ namespace CreateMod
                 }
                 MethodReference InjectHelper = null;
                 MethodReference InjectHelper02 = null;
-                XDocument configFile = XDocument.Parse(File.ReadAllText(Path.GetFullPath("./../ModLib/config.xml")));
+                XDocument configFile = XDocument.Parse(File.ReadAllText(Path.GetFullPath(ModLibPath + "config.xml")));
                 string directory = Path.GetDirectoryName((string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\Jalrevo\\ModTool\\", configFile.Root.Attribute("id").Value + "Path", ""));
                 string fileName = configFile.Root.Element("selectFile").Value;
                 // Scanning the non-constructor log methods picks a two-parameter method whose
@@ -459,13 +469,13 @@ namespace CreateMod
                 exampleMod.Write("modDLL.dll");
                 fileOutput += Convert.ToBase64String(File.ReadAllBytes("modDLL.dll"));
                 File.Delete("modDLL.dll");
-                if (!System.IO.Directory.Exists("../Mods/"))
+                if (!System.IO.Directory.Exists(ModsPath))
                 {
-                    System.IO.Directory.CreateDirectory("../Mods/");
+                    System.IO.Directory.CreateDirectory(ModsPath);
                 }
                 // The file name uses the raw version text, not the computed number. Packages with
                 // the same id and version overwrite each other.
-                FileStream outputStream = System.IO.File.Create("../Mods/" + modID + "." + versionNumber + ".mod");
+                FileStream outputStream = System.IO.File.Create(ModsPath + modID + "." + versionNumber + ".mod");
                 GZipStream Compress = new GZipStream(outputStream, CompressionLevel.Optimal);
                 byte[] buffer = System.Text.Encoding.UTF8.GetBytes(fileOutput);
                 Compress.Write(buffer, 0, buffer.Length);

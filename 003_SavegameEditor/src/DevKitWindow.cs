@@ -58,6 +58,8 @@ public class DevKitWindow : MonoBehaviour {
     /// </summary>
     public void ChangeLanguage (int num) {
         Configuration.CurrentLanguage = Configuration.Languages[Configuration.Languages.Keys.ToArray()[num]];
+        Configuration.Set("Language", Configuration.Languages.Keys.ToArray()[num]);
+        Configuration.Save();
         SavegameEditor.SavegameEditor.Instance.UpdateSaveList();
     }
 

@@ -227,7 +227,7 @@ public class ModAPI : Panel
 
         if (GUI.Button(new Rect(Size.x - buttonsWidth + 20f, 160f, buttonsWidth - 40f, 40f), Texts[3]))
         {
-            new CreateModWindow().Show();
+            new CreateModWindow("ModAPI/ModLib/", "Mods/").Show();
         }
 
         // The start button is always enabled.

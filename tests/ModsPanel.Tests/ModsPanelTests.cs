@@ -254,28 +254,35 @@ public class ModsPanelTests
         using (Launcher launcher = new Launcher(folder))
         {
             launcher.Click("Label Other", -2);
-            launcher.Click("Button Keys");
+            launcher.Click("Button Tasten");
             Assert.Contains("TextField F5", launcher.Screen());
         }
     }
 
     [Fact]
-    public void CreateModOpensTheCreateModWindowWhichAnswersInput()
+    public void CreateModPackagesIntoTheLaunchersModsThroughTheWindowItOpens()
     {
         string folder = Folder(true);
-        Directory.CreateDirectory(folder + "ModAPI/ModLib");
         Directory.CreateDirectory(folder + "ModProjects/MyMod");
         Directory.SetCurrentDirectory(folder);
         global::Launcher.Build();
         UnityEngine.Player.Command("frames 60");
-        string button = UnityEngine.Player.Command("screen").Split('\n').Single(l => l.EndsWith(" Button Create mod"));
-        UnityEngine.Player.Command("click " + button.Split(' ')[0]);
-        UnityEngine.Player.Command("frames 30");
+        foreach (string text in new[] { "Button Create mod library", "Button OK", "Button Create mod" })
+        {
+            string button = UnityEngine.Player.Command("screen").Split('\n').Single(l => l.EndsWith(" " + text));
+            UnityEngine.Player.Command("click " + button.Split(' ')[0]);
+            UnityEngine.Player.Command("frames 30");
+        }
 
         Form window = Application.OpenForms.OfType<CreateMod.CreateModWindow>().Single();
-        window.BeginInvoke((MethodInvoker)(() => window.Controls["textBox2"].Text = "answered"));
-        UnityEngine.Player.Command("frames 1");
-        Assert.Equal("answered", window.Controls["textBox2"].Text);
+        window.BeginInvoke((MethodInvoker)(() =>
+        {
+            window.Controls["textBox2"].Text = CoreHooks;
+            ((Button)window.Controls["button1"]).PerformClick();
+        }));
+        UnityEngine.Player.Command("frames 60");
+        Assert.True(File.Exists(folder + "Mods/Core.1.0.mod"));
+        Assert.Contains("Label Version 1.0", UnityEngine.Player.Command("screen"));
         window.Close();
     }
 }

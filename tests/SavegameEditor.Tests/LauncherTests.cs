@@ -16,9 +16,14 @@ public class Session : MarshalByRefObject
         Launcher.Build();
     }
 
+    // What the command prints, the engine's own output included.
     public string Command(string line)
     {
-        return Player.Command(line);
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try { return Player.Command(line) + output; }
+        finally { Console.SetOut(console); }
     }
 }
 
@@ -102,6 +107,12 @@ public class LauncherTests : IDisposable
         Start();
         Assert.Contains("Button   Mods", Screen());
         Assert.Contains("Button   Savegame editor", Screen());
+        int icon = Find("Texture SocialIcons");
+        foreach (string site in new[] { "facebook", "twitter", "youtube" })
+        {
+            Launcher.Command("click " + icon++);
+            Assert.Equal(new[] { "OpenURL http://www." + site + ".com/JalrevoLP" }, Launcher.Command("frames 1").Split('\n').Where(l => l.StartsWith("OpenURL")));
+        }
 
         Click("Button   Savegame editor");
         // The game path window is open, and the save folder window waits for it.
@@ -114,6 +125,10 @@ public class LauncherTests : IDisposable
         Click("Button  english", 10);
         Click("Button  german");
         Assert.Contains("Box Spielstände", Screen());
+        Assert.Contains("Button   Spielstand-Editor", Screen());
+
+        AppDomain.Unload(Domain);
+        Start();
         Assert.Contains("Button   Spielstand-Editor", Screen());
     }
 

@@ -590,13 +590,6 @@ namespace SavegameEditor
         }
         private void Update()
         {
-            // Input.mousePosition counts y from the bottom and GUI counts from the top, so y is
-            // flipped before the hit tests. The icons are 24 wide and 28 apart.
-            Vector2 MousePos = Input.mousePosition;
-            MousePos.y = Size.y - MousePos.y;
-            Rect YouTubeIcon = new Rect(10.0f + ButtonsX + 5.0f, Size.y - 28, 24, 24),
-                FacebookIcon = new Rect(10.0f + ButtonsX + 5.0f + 28, Size.y - 28, 24, 24),
-                TwitterIcon = new Rect(10.0f + ButtonsX + 5.0f + 56, Size.y - 28, 24, 24);
             // When the countdown ends, the pending expandable becomes the open one and its scroll
             // resets.
             if (ExpandTime > 0.0f)
@@ -607,21 +600,6 @@ namespace SavegameEditor
                     ExpandTime = 0.0f;
                     OpenedExpandable = LastExpandable;
                     SelectScrollPosition2 = Vector2.zero;
-                }
-            }
-            if (Input.GetMouseButtonDown(0))
-            {
-                if (YouTubeIcon.Contains(MousePos))
-                {
-                    Application.OpenURL("http://www.youtube.com/JalrevoLP");
-                }
-                if (FacebookIcon.Contains(MousePos))
-                {
-                    Application.OpenURL("http://www.facebook.com/JalrevoLP");
-                }
-                if (TwitterIcon.Contains(MousePos))
-                {
-                    Application.OpenURL("http://www.twitter.com/JalrevoLP");
                 }
             }
         }
