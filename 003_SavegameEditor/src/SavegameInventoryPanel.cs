@@ -188,11 +188,11 @@ public class SavegameInventoryPanel : SubPanel {
 						Savegame.DataValue val = currentSavegame.InventoryData[ShowValues[i]];
 
                         GUI.Label(new Rect(ch, step, textWidth, 20), Configuration.GetLang("savegameEditor.label." + ShowValues[i]), labelStyle);
-                        // Names follow the position in the filtered list, so changing a filter or
-                        // the search gives fields new names.
-                        GUI.SetNextControlName("field" + i); 
+                        // Names follow the value's key, so a typed value stays with its item when a
+                        // filter or the search changes.
+                        GUI.SetNextControlName("field" + ShowValues[i]); 
                         if(val.isInt) {
-                            DataValueTextField(new Rect(ch + textWidth, step, textBarMaxSizeItem, 30), val, hasFocusChanged, (currentFocus == "field" + i));
+                            DataValueTextField(new Rect(ch + textWidth, step, textBarMaxSizeItem, 30), val, hasFocusChanged, (currentFocus == "field" + ShowValues[i]));
                         }
                         if(val.isBoolean) {
                             val.BoolValue = GUI.Toggle(new Rect(ch + textWidth, step, textBarMaxSizeItem, 30), val.BoolValue, "");

@@ -131,9 +131,9 @@ public class SavegameSettingsPanel : SubPanel
 						if (System.IO.Path.GetExtension(File) == ".bkp")
 						{						
 							// Keys are creation times to 1/10000 s, so they sort chronologically
-							// as strings. Two files with the same key make Add throw, which ends
-							// the frame through the catch.
-							List.Add( System.IO.File.GetCreationTime(File).ToString("yyyyMMddHHmmssffff") ,System.IO.Path.GetFileNameWithoutExtension(File) );
+							// as strings, followed by the name, so files with the same time each
+							// keep their own key.
+							List.Add( System.IO.File.GetCreationTime(File).ToString("yyyyMMddHHmmssffff") + System.IO.Path.GetFileNameWithoutExtension(File) ,System.IO.Path.GetFileNameWithoutExtension(File) );
 						}
 					}
 				}

@@ -192,12 +192,13 @@ public class LauncherTests : IDisposable
         Launcher.Command("slide " + Find("HorizontalSlider", "Label Time of day") + " -90");
         Launcher.Command("frames 5");
         Click("Button Inventory");
+        Type("Label Lizard skins", "3");
         Click("Toggle [x] Tools");
         Assert.Equal(-1, Find("Label Lizard skins"));
         Type("Label Search", "rock");
         Assert.Equal(-1, Find("Label Ropes"));
         Type("Label Rocks", "99");
-        Assert.Equal(Find("Label Rocks") + 1, Find("TextField [field0] 5"));
+        Assert.Equal(Find("Label Rocks") + 1, Find("TextField [fieldRocks] 5"));
 
         Click("Button Settings");
         Click("Toggle", 20, "Label Ignore inventory maximums");
@@ -210,6 +211,8 @@ public class LauncherTests : IDisposable
         Assert.Equal(270, level.Get<TheForestAtmosphere>("atmosphere").TimeOfDay);
         Assert.Equal(0.5f, level.Get<TheForestAtmosphere>("atmosphere").RotationSpeed);
         Assert.Equal(99, level.Get<PlayerInventory>("player").Rocks);
+        Assert.Equal(3, level.Get<PlayerInventory>("player").LizardSkins);
+        Assert.Equal(0, level.Get<PlayerInventory>("player").BombTimed);
     }
 
     [Fact]
@@ -217,7 +220,16 @@ public class LauncherTests : IDisposable
     {
         OpenEditor("Other");
         Type("Label Health", "55");
+        Type("Label Battery charge", "30");
+        Type("Label Sun rotation", "0.5");
+        Launcher.Command("slide " + Find("HorizontalSlider", "Label Time of day") + " -90");
         Save();
+        Click("Button Main savegame", 10);
+        Click("Button Other");
+        Until("TextField [field0] 70");
+        Click("Button Other", 10);
+        Click("Button Main savegame");
+        Until("TextField [field0] 55");
         Type("Label Health", "60");
         Click("Button Main savegame", 10);
         Click("Button Other");
@@ -229,9 +241,6 @@ public class LauncherTests : IDisposable
         Click("Button Other");
         Click("Button  Continue");
         Until("TextField [field0] 70");
-        Click("Button Other", 10);
-        Click("Button Main savegame");
-        Until("TextField [field0] 55");
     }
 
     [Fact]
@@ -265,6 +274,22 @@ public class LauncherTests : IDisposable
         Assert.DoesNotContain(level.StoredObjectNames, i => i.Name == "sh" || i.Name == "sh_0");
         Assert.Equal(6, level.Get<Craft_Structure>("bp").WoodNeeded);
         Assert.Equal(4, level.Get<Craft_Structure>("bp").WoodAdded);
+
+        // A second wall turned into a log holder gets children of its own, and a later edit of the
+        // sun rotation still reaches the file.
+        Launcher.Command("click " + (Find("Label Wall") - 1));
+        Launcher.Command("frames 10");
+        Click("Button Wall", 10);
+        Click("Button Storages", 10);
+        Click("Button Log holder");
+        Save();
+        Click("Button Player");
+        Type("Label Sun rotation", "0.5");
+        Save();
+        level = Written("__RESUME__");
+        Assert.Equal(Constants.BuiltClassIDs[230], level.StoredObjectNames.First(i => i.Name == "wall2").ClassId);
+        Assert.Equal("wall2", level.StoredObjectNames.First(o => o.Name == "LogHolder2_0").ParentName);
+        Assert.Equal(0.5f, level.Get<TheForestAtmosphere>("atmosphere").RotationSpeed);
     }
 
     /// <summary>
@@ -307,9 +332,16 @@ public class LauncherTests : IDisposable
         Save();
         Assert.Equal(70, Written(Key("Renamed")).Get<PlayerStats>("player").Health);
 
-        Click("Button  Create backup");
-        Type("Window Create backup", "b2");
-        Click("Button  Create backup");
+        // Two backups in a row, which can have the same time, are both listed.
+        foreach (string name in new[] { "b2", "b3" })
+        {
+            Click("Button  Create backup");
+            Type("Window Create backup", name);
+            Click("Button  Create backup");
+        }
+        Click("Button b3");
+        Click("Button  Remove backup");
+        Click("Button  Remove");
         Click("Button b2");
         Click("Button  Remove backup");
         Click("Button  Remove");

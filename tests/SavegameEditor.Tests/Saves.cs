@@ -24,7 +24,7 @@ public static class Saves
     }
 
     /// <summary>
-    /// The player, the atmosphere, a wall at (1, 2, 3), a log holder holding 3 logs with its
+    /// The player, the atmosphere, two walls at (1, 2, 3), a log holder holding 3 logs with its
     /// trigger and seven log children, a stick holder holding 5 sticks and a wall blueprint with 4
     /// of 10 logs.
     /// </summary>
@@ -37,7 +37,7 @@ public static class Saves
         data.Add(Data("player", new PlayerInventory { Rocks = 2, HasAxe = true }));
         data.Add(Data("player", new PlayerItems { BatteryCharge = 20 }));
         data.Add(Data("atmosphere", new TheForestAtmosphere { TimeOfDay = 90 }));
-        foreach (var b in new[] { Tuple.Create("wall", 100), Tuple.Create("lh", 230), Tuple.Create("sh", 240) })
+        foreach (var b in new[] { Tuple.Create("wall", 100), Tuple.Create("lh", 230), Tuple.Create("sh", 240), Tuple.Create("wall2", 100) })
         {
             items.Add(new LevelSerializer.StoredItem { Name = b.Item1, GameObjectName = b.Item1, ClassId = Constants.BuiltClassIDs[b.Item2] });
             data.Add(At(b.Item1, 1, 2, 3));

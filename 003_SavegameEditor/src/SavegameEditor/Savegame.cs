@@ -1669,11 +1669,14 @@ namespace SavegameEditor
                     // Building saves can advance the LogHolderNum, StickHolderNum and
                     // ResetTriggerNum counters in SavePrefs. They run before SavePrefs is
                     // serialized into the placeholder below, so the stored counters are already
-                    // advanced.
+                    // advanced; PrefsData takes them on, so the next save goes on from them.
                     for (int i = 0; i < Buildings.Count; i++)
                     {
                         Buildings[i].Save();
                     }
+                    PrefsData["LogHolderNum"].IntValue = SavePrefs.LogHolderNum;
+                    PrefsData["StickHolderNum"].IntValue = SavePrefs.StickHolderNum;
+                    PrefsData["ResetTriggerNum"].IntValue = SavePrefs.ResetTriggerNum;
                     /*savePrefs*/
 
                     for (int i = 0; i < LevelData.StoredObjectNames.Count; i++)
@@ -1743,6 +1746,14 @@ namespace SavegameEditor
                     for (int i = 0; i < Buildings.Count; i++)
                     {
                         Buildings[i].Confirm();
+                    }
+
+                    foreach (Dictionary<string, DataValue> values in new[] { ItemsData, AtmosphereData, PrefsData })
+                    {
+                        foreach (DataValue value in values.Values)
+                        {
+                            value.Confirm();
+                        }
                     }
 
                     // When a named savegame's key has changed, its backup folder is moved to the
