@@ -62,9 +62,9 @@ public class TerrainExtractor : MonoBehaviour {
             {
                 for (int j = 0; j < heightmap.GetLength(1); j++)
                 {                    
-                    // This scales the 0..1 height to 16 bits. For example, 0.5 becomes 32768,
-                    // which is stored as bytes 0x00, 0x80.
-                    int pixel = (int)(heightmap[i, j] * 65536f);
+                    // This scales the 0..1 height to 16 bits. For example, 1.0 becomes 65535 and
+                    // 0.5 becomes 32767, which is stored as bytes 0xFF, 0x7F.
+                    int pixel = (int)(heightmap[i, j] * 65535f);
                     // Two bytes per sample, low byte first. With 513 columns, j = 1 and i = 2 put
                     // the sample at byte (513 + 2) * 2 = 1030.
                     int position = (j * heightmap.GetLength(1) + i) * 2;
@@ -110,7 +110,7 @@ public class TerrainExtractor : MonoBehaviour {
                     for (int j = 0; j < splatmap.GetLength(1); j++)
                     {
 
-                        int pixel = (int)(splatmap[i, j, splatNum] * 65536f);
+                        int pixel = (int)(splatmap[i, j, splatNum] * 65535f);
                         int position = (j * splatmap.GetLength(1) + i) * 2;
                         splatBytes[position] = (byte)(pixel);
                         splatBytes[position + 1] = (byte)(pixel >> 8);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,9 @@ public class TerrainExtractorTests
         data.SetHeights(0, 0, heights);
         data.splatPrototypes = new[] { new SplatPrototype { texture = new Texture2D(2, 3), normalMap = new Texture2D(2, 3) }, new SplatPrototype { texture = new Texture2D(2, 3) } };
         data.alphamapResolution = 4;
+        float[,,] alphamaps = new float[4, 4, 2];
+        alphamaps[0, 0, 0] = 1;
+        data.SetAlphamaps(0, 0, alphamaps);
         new GameObject("Land").AddComponent<Terrain>().terrainData = data;
         GameObject extractor = new GameObject("Extractor");
         extractor.AddComponent<TerrainExtractor>();
@@ -42,7 +46,7 @@ public class TerrainExtractorTests
         Assert.Equal(5 * 5 * 2, raw.Length);
         for (int i = 0; i < 5; i++)
             for (int j = 0; j < 5; j++)
-                Assert.Equal((int)(heights[i, j] * 65536f), raw[(j * 5 + i) * 2] + raw[(j * 5 + i) * 2 + 1] * 256);
+                Assert.Equal((int)(heights[i, j] * 65535f), raw[(j * 5 + i) * 2] + raw[(j * 5 + i) * 2 + 1] * 256);
         AssertPng(name + ".png", 5, 5);
         for (int layer = 0; layer < 2; layer++)
         {
@@ -50,6 +54,8 @@ public class TerrainExtractorTests
             AssertPng(name + "_splat" + layer + ".png", 4, 4);
             AssertPng(name + "_splatTex" + layer + ".png", 2, 3);
         }
+        // Full weight fills the 16 bits.
+        Assert.Equal(new byte[] { 255, 255, 0, 0 }, File.ReadAllBytes(name + "_splat0.raw").Take(4));
         Assert.True(File.Exists(name + "_splatTex0n.png"));
         Assert.False(File.Exists(name + "_splatTex1n.png"));
     }
