@@ -57,8 +57,9 @@ public class DevKitWindow : MonoBehaviour {
     /// names the same language.
     /// </summary>
     public void ChangeLanguage (int num) {
-        Configuration.CurrentLanguage = Configuration.Languages[Configuration.Languages.Keys.ToArray()[num]];
-        Configuration.Set("Language", Configuration.Languages.Keys.ToArray()[num]);
+        string language = Configuration.Languages.Keys.ToArray()[num];
+        Configuration.CurrentLanguage = Configuration.Languages[language];
+        Configuration.Set("Language", language);
         Configuration.Save();
         SavegameEditor.SavegameEditor.Instance.UpdateSaveList();
     }
