@@ -244,7 +244,7 @@ namespace CreateMod
                             {
                                 versionNumber = modInfo.Root.Element("version").Value;
                                 string[] version = versionNumber.Split('.');
-                                string[] baseChars = { "a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", "l", "m", "n", "o", "p", "q", "r", "s", "t", "u", "v", "w", "y", "z" };
+                                string[] baseChars = { "a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", "l", "m", "n", "o", "p", "q", "r", "s", "t", "u", "v", "w", "x", "y", "z" };
                                 List<string> base2All = baseChars.ToList();
                                 int counter = 0;
                                 // With more than four parts, no versionNumber element is added.
@@ -264,7 +264,8 @@ namespace CreateMod
                                             string last = ver.Substring(ver.Length - 1);
                                             if (base2All.Contains(last))
                                             {
-                                                // The letter index is 1-based, so 0 means no letter.
+                                                // The letter index is 1-based, so 0 means no letter
+                                                // and a number counts one more than its last letter.
                                                 // A letter is only stripped when the part has more
                                                 // than one character, so a lone letter reaches
                                                 // int.Parse and is reported as not a number.
@@ -283,14 +284,14 @@ namespace CreateMod
                                                 messageList.Add("Version number is invalid. Please only use 0-99.");
                                             }
                                             else {
-                                                // Each part adds (number * 25 + letter) times a
-                                                // weight of 1 + (k - 1) * 99 * 25, where k runs 4,
+                                                // Each part adds (number * 27 + letter) times a
+                                                // weight of 1 + (k - 1) * 99 * 26, where k runs 4,
                                                 // 3, 2, 1 from the first part on. This gives weights
-                                                // of 7426, 4951, 2476 and 1. For example, "1.2"
-                                                // gives 25 * 7426 + 50 * 4951 = 433200. The largest
-                                                // total, 2500 * 14854 = 37135000, fits in an int.
+                                                // of 7723, 5149, 2575 and 1. For example, "1.2"
+                                                // gives 27 * 7723 + 54 * 5149 = 486567. The largest
+                                                // total, 2699 * 15448 = 41694152, fits in an int.
                                                 // Missing trailing parts add nothing.
-                                                counter += (converted * base2All.Count + lookupTableIndex) * (1 + (versionNumberCounter - 1) * 99 * base2All.Count);
+                                                counter += (converted * (base2All.Count + 1) + lookupTableIndex) * (1 + (versionNumberCounter - 1) * 99 * base2All.Count);
                                             }
                                         }
                                         catch (Exception)
@@ -306,6 +307,10 @@ namespace CreateMod
                             }
                         }
                     }
+                }
+                if (modInfo == null)
+                {
+                    messageList.Add("No ModInfo.xml found. Please embed a ModInfo.xml in the mod.");
                 }
 
                 // All validation messages are shown together, and nothing is written when there is
@@ -505,8 +510,8 @@ namespace CreateMod
             }
             catch (Exception ex)
             {
-                // Other failures are only written to the console; the window shows nothing.
                 Console.WriteLine(ex.ToString());
+                MessageBox.Show(ex.Message, "Error!", MessageBoxButtons.OK);
             }
         }
     }

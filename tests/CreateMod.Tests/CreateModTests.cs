@@ -77,8 +77,8 @@ namespace CreateMod.Tests
             }
             int split = text.IndexOf("</mod>\r\n") + 6;
             XElement mod = XDocument.Parse(text.Substring(0, split)).Root;
-            // "1.0": 1 * 25 * 7426
-            Assert.Equal("185650", mod.Element("versionNumber").Value);
+            // "1.0": 1 * 27 * 7723
+            Assert.Equal("208521", mod.Element("versionNumber").Value);
             XElement inject = mod.Element("injectInto");
             Assert.Equal("CoreHooks.Hook_TitleScreen.Start", inject.Value);
             Assert.Equal("Assembly-CSharp.dll TitleScreen Start 0 general", string.Join(" ", new[] { "assembly", "type", "method", "priority", "category" }.Select(a => inject.Attribute(a).Value)));
@@ -115,8 +115,13 @@ namespace CreateMod.Tests
         {
             string parent = Enter();
             Create(WithVersion(parent, "<version>0.2b</version>"));
-            // (2 * 25 + 2) * 4951: the letter b adds 2 to the second part
-            Assert.Equal("257452", ModInfo(parent + "/Mods/Core.0.2b.mod").Element("versionNumber").Value);
+            // (2 * 27 + 2) * 5149: the letter b adds 2 to the second part
+            Assert.Equal("288344", ModInfo(parent + "/Mods/Core.0.2b.mod").Element("versionNumber").Value);
+            // The last letters, x among them, stay below the next number
+            Create(WithVersion(parent, "<version>0.1z</version>"));
+            Create(WithVersion(parent, "<version>0.1x</version>"));
+            Assert.Equal("272897", ModInfo(parent + "/Mods/Core.0.1z.mod").Element("versionNumber").Value);
+            Assert.Equal("262599", ModInfo(parent + "/Mods/Core.0.1x.mod").Element("versionNumber").Value);
         }
     }
 }
