@@ -161,7 +161,7 @@ public class ComboBox : BaseGUIElementWithoutMono {
 		Vector2 mousePos = Input.mousePosition;
 		// Input.mousePosition counts y from the bottom, and GUI counts it from the top.
 		mousePos.y = Camera.main.pixelHeight - mousePos.y;
-		mousePos = GUI.matrix.transpose.MultiplyPoint3x4(mousePos);
+		mousePos = GUI.matrix.inverse.MultiplyPoint3x4(mousePos);
 
 		// Every row uses the height of this sample text.
 		Vector2 itemSize = ItemStyle.CalcSize(new GUIContent("aaa"));

@@ -64,15 +64,16 @@ public class GUILayer : MonoBehaviour {
 
         GUI.depth = Layer;
         GUI.skin = DevKitWindow.Instance.Skin;
-        // An exception from one element stops the rest of this layer's elements for this pass.
+        // An exception from one element is logged and stops the rest of this layer's elements for
+        // this pass.
         try {
             foreach (GUIElement element in Elements) {
                 if (element.IsVisible ()) {
                     element.DrawGUI ();
                 }
             }
-        } catch (System.Exception) {
-
+        } catch (System.Exception e) {
+            Debug.Log(e.ToString());
         }
     }
 }

@@ -152,7 +152,7 @@ public class Mod
         {
             string namespace_id = category.Attribute("id").Value.ToString();
 
-            if (!Categories.ContainsKey(namespace_id))
+            if (!Categories.ContainsKey(namespace_id.ToLower()))
             {
                 //Create namespace in dictionary
                 Category cat = new Category(namespace_id);

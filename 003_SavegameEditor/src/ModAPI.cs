@@ -493,7 +493,7 @@ public class ModAPI : Panel
 
             }
 
-            if (time != 0)
+            if (time != 0 && GamePath != string.Empty)
             {
                 // Compares the stored ticks with Assembly-CSharp.dll. Any difference prompts again
                 // each frame until the window is open.
@@ -512,6 +512,8 @@ public class ModAPI : Panel
 
                 if (parseTime <= 0f)
                 {
+                    // The next scan is set first, so a failing one is tried again.
+                    parseTime = 2f;
                     // Only new paths are parsed, because CheckMod skips paths already in
                     // parsedFiles.
                     string[] files = Directory.GetFiles("Mods/");
@@ -545,8 +547,6 @@ public class ModAPI : Panel
                         parsedFiles.Remove(m);
                         Mods.Remove(m);
                     }
-
-                    parseTime = 2f;
                 }
 
             }

@@ -46,6 +46,7 @@ public class PopupWindow
         BaseCreate();
 
         _Size = Size;
+        _ToSize = Size;
         this.Pos = Pos;
     }
 
@@ -151,6 +152,7 @@ public class PopupWindow
         if (this.visible)
         {
             DevKitWindow.OnDrawGUI += DrawGUI;
+            closing = false;
             Opening.To(0, 1, openTime);
         }
         else

@@ -156,10 +156,11 @@ public class SavegameBuildingsPanel : SubPanel {
                         GUI.FocusControl("NoFocus");
 
                         // Deletion waits for the window's confirmation, which calls ConfirmRemove
-                        // with whatever building is selected at that time.
+                        // with the building named in the window selected again.
+                        Savegame.Building building = SelectedBuilding;
                         RemoveBuildingWindow rpw = new RemoveBuildingWindow(
                             Constants.Buildings[SelectedBuilding.BuildingID],
-                            ConfirmRemove);
+                            () => { SelectedBuilding = building; ConfirmRemove(); });
 
                         rpw.Show();
                     }
@@ -341,7 +342,7 @@ public class SavegameBuildingsPanel : SubPanel {
 
                 SelectedBuilding = null;
             }
-        } catch(Exception e) {}
+        } catch(Exception e) { Debug.Log(e.ToString()); }
     }
 
     /// <summary>

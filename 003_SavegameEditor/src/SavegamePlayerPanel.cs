@@ -167,6 +167,6 @@ public class SavegamePlayerPanel : SubPanel {
 					y += thisTextBarHeight + 15;
 				}
 			}
-		} catch(Exception e) {}
+		} catch(Exception e) { Debug.Log(e.ToString()); }
 	}
 }

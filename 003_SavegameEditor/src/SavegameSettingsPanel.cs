@@ -302,7 +302,8 @@ public class SavegameSettingsPanel : SubPanel
 					fullname,
 					true);						
 			}
-		}catch(Exception){
+		}catch(Exception e){
+			Debug.Log(e.ToString());
 		}
 	}
 	

@@ -99,13 +99,32 @@ namespace UnityEngine
             return r;
         }
 
-        public Matrix4x4 transpose
+        // Gauss-Jordan elimination with partial pivoting.
+        public Matrix4x4 inverse
         {
             get
             {
+                float[,] a = (float[,])m.Clone();
                 Matrix4x4 r = new Matrix4x4();
-                for (int i = 0; i < 4; i++)
-                    for (int j = 0; j < 4; j++) r[i, j] = this[j, i];
+                for (int i = 0; i < 4; i++) r[i, i] = 1;
+                for (int c = 0; c < 4; c++)
+                {
+                    int p = c;
+                    for (int i = c + 1; i < 4; i++) if (Math.Abs(a[i, c]) > Math.Abs(a[p, c])) p = i;
+                    for (int j = 0; j < 4; j++)
+                    {
+                        float t = a[c, j]; a[c, j] = a[p, j]; a[p, j] = t;
+                        t = r[c, j]; r[c, j] = r[p, j]; r[p, j] = t;
+                    }
+                    float d = a[c, c];
+                    for (int j = 0; j < 4; j++) { a[c, j] /= d; r[c, j] /= d; }
+                    for (int i = 0; i < 4; i++)
+                    {
+                        float f = a[i, c];
+                        if (i == c || f == 0) continue;
+                        for (int j = 0; j < 4; j++) { a[i, j] -= f * a[c, j]; r[i, j] -= f * r[c, j]; }
+                    }
+                }
                 return r;
             }
         }

@@ -206,17 +206,22 @@ public class ModsPanelTests
     public void ModsAreListedSelectedBoundAndStartTheGame()
     {
         string folder = Folder(true);
-        // CoreHooks.dll again, as a mod "Other" with a description and a key binding.
+        // CoreHooks.dll again, as a mod "Other" with a description, a category given twice and a key
+        // binding.
         AssemblyDefinition other = AssemblyDefinition.ReadAssembly(CoreHooks);
         EmbeddedResource info = (EmbeddedResource)other.MainModule.Resources.Single(r => r.Name.EndsWith("ModInfo.xml"));
         other.MainModule.Resources.Remove(info);
-        other.MainModule.Resources.Add(new EmbeddedResource(info.Name, info.Attributes, Encoding.UTF8.GetBytes("\uFEFF<mod id=\"Other\"><name><EN>Other</EN></name><description><EN>An example</EN><DE>Ein Beispiel</DE></description><version>2.0</version><button standard=\"F1\"><id>open</id><name><EN>Open menu</EN></name></button></mod>")));
+        other.MainModule.Resources.Add(new EmbeddedResource(info.Name, info.Attributes, Encoding.UTF8.GetBytes("\uFEFF<mod id=\"Other\"><name><EN>Other</EN></name><description><EN>An example</EN><DE>Ein Beispiel</DE></description><version>2.0</version><category id=\"Tools\"/><category id=\"Tools\"/><button standard=\"F1\"><id>open</id><name><EN>Open menu</EN></name></button></mod>")));
         other.Write(folder + "Other.dll");
-        Pack(CoreHooks, folder);
-        Pack(folder + "Other.dll", folder);
+        File.WriteAllText(folder + "Mods/Broken.mod", "not a mod");
 
         using (Launcher launcher = new Launcher(folder))
         {
+            // A mod file that can't be read doesn't stop the later scans.
+            File.Delete(folder + "Mods/Broken.mod");
+            Pack(CoreHooks, folder);
+            Pack(folder + "Other.dll", folder);
+            launcher.Command("frames 60");
             // Core's row has no toggle; Other's row is toggle, button, toggle, name, version.
             Assert.Contains("Label Core\n", launcher.Screen());
             Assert.Contains("Label Version 2.0", launcher.Screen());

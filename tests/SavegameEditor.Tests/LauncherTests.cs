@@ -181,6 +181,12 @@ public class LauncherTests : IDisposable
         Assert.Contains("savepath=" + Saves_, File.ReadAllText(Path.Combine(Folder, "config.dat")));
         Click("Button Main savegame", 10);
         Assert.Matches("Button Main savegame\n\\d+ Button Other\n", Screen());
+
+        // A save that can't be read ends its loading and shows none of its values.
+        File.WriteAllText(Path.Combine(Saves_, "PlayerPrefsFile_" + Key("Other") + ".dat"), "not a save");
+        Click("Button Other");
+        Until("Label Loading savegame...", true);
+        Assert.True(Find("Label Health") < 0, Screen());
     }
 
     [Fact]
@@ -260,6 +266,9 @@ public class LauncherTests : IDisposable
         Launcher.Command("click " + (Find("Label Stick holder") - 1));
         Launcher.Command("frames 10");
         Click("Button  Remove building");
+        // Another building chosen while the window asks is not the one removed.
+        Launcher.Command("click " + (Find("Label Wall") - 1));
+        Launcher.Command("frames 10");
         Click("Button  Remove");
         Save();
 
@@ -349,6 +358,15 @@ public class LauncherTests : IDisposable
         Click("Button  Remove all backups");
         Click("Button  Remove");
         Assert.Empty(Backups("Renamed"));
+
+        // A rename to the name of a save with backups fails on moving the backup folder; the
+        // other save's file is put back and this one's is kept.
+        Saves.Write(Path.Combine(Saves_, "PlayerPrefsFile_" + Key("Taken") + ".dat"), 90);
+        Directory.CreateDirectory(Path.Combine(Saves_, "Backups_" + Key("Taken")));
+        Type("Label Name", "Taken");
+        Save();
+        Assert.Equal(90, Written(Key("Taken")).Get<PlayerStats>("player").Health);
+        Assert.Equal(70, Written(Key("Renamed")).Get<PlayerStats>("player").Health);
     }
 
     [Fact]

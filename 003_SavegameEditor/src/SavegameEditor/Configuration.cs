@@ -174,6 +174,7 @@ namespace SavegameEditor {
             }
             // English is preferred as the fallback; otherwise the first key in dictionary order is
             // used.
+            if (Languages.Count == 0) return ResultCode.ERROR_FILENOTFOUND;
             if (Languages.ContainsKey("english")) StandardLanguage = Languages["english"];
             else {
                 string[] langsA = Languages.Keys.ToArray();

@@ -17,7 +17,7 @@ namespace SavegameEditor
 		
 		void Update()
 		{	
-			for (int i=0;i<Interpolaters.Count;i++) Interpolaters[i].Update(Time.deltaTime);
+			for (int i=Interpolaters.Count-1;i>=0;i--) Interpolaters[i].Update(Time.deltaTime);
 		}
 	}
 		
@@ -341,7 +341,7 @@ namespace SavegameEditor
 			}
 			
 			if (Ease==EASEOUT)  return 1 - val;
-			if (Ease==EASEINOUT)  return val / 2;
+			if (Ease==EASEINOUT)  return phase <= 0.5f ? val / 2 : 1 - val / 2;
 					
 			return val;
 		}

@@ -1583,6 +1583,8 @@ namespace SavegameEditor
 
 
 
+                // The key the savegame is written to, known to the catch block below.
+                string Hash = Name;
                 try
                 {
                     BackupName = string.Empty;
@@ -1619,7 +1621,7 @@ namespace SavegameEditor
 
 
 
-                    string Hash = builder.ToString();
+                    Hash = builder.ToString();
 
                     // The main savegame always uses the fixed key __RESUME__, whatever its name.
                     // Load sets IsMain from the same key.
@@ -1656,7 +1658,7 @@ namespace SavegameEditor
                         {
                             LevelData.StoredItems[i].Data = UnitySerializer.SerializeForDeserializeInto(Stats);
                         }
-                        if (LevelData.StoredItems[i].Type == "MassDestructionSaveMAnager")
+                        if (LevelData.StoredItems[i].Type == "MassDestructionSaveManager")
                         {
                             LevelData.StoredItems[i].Data = UnitySerializer.SerializeForDeserializeInto(MassDestruction);
                         }
@@ -1789,11 +1791,11 @@ namespace SavegameEditor
                 {
                     Debug.Log(ex.ToString());
 
-                    // Puts the pre-save copy back under the current Name and removes it, then
-                    // reports ERROR_UNKNOWN.
+                    // Puts the pre-save copy back under the key it was copied from and removes it,
+                    // then reports ERROR_UNKNOWN.
                     if (File.Exists(Configuration.Get("SavePath") + "/" + "Backup_Save.dat"))
                     {
-                        File.Copy(Configuration.Get("SavePath") + "/" + "Backup_Save.dat", Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Name + ".dat", true);
+                        File.Copy(Configuration.Get("SavePath") + "/" + "Backup_Save.dat", Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat", true);
                         File.Delete(Configuration.Get("SavePath") + "/" + "Backup_Save.dat");
                     }
                     
@@ -2286,6 +2288,7 @@ namespace SavegameEditor
                     Store = storedItemsMap;
 
                     isLoaded = true;
+                    LoadResultCode = ResultCode.OK;
 
                 }
                 catch (Exception ex)
@@ -2312,8 +2315,6 @@ namespace SavegameEditor
             AtmosphereData = GetDataValue(DataValue.STATS, Atmosphere);
             ItemsData = GetDataValue(DataValue.STATS, Items);
             PrefsData = GetDataValue(DataValue.SAVEPREFS, SavePrefs);
-
-            LoadResultCode = ResultCode.OK;
 
         }
 

@@ -389,11 +389,11 @@ namespace SavegameEditor
                 LoadSavegameTime -= Time.deltaTime;
             }
             // The load thread is created in LoadSavegame but only started here, after the
-            // two-second countdown. Later frames poll isLoaded until SavegameLoaded clears the
-            // thread field.
+            // two-second countdown. Later frames poll isLoaded, or the end of a failed load, until
+            // SavegameLoaded clears the thread field.
             if (LoadSaveThread != null && LoadSavegameTime <= 0.0f)
             {
-                if (CurrentSavegame.isLoaded)
+                if (CurrentSavegame.isLoaded || LoadSaveThread.ThreadState == ThreadState.Stopped)
                 {
                     SavegameLoaded();
                 }
