@@ -75,6 +75,7 @@ namespace ModLoader
                     if (xdoc.Root.Attribute("id") == null)
                     {
                         m.AddError("noID");
+                        continue;
                     }
                     m.SetXML(xdoc);
                     string modVersion = xdoc.Root.Element("version").Value;
@@ -96,9 +97,8 @@ namespace ModLoader
                     File.WriteAllBytes(path, dll);
                     ModuleDefinition ass = ModuleDefinition.ReadModule(path);
                     m.Module = ass;
-                    // A second mod with an id already in the list makes Add throw, which ends the
-                    // constructor.
-                    ModList.Add(m.ID, m);
+                    // A later mod with an id already in the list takes that id's place.
+                    ModList[m.ID] = m;
                     Console.WriteLine(dllbase);
                 }
             }
@@ -333,7 +333,7 @@ namespace ModLoader
                                 TypeDefinition extType = mscorlib.GetType(def.FieldType.FullName);
                                 if (extType != null)
                                 {
-                                    _reference = extType;
+                                    _reference = newModule[field.Assembly].Import(extType);
                                 }
                             }
 
@@ -475,7 +475,7 @@ namespace ModLoader
                             // agree for existing callers.
                             foreach (ParameterDefinition parameter in inject.MethodDef.Parameters)
                             {
-                                newMethodToInsert.Parameters.Add(new ParameterDefinition(parameter.Name, parameter.Attributes, parameter.ParameterType));
+                                newMethodToInsert.Parameters.Add(new ParameterDefinition(parameter.Name, parameter.Attributes, newModule[inject.Assembly].Import(parameter.ParameterType)));
                             }
 
                             newMethodToInsert.Body = new Mono.Cecil.Cil.MethodBody(newMethodToInsert);
@@ -542,7 +542,7 @@ namespace ModLoader
                                 _h.TryStart = handl.TryStart;
                                 _h.TryEnd = handl.TryEnd;
                                 _h.FilterStart = handl.FilterStart;
-                                _h.CatchType = newModule[inject.Assembly].Import((handl.CatchType));
+                                _h.CatchType = handl.CatchType != null ? newModule[inject.Assembly].Import((handl.CatchType)) : null;
 
                                 newMethodToInsert.Body.ExceptionHandlers.Add(_h);
 
@@ -754,6 +754,7 @@ namespace ModLoader
                             // this bucket redirects its self-calls to.
                             firstMethod = newMethodToInsert;
                             first2 = false;
+                            idNum++;
                         }
                     }
                 }

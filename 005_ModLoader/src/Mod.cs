@@ -91,7 +91,7 @@ namespace ModLoader
                 // The id attribute is required. Without it Attribute returns null and reading
                 // Value throws.
                 string catid = category.Attribute("id").Value.ToString();
-                if (!Categories.ContainsKey(catid))
+                if (!Categories.ContainsKey(catid.ToLower()))
                 {
                     Category cat = new Category(catid);
                     cat.Name = new Dictionary<string, string>();

@@ -7,14 +7,40 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Mono.Cecil;
+using Mono.Cecil.Cil;
 using Xunit;
 
 namespace ModLoader.Tests
 {
-    // A mod type with a field for an addField entry.
+    // A mod type with fields for addField entries.
     class FieldMod
     {
         public int count;
+        public StringBuilder text;
+    }
+
+    // Mod methods for injectInto entries.
+    class InjectMod
+    {
+        void Start()
+        {
+            try
+            {
+                Console.WriteLine("try");
+            }
+            finally
+            {
+                Console.WriteLine("finally");
+            }
+        }
+
+        void Again()
+        {
+        }
+
+        void WithText(StringBuilder text)
+        {
+        }
     }
 
     public class ModLoaderTests
@@ -22,10 +48,10 @@ namespace ModLoader.Tests
         static readonly string Root = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/../../../../../");
         static readonly string Game = Root + "stubs/Game/bin/";
 
-        // Enters a working folder holding ModLib/ and Mods/ with one mod packaged as CreateMod does
-        // (gzip of the header XML, a CRLF and the base64 of the mod DLL); the game path points at
+        // Enters a working folder holding ModLib/ and Mods/ with a mod per header, packaged as CreateMod
+        // does (gzip of the header XML, a CRLF and the base64 of the mod DLL); the game path points at
         // the game stand-in. Then presses Start game and returns the listed mods with their categories.
-        static string StartGame(string header, string modDll)
+        static string StartGame(string modDll, params string[] headers)
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir + "/ModLib");
@@ -34,10 +60,13 @@ namespace ModLoader.Tests
             {
                 File.Copy(file, dir + "/ModLib/" + Path.GetFileName(file));
             }
-            using (GZipStream gzip = new GZipStream(File.Create(dir + "/Mods/mod.mod"), CompressionMode.Compress))
+            for (int i = 0; i < headers.Length; i++)
             {
-                byte[] text = Encoding.UTF8.GetBytes(header + "\r\n" + Convert.ToBase64String(File.ReadAllBytes(modDll)));
-                gzip.Write(text, 0, text.Length);
+                using (GZipStream gzip = new GZipStream(File.Create(dir + "/Mods/mod" + i + ".mod"), CompressionMode.Compress))
+                {
+                    byte[] text = Encoding.UTF8.GetBytes(headers[i] + "\r\n" + Convert.ToBase64String(File.ReadAllBytes(modDll)));
+                    gzip.Write(text, 0, text.Length);
+                }
             }
             Directory.SetCurrentDirectory(dir);
             Registry.SetValue(@"HKEY_CURRENT_USER\Software\Jalrevo\ModTool\", "TheForestPath", Game + "TheForest.exe");
@@ -53,9 +82,8 @@ namespace ModLoader.Tests
         [Fact]
         public void StartGameWritesModdedAssembliesThatRunTheMod()
         {
-            string listed = StartGame("<mod id=\"Core\"><name><EN>Core</EN></name><version>1.0</version><category id=\"extra\" />" +
-                "<injectInto assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" method=\"Start\" priority=\"0\" category=\"general\">CoreHooks.Hook_TitleScreen.Start</injectInto></mod>",
-                Root + "002_CoreHooks/bin/Debug/net48/CoreHooks.dll");
+            string listed = StartGame(Root + "002_CoreHooks/bin/Debug/net48/CoreHooks.dll", "<mod id=\"Core\"><name><EN>Core</EN></name><version>1.0</version><category id=\"extra\" />" +
+                "<injectInto assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" method=\"Start\" priority=\"0\" category=\"general\">CoreHooks.Hook_TitleScreen.Start</injectInto></mod>");
             Assert.Equal("Core:extra,general", listed);
 
             // The game stand-in, run on the Modded assemblies with the mod library's tools and the mod.
@@ -82,13 +110,35 @@ namespace ModLoader.Tests
         [Fact]
         public void AddFieldAddsTheFieldAndAnUndeclaredCategoryIsLeftOut()
         {
-            StartGame("<mod id=\"Fields\"><version>1</version>" +
+            StartGame(typeof(FieldMod).Assembly.Location, "<mod id=\"Fields\"><version>1</version>" +
                 "<addField assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" fieldName=\"count\">ModLoader.Tests.FieldMod::count</addField>" +
-                "<injectInto assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" method=\"Start\" priority=\"0\" category=\"extra\">ModLoader.Tests.FieldMod.Start</injectInto></mod>",
-                typeof(FieldMod).Assembly.Location);
+                "<addField assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" fieldName=\"text\">ModLoader.Tests.FieldMod::text</addField>" +
+                "<injectInto assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" method=\"Start\" priority=\"0\" category=\"extra\">ModLoader.Tests.FieldMod.Start</injectInto></mod>");
             TypeDefinition title = ModuleDefinition.ReadModule("Modded/Assembly-CSharp.dll").GetType("TitleScreen");
             Assert.Equal("System.Int32", title.Fields.Single(f => f.Name == "count").FieldType.FullName);
+            Assert.Equal("System.Text.StringBuilder", title.Fields.Single(f => f.Name == "text").FieldType.FullName);
             Assert.DoesNotContain(title.Methods, m => m.Name == "Start_Original");
+        }
+
+        [Fact]
+        public void InjectsOfOneTargetAndPriorityGetOwnNamesWithTheModsHandlersAndParameters()
+        {
+            string inject = "<injectInto assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" method=\"Start\" priority=\"0\" category=\"general\">ModLoader.Tests.InjectMod.";
+            StartGame(typeof(InjectMod).Assembly.Location, "<mod id=\"Injects\"><version>1</version>" +
+                inject + "Start</injectInto>" + inject + "Again</injectInto>" + inject + "WithText</injectInto></mod>");
+            TypeDefinition title = ModuleDefinition.ReadModule("Modded/Assembly-CSharp.dll").GetType("TitleScreen");
+            Assert.Equal(new[] { "Start_Original", "Start", "Start_1", "Start_2" }, title.Methods.Where(m => m.Name.StartsWith("Start")).Select(m => m.Name));
+            Assert.Equal(ExceptionHandlerType.Finally, title.Methods.Single(m => m.Name == "Start").Body.ExceptionHandlers[0].HandlerType);
+            Assert.Equal("System.Text.StringBuilder", title.Methods.Single(m => m.Name == "Start_2").Parameters[0].ParameterType.FullName);
+        }
+
+        [Fact]
+        public void ModsWithoutIdOrWithARepeatedIdOrCategoryAreListedOnce()
+        {
+            string mod = "<category id=\"Extra\" /><category id=\"Extra\" /></mod>";
+            string listed = StartGame(typeof(FieldMod).Assembly.Location, "<mod><version>1</version></mod>",
+                "<mod id=\"Twice\"><version>1</version>" + mod, "<mod id=\"Twice\"><version>2</version>" + mod);
+            Assert.Equal("Twice:Extra,general", listed);
         }
     }
 }
