@@ -692,14 +692,16 @@ namespace ModLoader
                                 }
 
 
-                                // Each ret is replaced by appended code, and the ret itself is not
-                                // copied. The stloc_S of MODLIB_EX in that code becomes the
-                                // handler start, so after the loop Finally and OrigEnd hold the
-                                // last such block.
+                                // Each ret becomes the store of MODLIB_RET (a nop for void), so
+                                // branches and handler ends that point at it stay in the body, and
+                                // is followed by appended code. The stloc_S of MODLIB_EX in that
+                                // code becomes the handler start, so after the loop Finally and
+                                // OrigEnd hold the last such block.
                                 if (instruction.OpCode == OpCodes.Ret)
                                 {
-                                    newMethodToInsert.Body.GetILProcessor().Append(
-                                        varRet != null ? Instruction.Create(OpCodes.Stloc_S, varRet) : Instruction.Create(OpCodes.Nop));
+                                    instruction.OpCode = varRet != null ? OpCodes.Stloc_S : OpCodes.Nop;
+                                    instruction.Operand = varRet;
+                                    newMethodToInsert.Body.GetILProcessor().Append(instruction);
                                     newMethodToInsert.Body.GetILProcessor().Append(newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Leave_S, AfterFinally1));
 
                                     OrigEnd = newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Stloc_S, varException);
