@@ -763,7 +763,8 @@ namespace ModLoader
             }
 
             // Each module is written to Modded under its file name after any old copy is deleted.
-            // A failed write is printed and the remaining modules are still written.
+            // A failed write is printed and shown in a message box, and the remaining modules are
+            // still written.
             foreach (KeyValuePair<string, ModuleDefinition> mod in newModule)
             {
                 if (!Directory.Exists("Modded"))
@@ -781,6 +782,7 @@ namespace ModLoader
                 catch (Exception excep)
                 {
                     Console.WriteLine(excep.ToString());
+                    MessageBox.Show(mod.Key + ": " + excep.Message);
                 }
             }
         }
