@@ -120,6 +120,7 @@ public class TerrainExtractor : MonoBehaviour {
                 splatTex.Apply();
                 File.WriteAllBytes(fileName + "_" + "splat" + splatNum + ".raw", splatBytes);
                 File.WriteAllBytes(fileName + "_" + "splat" + splatNum + ".png", splatTex.EncodeToPNG());                
+                Object.DestroyImmediate(splatTex);
             }
             #endregion
 
@@ -130,6 +131,7 @@ public class TerrainExtractor : MonoBehaviour {
             File.WriteAllText(fileName + ".desc", desc);
             File.WriteAllBytes(fileName + ".png", heightmapTex.EncodeToPNG());
             File.WriteAllBytes(fileName + ".raw", heightmapBytes);            
+            Object.DestroyImmediate(heightmapTex);
             #endregion
         }
     }

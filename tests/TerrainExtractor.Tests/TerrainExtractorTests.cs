@@ -24,6 +24,7 @@ public class TerrainExtractorTests
         for (int y = 0; y < 5; y++)
             for (int x = 0; x < 5; x++)
                 heights[y, x] = (7 * x + 3 * y) / 100f;
+        heights[4, 4] = 1; // a peak fills the 16 bits
         data.SetHeights(0, 0, heights);
         data.splatPrototypes = new[] { new SplatPrototype { texture = new Texture2D(2, 3), normalMap = new Texture2D(2, 3) }, new SplatPrototype { texture = new Texture2D(2, 3) } };
         data.alphamapResolution = 4;
