@@ -14,7 +14,7 @@ namespace CreateMod.Tests
     public class CreateModTests
     {
         static readonly string Root = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/../../../../../");
-        static readonly string CoreHooks = Root + "002_CoreHooks/bin/Debug/net48/CoreHooks.dll";
+        static readonly string CoreHooks = Root + "CoreHooks/bin/Debug/net48/CoreHooks.dll";
 
         // CreateMod works in a folder whose parent holds ModLib/ and receives Mods/; the game path
         // points at the game stand-in.

@@ -82,7 +82,7 @@ namespace ModLoader.Tests
         [Fact]
         public void StartGameWritesModdedAssembliesThatRunTheMod()
         {
-            string listed = StartGame(Root + "002_CoreHooks/bin/Debug/net48/CoreHooks.dll", "<mod id=\"Core\"><name><EN>Core</EN></name><version>1.0</version><category id=\"extra\" />" +
+            string listed = StartGame(Root + "CoreHooks/bin/Debug/net48/CoreHooks.dll", "<mod id=\"Core\"><name><EN>Core</EN></name><version>1.0</version><category id=\"extra\" />" +
                 "<injectInto assembly=\"Assembly-CSharp.dll\" type=\"TitleScreen\" method=\"Start\" priority=\"0\" category=\"general\">CoreHooks.Hook_TitleScreen.Start</injectInto></mod>");
             Assert.Equal("Core:extra,general", listed);
 

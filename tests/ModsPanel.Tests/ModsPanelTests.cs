@@ -19,7 +19,7 @@ public class ModsPanelTests
     static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
     static readonly string Root = Path.GetFullPath(Bin + "../../../../../");
     static readonly string Game = Root + "stubs/Game/bin/";
-    static readonly string CoreHooks = Root + "002_CoreHooks/bin/Debug/net48/CoreHooks.dll";
+    static readonly string CoreHooks = Root + "CoreHooks/bin/Debug/net48/CoreHooks.dll";
 
     class Launcher : IDisposable
     {
