@@ -14,8 +14,8 @@ namespace LangBeautifier {
                     // 0 also skips lines starting with '=' because their key would be empty.
                     int ind = l.IndexOf("=");
                     if (ind > 0) {
-                        string s = l.Substring(0, ind).Trim();
-                        if (s.Length > largest) largest = s.Length;
+                        string key = l.Substring(0, ind).Trim();
+                        if (key.Length > largest) largest = key.Length;
                     }
                 }
 

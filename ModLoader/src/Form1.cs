@@ -25,7 +25,7 @@ namespace ModLoader
             {
                 if (mod.EndsWith(".mod"))
                 {
-                    byte[] oData = null;
+                    byte[] decompressedBytes = null;
                     byte[] data = File.ReadAllBytes(mod);
                     MemoryStream memory = new MemoryStream(data);
                     using (GZipStream gzip = new GZipStream(memory, CompressionMode.Decompress))
@@ -44,27 +44,27 @@ namespace ModLoader
                                 }
                             }
                             while (count > 0);
-                            oData = tempMemory.ToArray();
+                            decompressedBytes = tempMemory.ToArray();
                         }
                     }
 
-                    string decrypted = Encoding.UTF8.GetString(oData);
+                    string modText = Encoding.UTF8.GetString(decompressedBytes);
 
                     // The text is an XML header followed by the base64 DLL. The header ends at the
                     // first line ending in "</mod>" plus CR, so header lines must end in CRLF.
                     // Without that line the whole text is taken as XML.
-                    string[] lines = decrypted.Split(new[] { "\n" }, StringSplitOptions.None);
+                    string[] lines = modText.Split(new[] { "\n" }, StringSplitOptions.None);
                     string xml = "";
-                    int count2 = 0;
+                    int dllOffset = 0;
                     for (int i = 0; i < lines.Length; i++)
                     {
                         Console.WriteLine(lines[i]);
                         // The "\n" separators are dropped but each "\r" stays in the XML text.
                         xml += lines[i];
-                        // The + 1 counts the "\n" that Split removed, so count2 is the offset
+                        // The + 1 counts the "\n" that Split removed, so dllOffset is the offset
                         // where the base64 text starts. Example: lines "<mod id='a'>\r" (13 chars)
                         // and "</mod>\r" (7 chars) give 14 + 8 = 22.
-                        count2 += lines[i].Length + 1;
+                        dllOffset += lines[i].Length + 1;
                         if (lines[i].EndsWith("</mod>\r"))
                         {
                             break;
@@ -80,7 +80,7 @@ namespace ModLoader
                     m.SetXML(xdoc);
                     string modVersion = xdoc.Root.Element("version").Value;
                     m.ID = xdoc.Root.Attribute("id").Value;
-                    string dllbase = decrypted.Substring(count2);
+                    string dllbase = modText.Substring(dllOffset);
 
                     byte[] dll = Convert.FromBase64String(dllbase);
                     // The DLL is rewritten as Mods/<id>.<version>.dll on every start, and Cecil
@@ -95,8 +95,7 @@ namespace ModLoader
                         continue;
                     }
                     File.WriteAllBytes(path, dll);
-                    ModuleDefinition ass = ModuleDefinition.ReadModule(path);
-                    m.Module = ass;
+                    m.Module = ModuleDefinition.ReadModule(path);
                     // A later mod with an id already in the list takes that id's place.
                     ModList[m.ID] = m;
                     Console.WriteLine(dllbase);
@@ -129,7 +128,7 @@ namespace ModLoader
         }
         public static bool CheckName(string name, List<string> list)
         {
-            bool flag = false;
+            bool result = false;
             for (int i = 0; i < list.Count; i++)
             {
                 if (list[i].EndsWith("*"))
@@ -138,16 +137,16 @@ namespace ModLoader
                     {
                         continue;
                     }
-                    flag = true;
+                    result = true;
                     break;
                 }
                 if (name == list[i])
                 {
-                    flag = true;
+                    result = true;
                     break;
                 }
             }
-            return flag;
+            return result;
         }
         private void button1_Click(object sender, EventArgs e)
         {
@@ -166,7 +165,7 @@ namespace ModLoader
 
             List<string> injectList = new List<string>();
             Dictionary<string, string> classToDLL = new Dictionary<string, string>();
-            Dictionary<string, Dictionary<string, TypeDefinition>> astToDir = new Dictionary<string, Dictionary<string, TypeDefinition>>();
+            Dictionary<string, Dictionary<string, TypeDefinition>> typesByAssembly = new Dictionary<string, Dictionary<string, TypeDefinition>>();
             Console.WriteLine("AA");
             ModuleDefinition baseModLibTools = ModuleDefinition.ReadModule("ModLib/BaseModLibTools.dll");
             ModuleDefinition mscorlib = ModuleDefinition.ReadModule("ModLib/mscorlib.dll");
@@ -182,10 +181,10 @@ namespace ModLoader
 
             // Game assemblies are copied into Original only on the run that creates the folder, so
             // later runs patch those stored copies and not the game files.
-            bool first = false;
+            bool firstRun = false;
             if (!Directory.Exists("Original"))
             {
-                first = true;
+                firstRun = true;
                 Directory.CreateDirectory("Original");
             }
             Console.WriteLine("EE");
@@ -201,7 +200,7 @@ namespace ModLoader
                 injectList.Add(path);
                 Console.WriteLine("FF");
 
-                if (first)
+                if (firstRun)
                 {
                     // The target name comes from the unreplaced element value. Example:
                     // "Managed/X.dll" becomes "X.dll.dll" and then "X.dll", which matches the name
@@ -249,12 +248,12 @@ namespace ModLoader
 
             // Keyed by full signature name. It is used to point mod calls at the BaseModLibTools
             // copy of a method.
-            Dictionary<string, MethodDefinition> mscorlibCache = new Dictionary<string, MethodDefinition>();
+            Dictionary<string, MethodDefinition> baseModLibToolsMethods = new Dictionary<string, MethodDefinition>();
             foreach (TypeDefinition typ in baseModLibTools.Types)
             {
                 foreach (MethodDefinition met in typ.Methods)
                 {
-                    mscorlibCache.Add(met.FullName, met);
+                    baseModLibToolsMethods.Add(met.FullName, met);
                 }
             }
 
@@ -265,7 +264,7 @@ namespace ModLoader
                 // file name make Add throw.
                 string name = Path.GetFileName(p);
                 originalMethodCallDictionary.Add(name, new List<MethodReference>());
-                astToDir.Add(name, new Dictionary<string, TypeDefinition>());
+                typesByAssembly.Add(name, new Dictionary<string, TypeDefinition>());
                 oMod.AssemblyReferences.Add(new AssemblyNameReference("BaseModLibTools", new Version("1.0.0.0")));
                 oMod.ModuleReferences.Add(new ModuleReference("BaseModLibTools"));
                 Console.WriteLine(name);
@@ -281,9 +280,9 @@ namespace ModLoader
                         {
                             if (!CheckName(t.FullName, noProtected))
                             {
-                                if (!astToDir[name].ContainsKey(t.FullName))
+                                if (!typesByAssembly[name].ContainsKey(t.FullName))
                                 {
-                                    astToDir[name].Add(t.FullName, t);
+                                    typesByAssembly[name].Add(t.FullName, t);
                                 }
                                 // When several assemblies define the same full name, the first
                                 // assembly in include order keeps the entry.
@@ -309,10 +308,9 @@ namespace ModLoader
 
                 foreach (AddField field in m.Key.AddFields)
                 {
-                    string fieldName = field.FieldName;
                     // FieldName is "ModType:fieldName". Example: "MyMod.Data:count" gives the type
                     // "MyMod.Data" and the field "count".
-                    string[] fieldSplit = fieldName.Split(new[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] fieldSplit = field.FieldName.Split(new[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
 
                     Console.WriteLine(fieldSplit[0]);
                     Console.WriteLine(fieldSplit[1]);
@@ -323,23 +321,23 @@ namespace ModLoader
                         {
                             // field.Assembly must be the file name key, and field.Type a type
                             // indexed above.
-                            Console.WriteLine(astToDir[field.Assembly][field.Type].Fields.Count);
+                            Console.WriteLine(typesByAssembly[field.Assembly][field.Type].Fields.Count);
 
                             // Field types whose names start with "System" are taken from
                             // ModLib/mscorlib.dll when found there.
-                            TypeReference _reference = newModule[field.Assembly].Import(def.FieldType);
+                            TypeReference fieldType = newModule[field.Assembly].Import(def.FieldType);
                             if (def.FieldType.FullName.StartsWith("System"))
                             {
                                 TypeDefinition extType = mscorlib.GetType(def.FieldType.FullName);
                                 if (extType != null)
                                 {
-                                    _reference = newModule[field.Assembly].Import(extType);
+                                    fieldType = newModule[field.Assembly].Import(extType);
                                 }
                             }
 
-                            astToDir[field.Assembly][field.Type].Fields.Add(new FieldDefinition(fieldSplit[1], def.Attributes, _reference));
+                            typesByAssembly[field.Assembly][field.Type].Fields.Add(new FieldDefinition(fieldSplit[1], def.Attributes, fieldType));
 
-                            Console.WriteLine(astToDir[field.Assembly][field.Type].Fields.Count);
+                            Console.WriteLine(typesByAssembly[field.Assembly][field.Type].Fields.Count);
                         }
                     }
                 }
@@ -347,7 +345,7 @@ namespace ModLoader
                 foreach (InjectInto inject in m.Key.InjectIntos)
                 {
                     // An inject naming an assembly outside the include list is skipped.
-                    if (astToDir.ContainsKey(inject.Assembly))
+                    if (typesByAssembly.ContainsKey(inject.Assembly))
                     {
                         // "general" injects always apply. Others apply only when their category
                         // was collected from the tree.
@@ -400,42 +398,41 @@ namespace ModLoader
                     foreach (int number in keys)
                     {
                         Console.WriteLine("KEY:!!!!!!!!!" + number);
-                        KeyValuePair<int, List<InjectInto>> kvp = new KeyValuePair<int, List<InjectInto>>(number, methInPriority.Value[number]);
                         // The chain state resets for each priority bucket, so each bucket starts
                         // by renaming the method that currently holds the target name.
-                        bool first2 = true;
+                        bool firstInBucket = true;
                         MethodDefinition firstMethod = null;
                         int idNum = 0;
-                        foreach (InjectInto inject in kvp.Value)
+                        foreach (InjectInto inject in methInPriority.Value[number])
                         {
                             // These are placeholders, replaced when the matching member is found
                             // in ModLib/mscorlib.dll. In each loop the last match wins.
-                            MethodReference constr2 = new MethodReference("ToString", newModule[inject.Assembly].TypeSystem.String);
-                            MethodReference constr3 = new MethodReference("Concat", newModule[inject.Assembly].TypeSystem.String);
-                            MethodReference constr4 = new MethodReference("Concat", newModule[inject.Assembly].TypeSystem.String);
+                            MethodReference objectToString = new MethodReference("ToString", newModule[inject.Assembly].TypeSystem.String);
+                            MethodReference stringConcat = new MethodReference("Concat", newModule[inject.Assembly].TypeSystem.String);
+                            MethodReference exceptionCtor = new MethodReference("Concat", newModule[inject.Assembly].TypeSystem.String);
                             foreach (MethodDefinition met in mscorlib.GetType("System.Object").Methods)
                             {
                                 if (met.Name == "ToString")
                                 {
-                                    constr2 = newModule[inject.Assembly].Import(met);
+                                    objectToString = newModule[inject.Assembly].Import(met);
                                 }
                             }
                             foreach (MethodDefinition met in mscorlib.GetType("System.String").Methods)
                             {
                                 if (met.Name == "Concat" && met.Parameters.Count == 2 && met.Parameters[0].ParameterType.Name == "String" && met.Parameters[1].ParameterType.Name == "String")
                                 {
-                                    constr3 = newModule[inject.Assembly].Import(met);
+                                    stringConcat = newModule[inject.Assembly].Import(met);
                                 }
                             }
                             foreach (MethodDefinition met in mscorlib.GetType("System.Exception").Methods)
                             {
                                 if (met.IsConstructor && met.Parameters.Count == 1 && met.Parameters[0].ParameterType.Name == "String")
                                 {
-                                    constr4 = newModule[inject.Assembly].Import(met);
+                                    exceptionCtor = newModule[inject.Assembly].Import(met);
                                 }
                             }
 
-                            TypeDefinition type = astToDir[inject.Assembly][inject.Type];
+                            TypeDefinition type = typesByAssembly[inject.Assembly][inject.Type];
                             Console.WriteLine(type.Fields.Count);
 
                             MethodDefinition methodToCut = null;
@@ -449,7 +446,7 @@ namespace ModLoader
                                     methodToCut = met;
                                 }
                             }
-                            if (first2)
+                            if (firstInBucket)
                             {
                                 // The original gives up its name so the wrapper can take it and
                                 // existing callers reach the wrapper. Example: "Update" becomes
@@ -484,13 +481,13 @@ namespace ModLoader
                             // Locals are copied in their original order so the mod's IL local
                             // indices stay valid. MODLIB_EX and, unless the method returns void,
                             // MODLIB_RET are appended after them.
-                            foreach (VariableDefinition var2 in inject.MethodDef.Body.Variables)
+                            foreach (VariableDefinition modVariable in inject.MethodDef.Body.Variables)
                             {
-                                string typeName = var2.VariableType.FullName;
+                                string typeName = modVariable.VariableType.FullName;
                                 bool isArray = false;
-                                VariableDefinition var = new VariableDefinition(var2.VariableType);
-                                var.VariableType = newModule[inject.Assembly].Import(var.VariableType);
-                                if (var2.VariableType.IsArray)
+                                VariableDefinition newVariable = new VariableDefinition(modVariable.VariableType);
+                                newVariable.VariableType = newModule[inject.Assembly].Import(newVariable.VariableType);
+                                if (modVariable.VariableType.IsArray)
                                 {
                                     isArray = true;
                                 }
@@ -502,23 +499,23 @@ namespace ModLoader
                                     TypeDefinition def = mscorlib.GetType(typeName.Replace("[]", ""));
                                     if (def != null)
                                     {
-                                        TypeReference _ref = newModule[inject.Assembly].Import(def);
+                                        TypeReference variableType = newModule[inject.Assembly].Import(def);
                                         if (isArray)
                                         {
-                                            _ref = newModule[inject.Assembly].Import(new ArrayType(def));
+                                            variableType = newModule[inject.Assembly].Import(new ArrayType(def));
                                         }
-                                        var.VariableType = _ref;
+                                        newVariable.VariableType = variableType;
                                     }
                                     else
                                     {
                                         Console.WriteLine("NOT FOUND " + typeName);
                                     }
                                 }
-                                var.Name = var2.Index + "";
-                                newMethodToInsert.Body.Variables.Add(var);
+                                newVariable.Name = modVariable.Index + "";
+                                newMethodToInsert.Body.Variables.Add(newVariable);
                             }
 
-                            VariableDefinition varException = new VariableDefinition(newModule[inject.Assembly].Import((TypeReference)mscorlib.GetType("System.Exception")));
+                            VariableDefinition varException = new VariableDefinition(newModule[inject.Assembly].Import(mscorlib.GetType("System.Exception")));
                             varException.Name = "MODLIB_EX";
                             newMethodToInsert.Body.Variables.Add(varException);
 
@@ -530,35 +527,35 @@ namespace ModLoader
                                 newMethodToInsert.Body.Variables.Add(varRet);
                             }
 
-                            foreach (ExceptionHandler handl in inject.MethodDef.Body.ExceptionHandlers)
+                            foreach (ExceptionHandler handler in inject.MethodDef.Body.ExceptionHandlers)
                             {
-                                ExceptionHandler _h = new ExceptionHandler(handl.HandlerType);
+                                ExceptionHandler handlerCopy = new ExceptionHandler(handler.HandlerType);
 
                                 // These boundaries point at the mod method's own Instruction
                                 // objects. The same objects are appended to the new body below
                                 // rather than copied.
-                                _h.HandlerStart = handl.HandlerStart;
-                                _h.HandlerEnd = handl.HandlerEnd;
-                                _h.TryStart = handl.TryStart;
-                                _h.TryEnd = handl.TryEnd;
-                                _h.FilterStart = handl.FilterStart;
-                                _h.CatchType = handl.CatchType != null ? newModule[inject.Assembly].Import((handl.CatchType)) : null;
+                                handlerCopy.HandlerStart = handler.HandlerStart;
+                                handlerCopy.HandlerEnd = handler.HandlerEnd;
+                                handlerCopy.TryStart = handler.TryStart;
+                                handlerCopy.TryEnd = handler.TryEnd;
+                                handlerCopy.FilterStart = handler.FilterStart;
+                                handlerCopy.CatchType = handler.CatchType != null ? newModule[inject.Assembly].Import(handler.CatchType) : null;
 
-                                newMethodToInsert.Body.ExceptionHandlers.Add(_h);
+                                newMethodToInsert.Body.ExceptionHandlers.Add(handlerCopy);
 
-                                Console.WriteLine(_h.HandlerStart);
-                                Console.WriteLine(_h.HandlerEnd);
-                                Console.WriteLine(_h.TryStart);
-                                Console.WriteLine(_h.TryEnd);
-                                Console.WriteLine(_h.FilterStart);
+                                Console.WriteLine(handlerCopy.HandlerStart);
+                                Console.WriteLine(handlerCopy.HandlerEnd);
+                                Console.WriteLine(handlerCopy.TryStart);
+                                Console.WriteLine(handlerCopy.TryEnd);
+                                Console.WriteLine(handlerCopy.FilterStart);
                             }
 
                             Instruction OrigStart = inject.MethodDef.Body.Instructions[0];
                             Instruction OrigEnd = inject.MethodDef.Body.Instructions[inject.MethodDef.Body.Instructions.Count - 1];
-                            Instruction Finally = OrigEnd;
-                            Instruction AfterFinally1 = varRet != null ? Instruction.Create(OpCodes.Ldloc_S, varRet) : Instruction.Create(OpCodes.Ret);
+                            Instruction handlerStart = OrigEnd;
+                            Instruction afterHandler = varRet != null ? Instruction.Create(OpCodes.Ldloc_S, varRet) : Instruction.Create(OpCodes.Ret);
 
-                            TypeReference ex = newModule[inject.Assembly].Import((TypeReference)mscorlib.GetType("System.Exception"));
+                            TypeReference exceptionType = newModule[inject.Assembly].Import(mscorlib.GetType("System.Exception"));
 
                             foreach (Instruction instruction in inject.MethodDef.Body.Instructions)
                             {
@@ -570,26 +567,26 @@ namespace ModLoader
                                 // AddFields.
                                 if (instruction.Operand != null && instruction.Operand.GetType() == typeof(FieldDefinition))
                                 {
-                                    foreach (FieldDefinition te in type.Fields)
+                                    foreach (FieldDefinition targetField in type.Fields)
                                     {
                                         FieldDefinition op = (FieldDefinition)instruction.Operand;
-                                        if (te.Name == op.Name)
+                                        if (targetField.Name == op.Name)
                                         {
-                                            instruction.Operand = te;
+                                            instruction.Operand = targetField;
                                             break;
                                         }
                                     }
                                 }
                                 if (instruction.Operand != null && instruction.Operand.GetType() == typeof(FieldReference))
                                 {
-                                    foreach (FieldDefinition te in type.Fields)
+                                    foreach (FieldDefinition targetField in type.Fields)
                                     {
                                         FieldReference op = (FieldReference)instruction.Operand;
-                                        if (te.Name == op.Name)
+                                        if (targetField.Name == op.Name)
                                         {
-                                            Console.WriteLine(te.FullName);
-                                            Console.WriteLine(((FieldReference)instruction.Operand).FullName);
-                                            instruction.Operand = te;
+                                            Console.WriteLine(targetField.FullName);
+                                            Console.WriteLine(op.FullName);
+                                            instruction.Operand = targetField;
                                             break;
                                         }
                                     }
@@ -599,22 +596,22 @@ namespace ModLoader
                                 // through unchanged.
                                 if (instruction.Operand != null && instruction.Operand.GetType() == typeof(TypeReference))
                                 {
-                                    TypeReference typeref2 = (TypeReference)instruction.Operand;
-                                    if (typeref2.FullName.StartsWith("System"))
+                                    TypeReference typeRef = (TypeReference)instruction.Operand;
+                                    if (typeRef.FullName.StartsWith("System"))
                                     {
-                                        TypeDefinition extType = mscorlib.GetType(typeref2.FullName);
+                                        TypeDefinition extType = mscorlib.GetType(typeRef.FullName);
                                         if (extType != null)
                                         {
                                             instruction.Operand = newModule[inject.Assembly].Import(extType);
                                         }
                                         else
                                         {
-                                            Console.WriteLine("NOT FOUND " + typeref2.FullName);
+                                            Console.WriteLine("NOT FOUND " + typeRef.FullName);
                                         }
                                     }
                                     else
                                     {
-                                        instruction.Operand = newModule[inject.Assembly].Import((TypeReference)instruction.Operand);
+                                        instruction.Operand = newModule[inject.Assembly].Import(typeRef);
                                     }
                                 }
                                 if (instruction.Operand != null)
@@ -641,29 +638,29 @@ namespace ModLoader
                                     }
                                     else
                                     {
-                                        bool isOriginalMethod = false;
-                                        foreach (KeyValuePair<string, MethodDefinition> kv in mscorlibCache)
+                                        bool resolved = false;
+                                        foreach (KeyValuePair<string, MethodDefinition> kv in baseModLibToolsMethods)
                                         {
                                             if (kv.Key == met.FullName)
                                             {
                                                 instruction.Operand = newModule[inject.Assembly].Import(kv.Value);
-                                                isOriginalMethod = true;
+                                                resolved = true;
                                                 break;
                                             }
                                         }
-                                        if (!isOriginalMethod)
+                                        if (!resolved)
                                         {
                                             if (newModule[inject.Assembly].GetType(met.DeclaringType.FullName) != null)
                                             {
-                                                foreach (MethodDefinition methods in newModule[inject.Assembly].GetType(met.DeclaringType.FullName).Methods)
+                                                foreach (MethodDefinition candidate in newModule[inject.Assembly].GetType(met.DeclaringType.FullName).Methods)
                                                 {
-                                                    if (methods.FullName == met.FullName)
+                                                    if (candidate.FullName == met.FullName)
                                                     {
-                                                        Console.WriteLine(methods.FullName + " == xx");
+                                                        Console.WriteLine(candidate.FullName + " == xx");
                                                         // The method already belongs to the target module,
                                                         // so it is used without importing.
-                                                        instruction.Operand = methods;
-                                                        isOriginalMethod = true;
+                                                        instruction.Operand = candidate;
+                                                        resolved = true;
                                                     }
                                                 }
                                             }
@@ -674,17 +671,17 @@ namespace ModLoader
                                             TypeDefinition extType = mscorlib.GetType(met.DeclaringType.FullName);
                                             if (extType != null)
                                             {
-                                                foreach (MethodDefinition methods in extType.Methods)
+                                                foreach (MethodDefinition candidate in extType.Methods)
                                                 {
-                                                    if (methods.FullName == met.FullName)
+                                                    if (candidate.FullName == met.FullName)
                                                     {
-                                                        met = methods;
+                                                        met = candidate;
                                                     }
                                                 }
                                             }
                                         }
 
-                                        if (!isOriginalMethod)
+                                        if (!resolved)
                                         {
                                             instruction.Operand = newModule[inject.Assembly].Import(met);
                                         }
@@ -695,17 +692,17 @@ namespace ModLoader
                                 // Each ret becomes the store of MODLIB_RET (a nop for void), so
                                 // branches and handler ends that point at it stay in the body, and
                                 // is followed by appended code. The stloc_S of MODLIB_EX in that
-                                // code becomes the handler start, so after the loop Finally and
+                                // code becomes the handler start, so after the loop handlerStart and
                                 // OrigEnd hold the last such block.
                                 if (instruction.OpCode == OpCodes.Ret)
                                 {
                                     instruction.OpCode = varRet != null ? OpCodes.Stloc_S : OpCodes.Nop;
                                     instruction.Operand = varRet;
                                     newMethodToInsert.Body.GetILProcessor().Append(instruction);
-                                    newMethodToInsert.Body.GetILProcessor().Append(newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Leave_S, AfterFinally1));
+                                    newMethodToInsert.Body.GetILProcessor().Append(newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Leave_S, afterHandler));
 
                                     OrigEnd = newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Stloc_S, varException);
-                                    Finally = OrigEnd;
+                                    handlerStart = OrigEnd;
                                     newMethodToInsert.Body.GetILProcessor().Append(OrigEnd);
 
                                     // The message is "[<mod id>] InjectedMethodThrownException: "
@@ -716,11 +713,11 @@ namespace ModLoader
                                     newMethodToInsert.Body.GetILProcessor().Append(
                                         newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Ldloc_S, varException));
                                     newMethodToInsert.Body.GetILProcessor().Append(
-                                        newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Callvirt, constr2));
+                                        newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Callvirt, objectToString));
                                     newMethodToInsert.Body.GetILProcessor().Append(
-                                        newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Call, constr3));
+                                        newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Call, stringConcat));
                                     newMethodToInsert.Body.GetILProcessor().Append(
-                                        newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Newobj, constr4));
+                                        newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Newobj, exceptionCtor));
                                     newMethodToInsert.Body.GetILProcessor().Append(
                                         newMethodToInsert.Body.GetILProcessor().Create(OpCodes.Throw));
 
@@ -734,7 +731,7 @@ namespace ModLoader
                                 }
                             }
 
-                            newMethodToInsert.Body.GetILProcessor().Append(AfterFinally1);
+                            newMethodToInsert.Body.GetILProcessor().Append(afterHandler);
                             if (varRet != null)
                             {
                                 newMethodToInsert.Body.GetILProcessor().Append(Instruction.Create(OpCodes.Ret));
@@ -743,19 +740,19 @@ namespace ModLoader
                             // One catch of System.Exception spans from the mod method's first
                             // instruction to the last handler block, which ends where the leaves
                             // go: the return appended after it.
-                            ExceptionHandler exc2 = new ExceptionHandler(ExceptionHandlerType.Catch);
-                            exc2.TryStart = OrigStart;
-                            exc2.TryEnd = OrigEnd;
-                            exc2.HandlerStart = Finally;
-                            exc2.HandlerEnd = AfterFinally1;
-                            exc2.CatchType = ex;
+                            ExceptionHandler catchHandler = new ExceptionHandler(ExceptionHandlerType.Catch);
+                            catchHandler.TryStart = OrigStart;
+                            catchHandler.TryEnd = OrigEnd;
+                            catchHandler.HandlerStart = handlerStart;
+                            catchHandler.HandlerEnd = afterHandler;
+                            catchHandler.CatchType = exceptionType;
 
-                            newMethodToInsert.Body.ExceptionHandlers.Add(exc2);
+                            newMethodToInsert.Body.ExceptionHandlers.Add(catchHandler);
 
                             // The wrapper just built becomes the target that the next inject in
                             // this bucket redirects its self-calls to.
                             firstMethod = newMethodToInsert;
-                            first2 = false;
+                            firstInBucket = false;
                             idNum++;
                         }
                     }

@@ -61,7 +61,7 @@ namespace ModLoader
                 {
                     if (!Name.ContainsKey(lang.Name.ToString()))
                     {
-                        Name.Add(lang.Name.ToString(), lang.Value.ToString());
+                        Name.Add(lang.Name.ToString(), lang.Value);
                     }
                 }
 
@@ -72,7 +72,7 @@ namespace ModLoader
                 {
                     if (!Description.ContainsKey(lang.Name.ToString()))
                     {
-                        Description.Add(lang.Name.ToString(), lang.Value.ToString());
+                        Description.Add(lang.Name.ToString(), lang.Value);
                     }
                 }
             }
@@ -90,10 +90,10 @@ namespace ModLoader
             {
                 // The id attribute is required. Without it Attribute returns null and reading
                 // Value throws.
-                string catid = category.Attribute("id").Value.ToString();
-                if (!Categories.ContainsKey(catid.ToLower()))
+                string categoryId = category.Attribute("id").Value;
+                if (!Categories.ContainsKey(categoryId.ToLower()))
                 {
-                    Category cat = new Category(catid);
+                    Category cat = new Category(categoryId);
                     cat.Name = new Dictionary<string, string>();
                     cat.Description = new Dictionary<string, string>();
                     if (category.Element("name") != null)
@@ -102,7 +102,7 @@ namespace ModLoader
                         {
                             if (!cat.Name.ContainsKey(lang.Name.ToString()))
                             {
-                                cat.Name.Add(lang.Name.ToString(), lang.Value.ToString());
+                                cat.Name.Add(lang.Name.ToString(), lang.Value);
                             }
                         }
                     }
@@ -112,11 +112,11 @@ namespace ModLoader
                         {
                             if (!cat.Description.ContainsKey(lang.Name.ToString()))
                             {
-                                cat.Description.Add(lang.Name.ToString(), lang.Value.ToString());
+                                cat.Description.Add(lang.Name.ToString(), lang.Value);
                             }
                         }
                     }
-                    Categories.Add(catid.ToLower(), cat);
+                    Categories.Add(categoryId.ToLower(), cat);
                 }
             }
             // The general category always exists after parsing, even when the manifest declares no
@@ -127,38 +127,37 @@ namespace ModLoader
             }
             // The assembly, type, method, priority and category attributes are all required, and
             // priority must parse as an int. Only inject entries get a reference back to this mod.
-            foreach (XElement mod in document.Root.Elements("injectInto"))
+            foreach (XElement entry in document.Root.Elements("injectInto"))
             {
-                string injectAssembly = mod.Attribute("assembly").Value;
-                string injectType = mod.Attribute("type").Value;
-                string injectMethod = mod.Attribute("method").Value;
-                int injectPriority = int.Parse(mod.Attribute("priority").Value);
-                string injectCategory = mod.Attribute("category").Value;
+                string injectAssembly = entry.Attribute("assembly").Value;
+                string injectType = entry.Attribute("type").Value;
+                string injectMethod = entry.Attribute("method").Value;
+                int injectPriority = int.Parse(entry.Attribute("priority").Value);
+                string injectCategory = entry.Attribute("category").Value;
                 // The element's text becomes the injected code body.
-                InjectIntos.Add(new InjectInto(injectAssembly, injectType, injectMethod, injectCategory, injectPriority, mod.Value, this));
+                InjectIntos.Add(new InjectInto(injectAssembly, injectType, injectMethod, injectCategory, injectPriority, entry.Value, this));
             }
-            foreach (XElement mod in document.Root.Elements("addInto"))
+            foreach (XElement entry in document.Root.Elements("addInto"))
             {
-                string injectAssembly = mod.Attribute("assembly").Value;
-                string injectType = mod.Attribute("type").Value;
-                string injectMethod = mod.Attribute("method").Value;
-                int injectPriority = int.Parse(mod.Attribute("priority").Value);
-                string injectCategory = mod.Attribute("category").Value;
-                AddIntos.Add(new AddInto(injectAssembly, injectType, injectMethod, injectCategory, injectPriority, mod.Value));
+                string injectAssembly = entry.Attribute("assembly").Value;
+                string injectType = entry.Attribute("type").Value;
+                string injectMethod = entry.Attribute("method").Value;
+                int injectPriority = int.Parse(entry.Attribute("priority").Value);
+                string injectCategory = entry.Attribute("category").Value;
+                AddIntos.Add(new AddInto(injectAssembly, injectType, injectMethod, injectCategory, injectPriority, entry.Value));
             }
             // The element text alone names the class; no attributes are read.
-            foreach (XElement mod in document.Root.Elements("addClass"))
+            foreach (XElement entry in document.Root.Elements("addClass"))
             {
-                string name = mod.Value;
-                AddClasses.Add(new AddClass(name));
+                AddClasses.Add(new AddClass(entry.Value));
             }
             // The assembly and type attributes are required. The element text is passed on as the
             // field value.
-            foreach (XElement mod in document.Root.Elements("addField"))
+            foreach (XElement entry in document.Root.Elements("addField"))
             {
-                string injectAssembly = mod.Attribute("assembly").Value;
-                string injectType = mod.Attribute("type").Value;
-                string value = mod.Value;
+                string injectAssembly = entry.Attribute("assembly").Value;
+                string injectType = entry.Attribute("type").Value;
+                string value = entry.Value;
                 AddFields.Add(new AddField(injectAssembly, injectType, value));
             }
         }
