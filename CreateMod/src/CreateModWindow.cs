@@ -60,9 +60,9 @@ namespace CreateMod
 
         private void button2_Click(object sender, EventArgs e)
         {
-            OpenFileDialog fbd = new OpenFileDialog();
+            OpenFileDialog dialog = new OpenFileDialog();
 
-            fbd.Title = "Select mod .dll";
+            dialog.Title = "Select mod .dll";
 
             // GetFullPath throws on invalid text in the box. The exception is ignored so the
             // dialog still opens without an initial folder.
@@ -70,7 +70,7 @@ namespace CreateMod
             {
                 if (Directory.Exists(Path.GetFullPath(textBox2.Text)))
                 {
-                    fbd.InitialDirectory = Path.GetFullPath(textBox2.Text);
+                    dialog.InitialDirectory = Path.GetFullPath(textBox2.Text);
                 }
             }
             catch (Exception)
@@ -78,12 +78,12 @@ namespace CreateMod
             }
 
 
-            fbd.Filter = "*.dll|*.dll";
-            fbd.FilterIndex = 0;
+            dialog.Filter = "*.dll|*.dll";
+            dialog.FilterIndex = 0;
 
-            if (fbd.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                textBox2.Text = fbd.FileName;
+                textBox2.Text = dialog.FileName;
 
             }
         }
@@ -99,7 +99,7 @@ namespace CreateMod
                 ModuleDefinition BaseModLib = ModuleDefinition.ReadModule(BaseModLibPath);
                 ModuleDefinition BaseModToolLib = ModuleDefinition.ReadModule(Path.GetFullPath(ModLibPath) + "BaseModLibTools.dll");
 
-                ModuleDefinition exampleMod = ModuleDefinition.ReadModule(textBox2.Text);
+                ModuleDefinition modModule = ModuleDefinition.ReadModule(textBox2.Text);
                 Dictionary<string, MethodReference> AttributeInfo = new Dictionary<string, MethodReference>();
                 foreach (TypeDefinition typedef in BaseModLib.Types)
                 {
@@ -110,8 +110,8 @@ namespace CreateMod
                         AttributeInfo.Add(typedef.Name, typedef.Methods[0]);
                     }
                 }
-                MethodReference InjectHelper = null;
-                MethodReference InjectHelper02 = null;
+                MethodReference logWriteWithId = null;
+                MethodReference logWrite = null;
                 XDocument configFile = XDocument.Parse(File.ReadAllText(Path.GetFullPath(ModLibPath + "config.xml")));
                 string directory = Path.GetDirectoryName((string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\Jalrevo\\ModTool\\", configFile.Root.Attribute("id").Value + "Path", ""));
                 string fileName = configFile.Root.Element("selectFile").Value;
@@ -127,7 +127,7 @@ namespace CreateMod
                         {
                             if (method.Parameters[0].ParameterType.Name == "String")
                             {
-                                InjectHelper = method;
+                                logWriteWithId = method;
                             }
                         }
                         else
@@ -136,22 +136,22 @@ namespace CreateMod
                             {
                                 if (method.Parameters[0].ParameterType.Name == "String")
                                 {
-                                    InjectHelper02 = method;
+                                    logWrite = method;
                                 }
                             }
                         }
                     }
                 }
                 Dictionary<string, string> TypeLib = new Dictionary<string, string>();
-                Dictionary<string, Dictionary<string, TypeDefinition>> definitionclasses = new Dictionary<string, Dictionary<string, TypeDefinition>>();
+                Dictionary<string, Dictionary<string, TypeDefinition>> typesByAssembly = new Dictionary<string, Dictionary<string, TypeDefinition>>();
                 List<string> includedAssemblies = new List<string>();
                 foreach (XElement element in configFile.Root.Elements("includeAssembly"))
                 {
                     Console.WriteLine(element.Value);
-                    string tstr = element.Value;
+                    string assemblyPath = element.Value;
                     // %fileBase becomes the configured selectFile name without its extension.
-                    tstr = tstr.Replace("%fileBase", Path.GetFileNameWithoutExtension(fileName));
-                    includedAssemblies.Add(tstr);
+                    assemblyPath = assemblyPath.Replace("%fileBase", Path.GetFileNameWithoutExtension(fileName));
+                    includedAssemblies.Add(assemblyPath);
                 }
                 List<string> excludedTypes = new List<string>();
                 foreach (XElement element in configFile.Root.Elements("excludeType"))
@@ -174,13 +174,13 @@ namespace CreateMod
                     string tempFileName = Path.GetFileName(assemblyFile);
                     // The file names of included assemblies must be unique, because Dictionary.Add
                     // throws on a repeat.
-                    definitionclasses.Add(tempFileName, new Dictionary<string, TypeDefinition>());
+                    typesByAssembly.Add(tempFileName, new Dictionary<string, TypeDefinition>());
                     foreach (TypeDefinition definition in tempDef.Types) {
                         // Types excluded by namespace, type name or noFamily entry are left out of
                         // both lookups, so mod types derived from them are ignored.
                         if (!CheckName(definition.Namespace, excludedNamespaces) && !CheckName(definition.FullName, excludedTypes) && !CheckName(definition.FullName, excludedClasses))
                         {
-                            definitionclasses[tempFileName].Add(definition.FullName, definition);
+                            typesByAssembly[tempFileName].Add(definition.FullName, definition);
                             // When several included assemblies define the same type name, the
                             // first one listed keeps the mapping.
                             if (!TypeLib.ContainsKey(definition.FullName))
@@ -212,16 +212,16 @@ namespace CreateMod
                 string versionNumber = "";
                 foreach (ModuleDefinition moduleDef in assemblyDef.Modules)
                 {
-                    foreach (EmbeddedResource mv in moduleDef.Resources)
+                    foreach (EmbeddedResource resource in moduleDef.Resources)
                     {
-                        if (mv.Name.EndsWith("ModInfo.xml"))
+                        if (resource.Name.EndsWith("ModInfo.xml"))
                         {
                             // The first character of the decoded resource is always dropped before
                             // parsing. The resource must therefore start with one character that
                             // is not part of the XML, such as a byte-order mark kept by GetString.
-                            string str1 = System.Text.Encoding.UTF8.GetString(mv.GetResourceData()).Substring(1);
-                            Console.WriteLine(str1);
-                            modInfo = XDocument.Parse(str1);
+                            string modInfoText = System.Text.Encoding.UTF8.GetString(resource.GetResourceData()).Substring(1);
+                            Console.WriteLine(modInfoText);
+                            modInfo = XDocument.Parse(modInfoText);
                             if (modInfo.Root.Attribute("id") != null)
                             {
                                 modID = modInfo.Root.Attribute("id").Value;
@@ -245,8 +245,8 @@ namespace CreateMod
                                 versionNumber = modInfo.Root.Element("version").Value;
                                 string[] version = versionNumber.Split('.');
                                 string[] baseChars = { "a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", "l", "m", "n", "o", "p", "q", "r", "s", "t", "u", "v", "w", "x", "y", "z" };
-                                List<string> base2All = baseChars.ToList();
-                                int counter = 0;
+                                List<string> letters = baseChars.ToList();
+                                int versionValue = 0;
                                 // With more than four parts, no versionNumber element is added.
                                 // The error message then stops the build below.
                                 if (version.Length > 4)
@@ -262,14 +262,14 @@ namespace CreateMod
                                         if (ver.Length > 1)
                                         {
                                             string last = ver.Substring(ver.Length - 1);
-                                            if (base2All.Contains(last))
+                                            if (letters.Contains(last))
                                             {
                                                 // The letter index is 1-based, so 0 means no letter
                                                 // and a number counts one more than its last letter.
                                                 // A letter is only stripped when the part has more
                                                 // than one character, so a lone letter reaches
                                                 // int.Parse and is reported as not a number.
-                                                lookupTableIndex = base2All.IndexOf(last)+1;
+                                                lookupTableIndex = letters.IndexOf(last)+1;
                                                 convertString = ver.Substring(0, ver.Length - 1);
                                             }
                                         }
@@ -291,7 +291,7 @@ namespace CreateMod
                                                 // gives 27 * 7723 + 54 * 5149 = 486567. The largest
                                                 // total, 2699 * 15448 = 41694152, fits in an int.
                                                 // Missing trailing parts add nothing.
-                                                counter += (converted * (base2All.Count + 1) + lookupTableIndex) * (1 + (versionNumberCounter - 1) * 99 * base2All.Count);
+                                                versionValue += (converted * (letters.Count + 1) + lookupTableIndex) * (1 + (versionNumberCounter - 1) * 99 * letters.Count);
                                             }
                                         }
                                         catch (Exception)
@@ -301,7 +301,7 @@ namespace CreateMod
                                         versionNumberCounter--;
                                     }
                                     XElement versionElement = new XElement("versionNumber");
-                                    versionElement.Value = counter.ToString();
+                                    versionElement.Value = versionValue.ToString();
                                     modInfo.Root.Add(versionElement);
                                 }
                             }
@@ -321,7 +321,7 @@ namespace CreateMod
                     return;
                 }
 
-                foreach (TypeDefinition type in exampleMod.Types)
+                foreach (TypeDefinition type in modModule.Types)
                 {
                     string assemblyName = "";
                     // Only mod types whose base class is a non-excluded type from an included game
@@ -330,7 +330,7 @@ namespace CreateMod
                     {
                         assemblyName = TypeLib[type.BaseType.FullName];
                     }
-                    if (assemblyName != "" && definitionclasses[assemblyName].ContainsKey(type.BaseType.FullName))
+                    if (assemblyName != "" && typesByAssembly[assemblyName].ContainsKey(type.BaseType.FullName))
                     {
                         foreach (FieldDefinition fieldDef in type.Fields)
                         {
@@ -388,13 +388,13 @@ namespace CreateMod
                                     Instruction instruct = methodDef.Body.Instructions[a];
                                     if (instruct.OpCode == OpCodes.Call && instruct.Operand != null)
                                     {
-                                        Console.WriteLine(instruct.Operand.ToString() + "==" + InjectHelper02.ToString());
+                                        Console.WriteLine(instruct.Operand.ToString() + "==" + logWrite.ToString());
                                         // Calls are matched by the full signature text of the
                                         // one-argument log method. Only plain call instructions
                                         // are considered.
-                                        if (instruct.Operand.ToString() == InjectHelper02.ToString())
+                                        if (instruct.Operand.ToString() == logWrite.ToString())
                                         {
-                                            instruct.Operand = type.Module.Import(InjectHelper);
+                                            instruct.Operand = type.Module.Import(logWriteWithId);
                                             Instruction idLdArg = processor.Create(OpCodes.Ldstr, modID);
                                             // The id is inserted directly before the call, so it
                                             // is pushed last and becomes the final argument of the
@@ -414,7 +414,7 @@ namespace CreateMod
 
                                 string addTo = type.FullName + "." + methodDef.Name;
                                 bool addInto = false;
-                                if (!definitionclasses[assemblyName].ContainsKey(type.BaseType.FullName))
+                                if (!typesByAssembly[assemblyName].ContainsKey(type.BaseType.FullName))
                                 {
                                     addInto = true;
                                 }
@@ -424,7 +424,7 @@ namespace CreateMod
                                     // The lookup is by name only, so an overload on the game type
                                     // counts as present. A present name produces injectInto; an
                                     // absent one produces addInto.
-                                    foreach (MethodDefinition methodDef2 in definitionclasses[assemblyName][type.BaseType.FullName].Methods)
+                                    foreach (MethodDefinition methodDef2 in typesByAssembly[assemblyName][type.BaseType.FullName].Methods)
                                     {
                                         if (methodDef2.Name == methodName)
                                         {
@@ -456,7 +456,7 @@ namespace CreateMod
                 // The mscorlib, System and System.Core references are rewritten to this fixed
                 // version and token, whatever the mod was compiled against. This must happen
                 // before the module is written below.
-                foreach (AssemblyNameReference reference in exampleMod.AssemblyReferences)
+                foreach (AssemblyNameReference reference in modModule.AssemblyReferences)
                 {
                     if (reference.Name == "mscorlib" || reference.Name == "System.Core" || reference.Name == "System")
                     {
@@ -471,7 +471,7 @@ namespace CreateMod
                 fileOutput += "\r\n";
                 // The module is written to a temporary file in the working directory, which
                 // overwrites any file of that name, and is deleted once its bytes are read.
-                exampleMod.Write("modDLL.dll");
+                modModule.Write("modDLL.dll");
                 fileOutput += Convert.ToBase64String(File.ReadAllBytes("modDLL.dll"));
                 File.Delete("modDLL.dll");
                 if (!System.IO.Directory.Exists(ModsPath))
