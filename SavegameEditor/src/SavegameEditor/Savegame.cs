@@ -145,8 +145,7 @@ namespace SavegameEditor
         {
             string logString = string.Empty;
 
-            string tab1;
-            tab1 = tab;
+            string indent = tab;
             tab = tab + "    ";
 
             foreach (LevelSerializer.StoredItem item in Store.Items.Values)
@@ -154,7 +153,7 @@ namespace SavegameEditor
                 if(item!= null)
                 if ((parent == null && item.ParentName == null) || (parent != null && item.ParentName == parent.Name))
                 {
-                    logString += tab1 + item.GameObjectName + " {" + item.Name + "} (" + item.ClassId + ") {\r\n";
+                    logString += indent + item.GameObjectName + " {" + item.Name + "} (" + item.ClassId + ") {\r\n";
                     logString += "layer: " + item.layer + "\r\n";
                     logString += "tag: " + item.tag + "\r\n";
 
@@ -184,7 +183,7 @@ namespace SavegameEditor
 
                     logString += parseItems(Store, item, tab);
 
-                    logString += tab1 + "}\r\n";
+                    logString += indent + "}\r\n";
                 }
             }
 
@@ -406,22 +405,22 @@ namespace SavegameEditor
                     // added. Example: ArmNeeded 3 and Arm 1 show 4 needed and 1 added, and Save
                     // subtracts again to give 3. These values have no range, so only the
                     // non-negative rule applies.
-                    ArmsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.ArmNeeded + Structure.Arm));
-                    ArmsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Arm);
-                    HeadsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.HeadNeeded + Structure.Head));
-                    HeadsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Head);
-                    LeavesNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.LeavesNeeded + Structure.LeavesAdded));
-                    LeavesAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.LeavesAdded);
-                    LegsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.LegNeeded + Structure.Leg));
-                    LegsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.Leg);
-                    LogsNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.WoodNeeded + Structure.WoodAdded));
-                    LogsAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.WoodAdded);
-                    SticksNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.StickNeeded + Structure.StickAdded));
-                    SticksAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.StickAdded);
-                    RocksNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.RockNeeded + Structure.RockAdded));
-                    RocksAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.RockAdded);
-                    RopesNeeded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, (Structure.RopeNeeded + Structure.RopeAdded));
-                    RopesAdded = new global::SavegameEditor.Savegame.DataValue(Savegame, 2, Structure.RopeAdded);
+                    ArmsNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.ArmNeeded + Structure.Arm));
+                    ArmsAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.Arm);
+                    HeadsNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.HeadNeeded + Structure.Head));
+                    HeadsAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.Head);
+                    LeavesNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.LeavesNeeded + Structure.LeavesAdded));
+                    LeavesAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.LeavesAdded);
+                    LegsNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.LegNeeded + Structure.Leg));
+                    LegsAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.Leg);
+                    LogsNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.WoodNeeded + Structure.WoodAdded));
+                    LogsAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.WoodAdded);
+                    SticksNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.StickNeeded + Structure.StickAdded));
+                    SticksAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.StickAdded);
+                    RocksNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.RockNeeded + Structure.RockAdded));
+                    RocksAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.RockAdded);
+                    RopesNeeded = new DataValue(Savegame, DataValue.BLUEPRINT, (Structure.RopeNeeded + Structure.RopeAdded));
+                    RopesAdded = new DataValue(Savegame, DataValue.BLUEPRINT, Structure.RopeAdded);
                     return true;
                 }
                 return false;
@@ -813,7 +812,7 @@ namespace SavegameEditor
                     // LogHolder component, and indices 1 to 7 are the log meshes. Each child's
                     // ClassId is the matching entry in logs, and pos and rot run in the same
                     // order.
-                    if (BuildingID == 230)
+                    if (BuildingID == Constants.LOG_HOLDER)
                     {
                         string[] logs = {
 "263f412e-5bce-41d8-bd03-61f6947930e2",
@@ -828,7 +827,7 @@ namespace SavegameEditor
 
                         Vector3[] pos = { Vector3.zero, Constants.LOGHOLDER_LOG1POS, Constants.LOGHOLDER_LOG2POS, Constants.LOGHOLDER_LOG3POS, Constants.LOGHOLDER_LOG4POS, Constants.LOGHOLDER_LOG5POS, Constants.LOGHOLDER_LOG6POS, Constants.LOGHOLDER_LOG7POS };
                         Quaternion[] rot = {
-                            new Quaternion(0, 0, 0, 1),
+                            Quaternion.identity,
                             Constants.LOGHOLDER_LOG1ROTATION,
                             Constants.LOGHOLDER_LOG2ROTATION,
                             Constants.LOGHOLDER_LOG3ROTATION,
@@ -846,11 +845,11 @@ namespace SavegameEditor
                             // Child names are LogHolder<n>_<i>, where n is SavePrefs.LogHolderNum
                             // and is advanced after this holder. Example: n = 2 gives LogHolder2_0
                             // to LogHolder2_7, and the next holder starts from 3.
-                            string name0 = "LogHolder" + Savegame.SavePrefs.LogHolderNum + "_" + i;
-                            StoredItem.Children[logs[i]].Add(name0);
+                            string childName = "LogHolder" + Savegame.SavePrefs.LogHolderNum + "_" + i;
+                            StoredItem.Children[logs[i]].Add(childName);
                             LevelSerializer.StoredItem storedItem = new LevelSerializer.StoredItem();
                             storedItem.ParentName = StoredItem.Name;
-                            storedItem.Name = name0;
+                            storedItem.Name = childName;
                             storedItem.layer = 28;
                             storedItem.setExtraData = true;
                             storedItem.createEmptyObject = false;
@@ -881,19 +880,19 @@ namespace SavegameEditor
                             ItemStore.ItemChildren[StoredItem.Name].Add(storedItem);
 
                             // Add throws if an object with this name is already in the maps.
-                            ItemStore.ItemParents.Add(name0, StoredItem);
-                            ItemStore.Items.Add(name0, storedItem);
+                            ItemStore.ItemParents.Add(childName, StoredItem);
+                            ItemStore.Items.Add(childName, storedItem);
                             Savegame.LevelData.StoredObjectNames.Add(storedItem);
-                            if (!ItemStore.Data.ContainsKey(name0))
+                            if (!ItemStore.Data.ContainsKey(childName))
                             {
-                                ItemStore.Data.Add(name0, new Dictionary<string, LevelSerializer.StoredData>());
+                                ItemStore.Data.Add(childName, new Dictionary<string, LevelSerializer.StoredData>());
                             }
 
 
-                            LevelSerializer.StoredData storedData0 = new LevelSerializer.StoredData();
-                            storedData0.Name = name0;
-                            storedData0.ClassId = logs[i];
-                            storedData0.Type = "UnityEngine.Transform";
+                            LevelSerializer.StoredData transformData = new LevelSerializer.StoredData();
+                            transformData.Name = childName;
+                            transformData.ClassId = logs[i];
+                            transformData.Type = "UnityEngine.Transform";
                             // A temporary GameObject turns position, rotation and scale into
                             // Transform bytes. It is destroyed at once so no helper objects are
                             // left in the scene. This local shadows the static tmpTransform.
@@ -904,11 +903,11 @@ namespace SavegameEditor
                             {
                                 tmpTransform.transform.localScale = Constants.LOGHOLDER_LOGSCALE;
                             }
-                            storedData0.Data = UnitySerializer.SerializeForDeserializeInto(tmpTransform.transform);
+                            transformData.Data = UnitySerializer.SerializeForDeserializeInto(tmpTransform.transform);
                             UnityEngine.Object.DestroyImmediate(tmpTransform);
 
-                            ItemStore.Data[storedData0.Name].Add("UnityEngine.Transform", storedData0);
-                            Savegame.LevelData.StoredItems.Add(storedData0);
+                            ItemStore.Data[transformData.Name].Add("UnityEngine.Transform", transformData);
+                            Savegame.LevelData.StoredItems.Add(transformData);
 
                         }
 
@@ -916,32 +915,32 @@ namespace SavegameEditor
 
                         // The LogHolder component data sits on the trigger child at index 0 and is
                         // serialized from this building's LogHolder state.
-                        LevelSerializer.StoredData storedData1 = new LevelSerializer.StoredData();
-                        storedData1.Name = "LogHolder" + Savegame.SavePrefs.LogHolderNum + "_0";
-                        storedData1.ClassId = logs[0];
-                        storedData1.Type = "LogHolder";
+                        LevelSerializer.StoredData holderData = new LevelSerializer.StoredData();
+                        holderData.Name = "LogHolder" + Savegame.SavePrefs.LogHolderNum + "_0";
+                        holderData.ClassId = logs[0];
+                        holderData.Type = "LogHolder";
 
-                        storedData1.Data = UnitySerializer.SerializeForDeserializeInto(LogHolder);
+                        holderData.Data = UnitySerializer.SerializeForDeserializeInto(LogHolder);
 
-                        LogHolder.StoredData = storedData1;
+                        LogHolder.StoredData = holderData;
 
-                        if (!ItemStore.Data.ContainsKey(storedData1.Name))
+                        if (!ItemStore.Data.ContainsKey(holderData.Name))
                         {
-                            ItemStore.Data.Add(storedData1.Name, new Dictionary<string, LevelSerializer.StoredData>());
+                            ItemStore.Data.Add(holderData.Name, new Dictionary<string, LevelSerializer.StoredData>());
                         }
-                        ItemStore.Data[storedData1.Name].Add("LogHolder", storedData1);
+                        ItemStore.Data[holderData.Name].Add("LogHolder", holderData);
 
 
-                        Savegame.LevelData.StoredItems.Add(storedData1);
+                        Savegame.LevelData.StoredItems.Add(holderData);
 
                         Savegame.SavePrefs.LogHolderNum++;
 
-                        LogHolder.StoredData = storedData1;
+                        LogHolder.StoredData = holderData;
                     }
 
                     // For 240 the layout is the same with twenty sticks. Index 0 is the Trigger
                     // carrying the StickHolder component.
-                    if (BuildingID == 240)
+                    if (BuildingID == Constants.STICK_HOLDER)
                     {
                         string[] sticks = {
 "263f412e-5bce-41d8-bd03-61f6947930e2",
@@ -969,7 +968,7 @@ namespace SavegameEditor
 
                         Vector3[] pos = { Vector3.zero, Constants.STICKHOLDER_STICK1POS, Constants.STICKHOLDER_STICK2POS, Constants.STICKHOLDER_STICK3POS, Constants.STICKHOLDER_STICK4POS, Constants.STICKHOLDER_STICK5POS, Constants.STICKHOLDER_STICK6POS, Constants.STICKHOLDER_STICK7POS, Constants.STICKHOLDER_STICK8POS, Constants.STICKHOLDER_STICK9POS, Constants.STICKHOLDER_STICK10POS, Constants.STICKHOLDER_STICK11POS, Constants.STICKHOLDER_STICK12POS, Constants.STICKHOLDER_STICK13POS, Constants.STICKHOLDER_STICK14POS, Constants.STICKHOLDER_STICK15POS, Constants.STICKHOLDER_STICK16POS, Constants.STICKHOLDER_STICK17POS, Constants.STICKHOLDER_STICK18POS, Constants.STICKHOLDER_STICK19POS, Constants.STICKHOLDER_STICK20POS };
                         Quaternion[] rot = {
-                            new Quaternion(0, 0, 0, 1),
+                            Quaternion.identity,
                             Constants.STICKHOLDER_STICK1ROTATION,
                             Constants.STICKHOLDER_STICK2ROTATION,
                             Constants.STICKHOLDER_STICK3ROTATION,
@@ -999,11 +998,11 @@ namespace SavegameEditor
                             StoredItem.Children.Add(sticks[i], new List<string>());
                             // Names follow StickHolder<n>_<i> with SavePrefs.StickHolderNum,
                             // advanced after this holder in the same way as for logs.
-                            string name0 = "StickHolder" + Savegame.SavePrefs.StickHolderNum + "_" + i;
-                            StoredItem.Children[sticks[i]].Add(name0);
+                            string childName = "StickHolder" + Savegame.SavePrefs.StickHolderNum + "_" + i;
+                            StoredItem.Children[sticks[i]].Add(childName);
                             LevelSerializer.StoredItem storedItem = new LevelSerializer.StoredItem();
                             storedItem.ParentName = StoredItem.Name;
-                            storedItem.Name = name0;
+                            storedItem.Name = childName;
                             storedItem.layer = 28;
                             storedItem.setExtraData = true;
                             storedItem.createEmptyObject = false;
@@ -1033,19 +1032,19 @@ namespace SavegameEditor
 
                             ItemStore.ItemChildren[StoredItem.Name].Add(storedItem);
 
-                            ItemStore.ItemParents.Add(name0, StoredItem);
-                            ItemStore.Items.Add(name0, storedItem);
+                            ItemStore.ItemParents.Add(childName, StoredItem);
+                            ItemStore.Items.Add(childName, storedItem);
                             Savegame.LevelData.StoredObjectNames.Add(storedItem);
-                            if (!ItemStore.Data.ContainsKey(name0))
+                            if (!ItemStore.Data.ContainsKey(childName))
                             {
-                                ItemStore.Data.Add(name0, new Dictionary<string, LevelSerializer.StoredData>());
+                                ItemStore.Data.Add(childName, new Dictionary<string, LevelSerializer.StoredData>());
                             }
 
 
-                            LevelSerializer.StoredData storedData0 = new LevelSerializer.StoredData();
-                            storedData0.Name = name0;
-                            storedData0.ClassId = sticks[i];
-                            storedData0.Type = "UnityEngine.Transform";
+                            LevelSerializer.StoredData transformData = new LevelSerializer.StoredData();
+                            transformData.Name = childName;
+                            transformData.ClassId = sticks[i];
+                            transformData.Type = "UnityEngine.Transform";
                             GameObject tmpTransform = new GameObject("tmpTransform");
                             tmpTransform.transform.localPosition = pos[i];
                             tmpTransform.transform.localRotation = rot[i];
@@ -1053,84 +1052,84 @@ namespace SavegameEditor
                             {
                                 tmpTransform.transform.localScale = Constants.LOGHOLDER_LOGSCALE;
                             }
-                            storedData0.Data = UnitySerializer.SerializeForDeserializeInto(tmpTransform.transform);
+                            transformData.Data = UnitySerializer.SerializeForDeserializeInto(tmpTransform.transform);
                             UnityEngine.Object.DestroyImmediate(tmpTransform);
 
-                            ItemStore.Data[storedData0.Name].Add("UnityEngine.Transform", storedData0);
-                            Savegame.LevelData.StoredItems.Add(storedData0);
+                            ItemStore.Data[transformData.Name].Add("UnityEngine.Transform", transformData);
+                            Savegame.LevelData.StoredItems.Add(transformData);
 
                         }
 
 
 
-                        LevelSerializer.StoredData storedData1 = new LevelSerializer.StoredData();
-                        storedData1.Name = "StickHolder" + Savegame.SavePrefs.StickHolderNum + "_0";
-                        storedData1.ClassId = sticks[0];
-                        storedData1.Type = "StickHolder";
+                        LevelSerializer.StoredData holderData = new LevelSerializer.StoredData();
+                        holderData.Name = "StickHolder" + Savegame.SavePrefs.StickHolderNum + "_0";
+                        holderData.ClassId = sticks[0];
+                        holderData.Type = "StickHolder";
 
-                        storedData1.Data = UnitySerializer.SerializeForDeserializeInto(StickHolder);
+                        holderData.Data = UnitySerializer.SerializeForDeserializeInto(StickHolder);
 
-                        StickHolder.StoredData = storedData1;
+                        StickHolder.StoredData = holderData;
 
-                        if (!ItemStore.Data.ContainsKey(storedData1.Name))
+                        if (!ItemStore.Data.ContainsKey(holderData.Name))
                         {
-                            ItemStore.Data.Add(storedData1.Name, new Dictionary<string, LevelSerializer.StoredData>());
+                            ItemStore.Data.Add(holderData.Name, new Dictionary<string, LevelSerializer.StoredData>());
                         }
-                        ItemStore.Data[storedData1.Name].Add("StickHolder", storedData1);
+                        ItemStore.Data[holderData.Name].Add("StickHolder", holderData);
 
 
-                        Savegame.LevelData.StoredItems.Add(storedData1);
+                        Savegame.LevelData.StoredItems.Add(holderData);
 
                         Savegame.SavePrefs.StickHolderNum++;
 
-                        StickHolder.StoredData = storedData1;
+                        StickHolder.StoredData = holderData;
                     }
 
                     // For 280 the object gets four extra components whose stored bytes are fixed
                     // blobs, with Name and ClassId taken from the object itself. This runs only
                     // right after an ID change, once the old component data has been stripped; the
                     // maps reject duplicate keys.
-                    if (BuildingID == 280)
+                    if (BuildingID == Constants.HOUSE_BOAT)
                     {
-                        LevelSerializer.StoredData storedData0 = new LevelSerializer.StoredData();
-                        storedData0.Name = StoredItem.Name;
-                        storedData0.ClassId = StoredItem.ClassId;
-                        storedData0.Data = Convert.FromBase64String(@"BlNlclYxMAABAAAAIFNlcmlhbGl6ZVJpZ2lkQm9keStSaWdpZEJvZHlJbmZvAAAAAEwBAAAAAE8WE83//073xP//WRTN//9O8Mb//1kbzf//WTHE//9P//9PAwAAAMvwAAAAAMvwAAAAAMvwAAAAALrD//9P//9PAwAAAMvwMJU4RMvwQ+GqQsvwXTyqRKPE//9P//9PAwAAAMvwAAAAAMvwAAAAAMvwAAAAABfN//9P//9PAwAAAMvwVW5PvsvwspkhQMvwSfsfvBrN//9P//9PAwAAAMvwnVUMRsvwruKJRsvwXup4RknE//9P//9PBAAAAMvw42f9vcvwgEd5P8vwno2dvcvwphczvhnN//9P//9PBAAAAMvwq1i/vcvwOmldvcvwEnehu8vwSoB+PxHN//8AAAAAEs3//83MTD3vxv/////5Q+vG//+amRk+7Mb//ylcDz7txv//AADgQBXN//8AAAAAFs3//wAAAAAczf//AAAAAO7G//8HAAAAAA==");
-                        storedData0.Type = "UnityEngine.Rigidbody";
+                        LevelSerializer.StoredData rigidbodyData = new LevelSerializer.StoredData();
+                        rigidbodyData.Name = StoredItem.Name;
+                        rigidbodyData.ClassId = StoredItem.ClassId;
+                        rigidbodyData.Data = Convert.FromBase64String(@"BlNlclYxMAABAAAAIFNlcmlhbGl6ZVJpZ2lkQm9keStSaWdpZEJvZHlJbmZvAAAAAEwBAAAAAE8WE83//073xP//WRTN//9O8Mb//1kbzf//WTHE//9P//9PAwAAAMvwAAAAAMvwAAAAAMvwAAAAALrD//9P//9PAwAAAMvwMJU4RMvwQ+GqQsvwXTyqRKPE//9P//9PAwAAAMvwAAAAAMvwAAAAAMvwAAAAABfN//9P//9PAwAAAMvwVW5PvsvwspkhQMvwSfsfvBrN//9P//9PAwAAAMvwnVUMRsvwruKJRsvwXup4RknE//9P//9PBAAAAMvw42f9vcvwgEd5P8vwno2dvcvwphczvhnN//9P//9PBAAAAMvwq1i/vcvwOmldvcvwEnehu8vwSoB+PxHN//8AAAAAEs3//83MTD3vxv/////5Q+vG//+amRk+7Mb//ylcDz7txv//AADgQBXN//8AAAAAFs3//wAAAAAczf//AAAAAO7G//8HAAAAAA==");
+                        rigidbodyData.Type = "UnityEngine.Rigidbody";
 
 
-                        LevelSerializer.StoredData storedData1 = new LevelSerializer.StoredData();
-                        storedData1.Name = StoredItem.Name;
-                        storedData1.ClassId = StoredItem.ClassId;
-                        storedData1.Data = Convert.FromBase64String(@"BlNlclYxMAABAAAAD1N5c3RlbS5PYmplY3RbXQAAAAAxAAAAAABPCAAAAM7wTsvwZmZGQMvwpHCdP8vwH4UrQMvwAAAAAMvw4XqUvsvwAAAAAM7wWQ==");
-                        storedData1.Type = "UnityEngine.BoxCollider";
+                        LevelSerializer.StoredData boxColliderData = new LevelSerializer.StoredData();
+                        boxColliderData.Name = StoredItem.Name;
+                        boxColliderData.ClassId = StoredItem.ClassId;
+                        boxColliderData.Data = Convert.FromBase64String(@"BlNlclYxMAABAAAAD1N5c3RlbS5PYmplY3RbXQAAAAAxAAAAAABPCAAAAM7wTsvwZmZGQMvwpHCdP8vwH4UrQMvwAAAAAMvw4XqUvsvwAAAAAM7wWQ==");
+                        boxColliderData.Type = "UnityEngine.BoxCollider";
 
-                        LevelSerializer.StoredData storedData2 = new LevelSerializer.StoredData();
-                        storedData2.Name = StoredItem.Name;
-                        storedData2.ClassId = StoredItem.ClassId;
-                        storedData2.Data = Convert.FromBase64String(@"BlNlclYxMAAAAAAAAAAAAA4AAADZ6k8AAVbF//9TeQAAAA==");
-                        storedData2.Type = "UnityEngine.MeshFilter";
+                        LevelSerializer.StoredData meshFilterData = new LevelSerializer.StoredData();
+                        meshFilterData.Name = StoredItem.Name;
+                        meshFilterData.ClassId = StoredItem.ClassId;
+                        meshFilterData.Data = Convert.FromBase64String(@"BlNlclYxMAAAAAAAAAAAAA4AAADZ6k8AAVbF//9TeQAAAA==");
+                        meshFilterData.Type = "UnityEngine.MeshFilter";
 
-                        LevelSerializer.StoredData storedData3 = new LevelSerializer.StoredData();
-                        storedData3.Name = StoredItem.Name;
-                        storedData3.ClassId = StoredItem.ClassId;
-                        storedData3.Data = Convert.FromBase64String(@"BlNlclYxMAABAAAACEJ1b3lhbmN5BQAAAA1zbGljZXNQZXJBeGlzC3ZveGVsc0xpbWl0D3ZveGVsSGFsZkhlaWdodBRsb2NhbEFyY2hpbWVkZXNGb3JjZQZWb3hlbHPWAwAAAABPBk7F//8AAEhDAAD//woAAAABAP//IAAAAAIA///GK9s+AwD//0///08DAAAAy/AAAAAAy/AAQJxEy/AAAAAABAD//08gAAAA//9P//9PAwAAAMvwYMEqO8vwMBeOP8vwrw1ivv//T///TwMAAADL8GDBKjvL8NtGx0DL8K8NYr7//0///08DAAAAy/DZLkK/y/ClhqZAy/Cbbbe///9P//9PAwAAAMvwO4TCv8vwMBeOP8vwWOQsv///T///TwMAAADL8Mg7gj/L8HVlsT3L8FjkLL///0///08DAAAAy/DIO4I/y/AwF44/y/DI26A///9P//9PAwAAAMvwKt2nvcvwEQfoQMvwrIsmP///T///TwMAAADL8C/ysj/L8DAXjj/L8ASrSD7//0///08DAAAAy/DIO4I/y/ARB+hAy/C98gq///9P//9PAwAAAMvwYMEqO8vwO0wpQMvwrw1ivv//T///TwMAAADL8GDBKjvL8IomlkDL8K8NYr7//0///08DAAAAy/Aq3ae9y/DA5rZAy/AntaU///9P//9PAwAAAMvwO4TCv8vwO0wpQMvwWOQsv///T///TwMAAADL8DuEwr/L8IomlkDL8FjkLL///0///08DAAAAy/CgCqK/y/Duarm/y/BY5Cy///9P//9PAwAAAMvwyDuCP8vwO0wpQMvwyNugP///T///TwMAAADL8Mg7gj/L8IomlkDL8MjboD///0///08DAAAAy/Av8rI/y/A7TClAy/AEq0g+//9P//9PAwAAAMvwL/KyP8vwiiaWQMvwBKtIPv//T///TwMAAADL8KAKor/L8O5qub/L8CnxOT///0///08DAAAAy/BuR7K/y/A7TClAy/Dno0M///9P//9PAwAAAMvwbkeyv8vwiiaWQMvw56NDP///T///TwMAAADL8NkuQr/L8J2Xzz/L8Jttt7///0///08DAAAAy/Aq3ae9y/Cdl88/y/AntaU///9P//9PAwAAAMvwBymqv8vwhy0ZP8vwiMo+P///T///TwMAAADL8Acpqr/L8Pam10DL8MoXNT///0///08DAAAAy/Cmww6/y/B1ZbE9y/A0I0W///9P//9PAwAAAMvwCCmqv8vw9qbXQMvwWOQsv///T///TwMAAADL8Ot77z7L8HVlsT3L8CnxOT///0///08DAAAAy/Dre+8+y/Duarm/y/BY5Cy///9P//9PAwAAAMvw63vvPsvw7mq5v8vwKfE5P///T///TwMAAADL8PyWmj/L8Oh2z0DL8Fz4KD8CRMX//1l2w///WQ==");
-                        storedData3.Type = "Buoyancy";
+                        LevelSerializer.StoredData buoyancyData = new LevelSerializer.StoredData();
+                        buoyancyData.Name = StoredItem.Name;
+                        buoyancyData.ClassId = StoredItem.ClassId;
+                        buoyancyData.Data = Convert.FromBase64String(@"BlNlclYxMAABAAAACEJ1b3lhbmN5BQAAAA1zbGljZXNQZXJBeGlzC3ZveGVsc0xpbWl0D3ZveGVsSGFsZkhlaWdodBRsb2NhbEFyY2hpbWVkZXNGb3JjZQZWb3hlbHPWAwAAAABPBk7F//8AAEhDAAD//woAAAABAP//IAAAAAIA///GK9s+AwD//0///08DAAAAy/AAAAAAy/AAQJxEy/AAAAAABAD//08gAAAA//9P//9PAwAAAMvwYMEqO8vwMBeOP8vwrw1ivv//T///TwMAAADL8GDBKjvL8NtGx0DL8K8NYr7//0///08DAAAAy/DZLkK/y/ClhqZAy/Cbbbe///9P//9PAwAAAMvwO4TCv8vwMBeOP8vwWOQsv///T///TwMAAADL8Mg7gj/L8HVlsT3L8FjkLL///0///08DAAAAy/DIO4I/y/AwF44/y/DI26A///9P//9PAwAAAMvwKt2nvcvwEQfoQMvwrIsmP///T///TwMAAADL8C/ysj/L8DAXjj/L8ASrSD7//0///08DAAAAy/DIO4I/y/ARB+hAy/C98gq///9P//9PAwAAAMvwYMEqO8vwO0wpQMvwrw1ivv//T///TwMAAADL8GDBKjvL8IomlkDL8K8NYr7//0///08DAAAAy/Aq3ae9y/DA5rZAy/AntaU///9P//9PAwAAAMvwO4TCv8vwO0wpQMvwWOQsv///T///TwMAAADL8DuEwr/L8IomlkDL8FjkLL///0///08DAAAAy/CgCqK/y/Duarm/y/BY5Cy///9P//9PAwAAAMvwyDuCP8vwO0wpQMvwyNugP///T///TwMAAADL8Mg7gj/L8IomlkDL8MjboD///0///08DAAAAy/Av8rI/y/A7TClAy/AEq0g+//9P//9PAwAAAMvwL/KyP8vwiiaWQMvwBKtIPv//T///TwMAAADL8KAKor/L8O5qub/L8CnxOT///0///08DAAAAy/BuR7K/y/A7TClAy/Dno0M///9P//9PAwAAAMvwbkeyv8vwiiaWQMvw56NDP///T///TwMAAADL8NkuQr/L8J2Xzz/L8Jttt7///0///08DAAAAy/Aq3ae9y/Cdl88/y/AntaU///9P//9PAwAAAMvwBymqv8vwhy0ZP8vwiMo+P///T///TwMAAADL8Acpqr/L8Pam10DL8MoXNT///0///08DAAAAy/Cmww6/y/B1ZbE9y/A0I0W///9P//9PAwAAAMvwCCmqv8vw9qbXQMvwWOQsv///T///TwMAAADL8Ot77z7L8HVlsT3L8CnxOT///0///08DAAAAy/Dre+8+y/Duarm/y/BY5Cy///9P//9PAwAAAMvw63vvPsvw7mq5v8vwKfE5P///T///TwMAAADL8PyWmj/L8Oh2z0DL8Fz4KD8CRMX//1l2w///WQ==");
+                        buoyancyData.Type = "Buoyancy";
 
 
                         if (!ItemStore.Data.ContainsKey(StoredItem.Name))
                         {
                             ItemStore.Data.Add(StoredItem.Name, new Dictionary<string, LevelSerializer.StoredData>());
                         }
-                        ItemStore.Data[StoredItem.Name].Add("UnityEngine.Rigidbody", storedData0);
-                        ItemStore.Data[StoredItem.Name].Add("UnityEngine.BoxCollider", storedData1);
-                        ItemStore.Data[StoredItem.Name].Add("UnityEngine.MeshFilter", storedData2);
-                        ItemStore.Data[StoredItem.Name].Add("Buoyancy", storedData3);
+                        ItemStore.Data[StoredItem.Name].Add("UnityEngine.Rigidbody", rigidbodyData);
+                        ItemStore.Data[StoredItem.Name].Add("UnityEngine.BoxCollider", boxColliderData);
+                        ItemStore.Data[StoredItem.Name].Add("UnityEngine.MeshFilter", meshFilterData);
+                        ItemStore.Data[StoredItem.Name].Add("Buoyancy", buoyancyData);
                        
-                        Savegame.LevelData.StoredItems.Add(storedData0);
-                        Savegame.LevelData.StoredItems.Add(storedData1);
-                        Savegame.LevelData.StoredItems.Add(storedData2);
-                        Savegame.LevelData.StoredItems.Add(storedData3);
+                        Savegame.LevelData.StoredItems.Add(rigidbodyData);
+                        Savegame.LevelData.StoredItems.Add(boxColliderData);
+                        Savegame.LevelData.StoredItems.Add(meshFilterData);
+                        Savegame.LevelData.StoredItems.Add(buoyancyData);
 
                         StoredItem.Components.Add("UnityEngine.Rigidbody", true);
                         StoredItem.Components.Add("UnityEngine.BoxCollider", true);
@@ -1144,7 +1143,7 @@ namespace SavegameEditor
 
                 // For 100, destroyStructure is added once, and layer 25 and the tag "structure"
                 // replace the values set above.
-                if (BuildingID == 100)
+                if (BuildingID == Constants.BASIC_WALL)
                 {
                     if (!StoredItem.Components.ContainsKey("destroyStructure"))
                     {
@@ -1154,7 +1153,7 @@ namespace SavegameEditor
                     StoredItem.tag = "structure";
                 }
 
-                if (BuildingID == 300 || BuildingID== 290 || BuildingID== 310)
+                if (BuildingID == Constants.DEAD_FALL_TRAP || BuildingID== Constants.HAPPY_BIRTHDAY_TRAP || BuildingID== Constants.NOOSE_TRAP)
                 {
                     // A reset trigger child is added only while the object has no children, so
                     // repeated saves add no more. The counter goes up first, so starting from 0
@@ -1203,7 +1202,7 @@ namespace SavegameEditor
                 // Each of the seven logs is active when the stored count is above its index.
                 // Example: LogsCount 3 makes the first three logs active and the other four
                 // inactive. This list leaves out the trigger's entry, so index 0 is the first log.
-                if (BuildingID == 230)
+                if (BuildingID == Constants.LOG_HOLDER)
                 {
                     string[] logs = {
                         "4ec7260d-9764-4cab-a822-13d75785ef42",
@@ -1225,7 +1224,7 @@ namespace SavegameEditor
 
                 // Sticks follow the same rule with twenty entries. A missing entry is logged and
                 // skipped instead of throwing.
-                if (BuildingID == 240)
+                if (BuildingID == Constants.STICK_HOLDER)
                 {
                     string[] sticks =  {
                         "a54c7eff-a3b0-4e8d-a5b7-69bf94b97b1a",
@@ -1283,14 +1282,14 @@ namespace SavegameEditor
                     {
                         return true;
                     }
-                    if (BuildingID == 230)
+                    if (BuildingID == Constants.LOG_HOLDER)
                     {
                         if (LogHolder.changed)
                         {
                             return true;
                         }
                     }
-                    if (BuildingID == 240)
+                    if (BuildingID == Constants.STICK_HOLDER)
                     {
                         if (StickHolder.changed)
                         {
@@ -1554,20 +1553,20 @@ namespace SavegameEditor
             FieldInfo[] fields = obj.GetType().GetFields();
             for (int i = 0; i < fields.Length; i++)
             {
-                string k = fields[i].Name;
-                if (data.ContainsKey(k))
+                string fieldName = fields[i].Name;
+                if (data.ContainsKey(fieldName))
                 {
                     if (fields[i].FieldType == typeof(bool))
                     {
-                        fields[i].SetValue(obj, data[k].BoolValue);
+                        fields[i].SetValue(obj, data[fieldName].BoolValue);
                     }
                     if (fields[i].FieldType == typeof(int))
                     {
-                        fields[i].SetValue(obj, data[k].IntValue);
+                        fields[i].SetValue(obj, data[fieldName].IntValue);
                     }
                     if (fields[i].FieldType == typeof(float))
                     {
-                        fields[i].SetValue(obj, data[k].FloatValue);
+                        fields[i].SetValue(obj, data[fieldName].FloatValue);
                     }
                 }
             }
@@ -1584,7 +1583,7 @@ namespace SavegameEditor
 
 
                 // The key the savegame is written to, known to the catch block below.
-                string Hash = Name;
+                string fileKey = Name;
                 try
                 {
                     BackupName = string.Empty;
@@ -1607,35 +1606,34 @@ namespace SavegameEditor
                     // become 32 characters, so the file is PlayerPrefsFile_ plus 32 hex characters
                     // plus .dat. Renaming the savegame therefore changes the file it is written
                     // to.
-                    string key = SavePrefs.SavegameName; //Value for which to generate the key
 
                     MD5 md5 = MD5.Create();
 
-                    byte[] hashedBytes = md5.ComputeHash(System.Text.Encoding.Default.GetBytes(key));
+                    byte[] hashedBytes = md5.ComputeHash(System.Text.Encoding.Default.GetBytes(SavePrefs.SavegameName));
 
                     StringBuilder builder = new StringBuilder(hashedBytes.Length * 2);
                     
-                    foreach (byte c in hashedBytes)
+                    foreach (byte hashByte in hashedBytes)
 
-                        builder.Append(c.ToString("X2"));
+                        builder.Append(hashByte.ToString("X2"));
 
 
 
-                    Hash = builder.ToString();
+                    fileKey = builder.ToString();
 
                     // The main savegame always uses the fixed key __RESUME__, whatever its name.
                     // Load sets IsMain from the same key.
                     if (IsMain)
                     {
-                        Hash = "__RESUME__";
+                        fileKey = "__RESUME__";
                     }
 
                     // The file about to be overwritten is first copied to Backup_Save.dat. The
                     // copy is deleted only after every later step succeeds; the catch block copies
                     // it back and then removes it.
-                    if (File.Exists(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat"))
+                    if (File.Exists(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + fileKey + ".dat"))
                     {
-                        File.Copy(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat", Configuration.Get("SavePath") + "/" + "Backup_Save.dat",true);
+                        File.Copy(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + fileKey + ".dat", Configuration.Get("SavePath") + "/" + "Backup_Save.dat",true);
                     }
                     // Re-serializes the top-level player and world objects into their existing
                     // StoredData. Other StoredData keep their loaded bytes unless a blueprint or
@@ -1712,32 +1710,32 @@ namespace SavegameEditor
                     // Base64-encoded and prefixed with "NOCOMPRESSION" into SaveEntry.Data.
                     // SaveEntry is then serialized and Base64-encoded, and that text is the whole
                     // file. Load unwraps them in the reverse order.
-                    byte[] data2 = UnitySerializer.SerializeForDeserializeInto(LevelData);
+                    byte[] levelDataBytes = UnitySerializer.SerializeForDeserializeInto(LevelData);
 
-                    string data3 = "NOCOMPRESSION" + Convert.ToBase64String(data2);
+                    string levelDataText = "NOCOMPRESSION" + Convert.ToBase64String(levelDataBytes);
 
-                    SaveEntry.Data = data3;
+                    SaveEntry.Data = levelDataText;
 
-                    byte[] data = UnitySerializer.SerializeForDeserializeInto(SaveEntry);
+                    byte[] saveEntryBytes = UnitySerializer.SerializeForDeserializeInto(SaveEntry);
 
-                    string dataString = Convert.ToBase64String(data);
+                    string fileText = Convert.ToBase64String(saveEntryBytes);
 
                     
 
-                    File.WriteAllText(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat", dataString);
+                    File.WriteAllText(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + fileKey + ".dat", fileText);
 
                     // Baselines are reset only after the file is written, so an exception above
                     // leaves the edits still marked as changed.
-                    string[] k = InventoryData.Keys.ToArray();
-                    for (int i=0; i<k.Length;i++)
+                    string[] keys = InventoryData.Keys.ToArray();
+                    for (int i=0; i<keys.Length;i++)
                     {
-                        InventoryData[k[i]].Confirm();
+                        InventoryData[keys[i]].Confirm();
                     }
 
-                    k = StatsData.Keys.ToArray();
-                    for (int i = 0; i < k.Length; i++)
+                    keys = StatsData.Keys.ToArray();
+                    for (int i = 0; i < keys.Length; i++)
                     {
-                        StatsData[k[i]].Confirm();
+                        StatsData[keys[i]].Confirm();
                     }
 
                     for (int i = 0; i < Blueprints.Count; i++)
@@ -1763,13 +1761,13 @@ namespace SavegameEditor
                     // the main savegame and when Name is empty.
                     if (!IsMain)
                     {
-                        if (Hash != Name)
+                        if (fileKey != Name)
                         {
                             if (Name != string.Empty)
                             {
                                 if (Directory.Exists(Configuration.Get("SavePath") + "/" + "Backups_" + Name))
                                 {
-                                    Directory.Move(Configuration.Get("SavePath") + "/" + "Backups_" + Name, Configuration.Get("SavePath") + "/" + "Backups_" + Hash);
+                                    Directory.Move(Configuration.Get("SavePath") + "/" + "Backups_" + Name, Configuration.Get("SavePath") + "/" + "Backups_" + fileKey);
                                 }
                                 File.Delete(Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Name + ".dat");
                             }
@@ -1779,7 +1777,7 @@ namespace SavegameEditor
                     // Name takes the new key only after the write and the rename steps have
                     // succeeded, so inside the catch block it still holds the key the savegame was
                     // loaded under.
-                    Name = Hash;
+                    Name = fileKey;
 
                     if (File.Exists(Configuration.Get("SavePath") + "/" + "Backup_Save.dat"))
                     {
@@ -1795,7 +1793,7 @@ namespace SavegameEditor
                     // then reports ERROR_UNKNOWN.
                     if (File.Exists(Configuration.Get("SavePath") + "/" + "Backup_Save.dat"))
                     {
-                        File.Copy(Configuration.Get("SavePath") + "/" + "Backup_Save.dat", Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + Hash + ".dat", true);
+                        File.Copy(Configuration.Get("SavePath") + "/" + "Backup_Save.dat", Configuration.Get("SavePath") + "/" + "PlayerPrefsFile_" + fileKey + ".dat", true);
                         File.Delete(Configuration.Get("SavePath") + "/" + "Backup_Save.dat");
                     }
                     
@@ -1866,39 +1864,39 @@ namespace SavegameEditor
             FieldInfo[] fields = obj.GetType().GetFields();
             for (int i = 0; i < fields.Length; i++)
             {
-                string k = fields[i].Name;
-                if (Constants.MaxFloatValues.ContainsKey(k))
+                string fieldName = fields[i].Name;
+                if (Constants.MaxFloatValues.ContainsKey(fieldName))
                 {
 
                     // The cast unboxes the field value. A name in MaxFloatValues must therefore
                     // belong to a float field, and a name in MaxValues to an int field; otherwise
                     // this throws InvalidCastException.
-                    DataValue d = new DataValue(this, type, (float)fields[i].GetValue(obj), 0, Constants.MaxFloatValues[k]);
-                    returnValues.Add(k, d);
+                    DataValue value = new DataValue(this, type, (float)fields[i].GetValue(obj), 0, Constants.MaxFloatValues[fieldName]);
+                    returnValues.Add(fieldName, value);
                 }
-                else if (Constants.MaxValues.ContainsKey(k))
+                else if (Constants.MaxValues.ContainsKey(fieldName))
                 {
 
-                    DataValue d = new DataValue(this, type, (int)fields[i].GetValue(obj), 0, Constants.MaxValues[k]);
-                    returnValues.Add(k, d);
+                    DataValue value = new DataValue(this, type, (int)fields[i].GetValue(obj), 0, Constants.MaxValues[fieldName]);
+                    returnValues.Add(fieldName, value);
                 }
                 else
                 {
 
                     if (fields[i].FieldType == typeof(float))
                     {
-                        DataValue d = new DataValue(this, type, (float)fields[i].GetValue(obj));
-                        returnValues.Add(k, d);
+                        DataValue value = new DataValue(this, type, (float)fields[i].GetValue(obj));
+                        returnValues.Add(fieldName, value);
                     }
                     if (fields[i].FieldType == typeof(int))
                     {
-                        DataValue d = new DataValue(this, type, (int)fields[i].GetValue(obj));
-                        returnValues.Add(k, d);
+                        DataValue value = new DataValue(this, type, (int)fields[i].GetValue(obj));
+                        returnValues.Add(fieldName, value);
                     }
                     if (fields[i].FieldType == typeof(bool))
                     {
-                        DataValue d = new DataValue(this, type, (bool)fields[i].GetValue(obj));
-                        returnValues.Add(k, d);
+                        DataValue value = new DataValue(this, type, (bool)fields[i].GetValue(obj));
+                        returnValues.Add(fieldName, value);
                     }
                 }
             }
@@ -1938,17 +1936,15 @@ namespace SavegameEditor
                 {
                     string data = System.IO.File.ReadAllText(path);
 
-                    byte[] d2 = Convert.FromBase64String(data);
+                    byte[] fileBytes = Convert.FromBase64String(data);
 
-                    object m = UnitySerializer.Deserialize(d2);
-                    SaveEntry = (LevelSerializer.SaveEntry)m;
+                    SaveEntry = (LevelSerializer.SaveEntry)UnitySerializer.Deserialize(fileBytes);
                     // Skips the 13 characters of the "NOCOMPRESSION" prefix that Save writes. The
                     // rest is the inner Base64 of the serialized LevelData.
-                    string d3 = SaveEntry.Data.Substring(("NOCOMPRESSION").Length);
-                    byte[] d4 = Convert.FromBase64String(d3);
-                    object mm = UnitySerializer.Deserialize(d4);
+                    string levelDataBase64 = SaveEntry.Data.Substring(("NOCOMPRESSION").Length);
+                    byte[] levelDataBytes = Convert.FromBase64String(levelDataBase64);
 
-                    LevelData = (LevelSerializer.LevelData)mm;
+                    LevelData = (LevelSerializer.LevelData)UnitySerializer.Deserialize(levelDataBytes);
 
                     // Objects named Sparks are dropped together with every StoredData that carries
                     // their Name. They are collected first because a list cannot be changed while
@@ -1990,51 +1986,51 @@ namespace SavegameEditor
                         }
                     }
 
-                    foreach (LevelSerializer.StoredData data4 in LevelData.StoredItems)
+                    foreach (LevelSerializer.StoredData storedData in LevelData.StoredItems)
                     {
-                        if (data4.ClassId == "c6d5fe12-a275-4b19-b92c-964d814f32d7")
+                        if (storedData.ClassId == "c6d5fe12-a275-4b19-b92c-964d814f32d7")
                         {
-                            data4.Name = "3653a766-f74e-4c55-87eb-faebc6f17feb";
+                            storedData.Name = "3653a766-f74e-4c55-87eb-faebc6f17feb";
                         }
-                        if (data4.ClassId == "4e490e3a-a941-4c0e-94d1-6ab8ac69e45d")
+                        if (storedData.ClassId == "4e490e3a-a941-4c0e-94d1-6ab8ac69e45d")
                         {
-                            data4.Name = "92a03c89-fbe0-47ce-89f7-bb4b1d103e0e";
+                            storedData.Name = "92a03c89-fbe0-47ce-89f7-bb4b1d103e0e";
                         }
-                        if (data4.ClassId == "92daf4ea-d053-4421-98bc-7bf919d24bd3")
+                        if (storedData.ClassId == "92daf4ea-d053-4421-98bc-7bf919d24bd3")
                         {
-                            data4.Name = "a1f6ef43-b68e-4d81-8f59-65a189b24174";
+                            storedData.Name = "a1f6ef43-b68e-4d81-8f59-65a189b24174";
                         }
-                        if (data4.ClassId == "14e00f22-3642-47a2-b084-c7daadd9f5dd")
+                        if (storedData.ClassId == "14e00f22-3642-47a2-b084-c7daadd9f5dd")
                         {
-                            data4.Name = "c592278a-366a-48a7-9bba-217bd22f3cae";
+                            storedData.Name = "c592278a-366a-48a7-9bba-217bd22f3cae";
                         }
-                        if (data4.ClassId == "a9c18b55-af6d-4545-af05-4394cda7189f")
+                        if (storedData.ClassId == "a9c18b55-af6d-4545-af05-4394cda7189f")
                         {
-                            data4.Name = "c8286ec3-6447-404f-8c03-a9b0c174757c";
+                            storedData.Name = "c8286ec3-6447-404f-8c03-a9b0c174757c";
                         }
-                        if (data4.ClassId == "6229343b-60d6-4706-b0ff-7ee27f496d21")
+                        if (storedData.ClassId == "6229343b-60d6-4706-b0ff-7ee27f496d21")
                         {
-                            data4.Name = "4c296e88-91de-4588-aecb-a79542255293";
+                            storedData.Name = "4c296e88-91de-4588-aecb-a79542255293";
                         }
                     }
 
                     List<LevelSerializer.StoredData> trashData = new List<LevelSerializer.StoredData>();
 
-                    foreach (LevelSerializer.StoredItem ti in trashItems)
+                    foreach (LevelSerializer.StoredItem trashItem in trashItems)
                     {
-                        foreach (LevelSerializer.StoredData data4 in LevelData.StoredItems)
+                        foreach (LevelSerializer.StoredData storedData in LevelData.StoredItems)
                         {
-                            if (data4.Name == ti.Name)
+                            if (storedData.Name == trashItem.Name)
                             {
-                                trashData.Add(data4);
+                                trashData.Add(storedData);
                             }
                         }
-                        LevelData.StoredObjectNames.Remove(ti);
+                        LevelData.StoredObjectNames.Remove(trashItem);
                     }
 
-                    foreach (LevelSerializer.StoredData td in trashData)
+                    foreach (LevelSerializer.StoredData trashDatum in trashData)
                     {
-                        LevelData.StoredItems.Remove(td);
+                        LevelData.StoredItems.Remove(trashDatum);
                     }
 
                     Dictionary<string, LevelSerializer.StoredItem> StoredNames = new Dictionary<string, LevelSerializer.StoredItem>();
@@ -2055,12 +2051,12 @@ namespace SavegameEditor
 
                         if (Constants.BuiltClassIDs.Values.Contains(LevelData.StoredObjectNames[i].ClassId))
                         {
-                            Building b = new Building(this);
-                            b.StoredItem = LevelData.StoredObjectNames[i];
-                            b.ItemStore = storedItemsMap;
+                            Building building = new Building(this);
+                            building.StoredItem = LevelData.StoredObjectNames[i];
+                            building.ItemStore = storedItemsMap;
                             // Add throws on a duplicate Name, which ends the load with
                             // ERROR_CORRUPTEDFILE.
-                            boundBuildings.Add(b.StoredItem.Name, b);
+                            boundBuildings.Add(building.StoredItem.Name, building);
                         }
 
 
@@ -2082,9 +2078,9 @@ namespace SavegameEditor
                             {
                                 try
                                 {
-                                    string data2 = LevelData.StoredObjectNames[i].GameObjectName.Substring(("SAVEGAME_EDITOR_").Length);
-                                    byte[] d = Convert.FromBase64String(data2);
-                                    UnitySerializer.DeserializeInto(d, SavePrefs);
+                                    string prefsBase64 = LevelData.StoredObjectNames[i].GameObjectName.Substring(("SAVEGAME_EDITOR_").Length);
+                                    byte[] prefsBytes = Convert.FromBase64String(prefsBase64);
+                                    UnitySerializer.DeserializeInto(prefsBytes, SavePrefs);
                                 }
                                 catch (Exception e)
                                 {
@@ -2155,18 +2151,18 @@ namespace SavegameEditor
 
                             #region logHolder+StickHolder
 
-                            Building b = boundBuildings[StoredNameParents[LevelData.StoredItems[i].Name].Name];
+                            Building building = boundBuildings[StoredNameParents[LevelData.StoredItems[i].Name].Name];
 
                             if (LevelData.StoredItems[i].Type == "LogHolder")
                             {
-                                UnitySerializer.DeserializeInto(LevelData.StoredItems[i].Data, b.LogHolder);
-                                b.LogHolder.StoredData = LevelData.StoredItems[i];
+                                UnitySerializer.DeserializeInto(LevelData.StoredItems[i].Data, building.LogHolder);
+                                building.LogHolder.StoredData = LevelData.StoredItems[i];
                             }
 
                             if (LevelData.StoredItems[i].Type == "StickHolder")
                             {
-                                UnitySerializer.DeserializeInto(LevelData.StoredItems[i].Data, b.StickHolder);
-                                b.StickHolder.StoredData = LevelData.StoredItems[i];
+                                UnitySerializer.DeserializeInto(LevelData.StoredItems[i].Data, building.StickHolder);
+                                building.StickHolder.StoredData = LevelData.StoredItems[i];
                             }
 
                             
@@ -2187,19 +2183,19 @@ namespace SavegameEditor
                         // bound below.
                         if (LevelData.StoredItems[i].Type == "Craft_Structure" && StoredNames.ContainsKey(LevelData.StoredItems[i].Name) && StoredNameParents.ContainsKey(LevelData.StoredItems[i].Name))
                         {
-                            Blueprint bp = new Blueprint(this);
+                            Blueprint blueprint = new Blueprint(this);
 
-                            bp.ItemStore = storedItemsMap;
+                            blueprint.ItemStore = storedItemsMap;
 
-                            bp.StoredItem = StoredNames[LevelData.StoredItems[i].Name];
-                            bp.ParentStoredItem = StoredNameParents[LevelData.StoredItems[i].Name];
+                            blueprint.StoredItem = StoredNames[LevelData.StoredItems[i].Name];
+                            blueprint.ParentStoredItem = StoredNameParents[LevelData.StoredItems[i].Name];
 
-                            bp.StoredData = LevelData.StoredItems[i];
-                            bp.Structure = new Craft_Structure();
+                            blueprint.StoredData = LevelData.StoredItems[i];
+                            blueprint.Structure = new Craft_Structure();
 
-                            UnitySerializer.DeserializeInto(LevelData.StoredItems[i].Data, bp.Structure);
+                            UnitySerializer.DeserializeInto(LevelData.StoredItems[i].Data, blueprint.Structure);
 
-                            Blueprints.Add(bp);
+                            Blueprints.Add(blueprint);
                             
                         }
 
@@ -2244,11 +2240,11 @@ namespace SavegameEditor
                             }
                             else
                             {
-                                for (int b = 0; b < Blueprints.Count; b++)
+                                for (int j = 0; j < Blueprints.Count; j++)
                                 {
-                                    if (LevelData.StoredItems[i].Name == Blueprints[b].ParentStoredItem.Name)
+                                    if (LevelData.StoredItems[i].Name == Blueprints[j].ParentStoredItem.Name)
                                     {
-                                        Blueprints[b].Transform = t;
+                                        Blueprints[j].Transform = t;
                                     }
                                 }
 
@@ -2368,51 +2364,51 @@ namespace SavegameEditor
         /// </summary>
         public bool IsChanged()
         {
-            string[] d = InventoryData.Keys.ToArray();
+            string[] keys = InventoryData.Keys.ToArray();
             
-            for (int i = 0; i < d.Length; i++)
+            for (int i = 0; i < keys.Length; i++)
             {
-                if (InventoryData[d[i]].changed)
+                if (InventoryData[keys[i]].changed)
                 {
                     return true;
                 }
             }
 
 
-            d = StatsData.Keys.ToArray();
+            keys = StatsData.Keys.ToArray();
 
-            for (int i = 0; i < d.Length; i++)
+            for (int i = 0; i < keys.Length; i++)
             {
-                if (StatsData[d[i]].changed)
+                if (StatsData[keys[i]].changed)
                 {
                     return true;
                 }
             }
 
-            d = ItemsData.Keys.ToArray();
+            keys = ItemsData.Keys.ToArray();
 
-            for (int i = 0; i < d.Length; i++)
+            for (int i = 0; i < keys.Length; i++)
             {
-                if (ItemsData[d[i]].changed)
+                if (ItemsData[keys[i]].changed)
                 {
                     return true;
                 }
             }
 
-            d = PrefsData.Keys.ToArray();
+            keys = PrefsData.Keys.ToArray();
 
-            for (int i = 0; i < d.Length; i++)
+            for (int i = 0; i < keys.Length; i++)
             {
-                if (PrefsData[d[i]].changed)
+                if (PrefsData[keys[i]].changed)
                 {
                     return true;
                 }
             }
-            d = AtmosphereData.Keys.ToArray();
+            keys = AtmosphereData.Keys.ToArray();
 
-            for (int i = 0; i < d.Length; i++)
+            for (int i = 0; i < keys.Length; i++)
             {
-                if (AtmosphereData[d[i]].changed)
+                if (AtmosphereData[keys[i]].changed)
                 {
                     return true;
                 }
