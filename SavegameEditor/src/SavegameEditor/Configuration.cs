@@ -118,7 +118,7 @@ namespace SavegameEditor {
                     if (Icon == null) Icon = new Texture2D(IconWidth, IconHeight, TextureFormat.RGB24, true);
                     // The region must match IconWidth x IconHeight, giving 936 colours for the
                     // index math below.
-                    Color[] Cols = Icon.GetPixels(0, 0, 36, 26);
+                    Color[] Cols = Icon.GetPixels(0, 0, IconWidth, IconHeight);
                     for (int x = 0; x < IconWidth; x++) {
                         for (int y = 0; y < IconHeight; y++) {
                             // GetPixels rows run bottom-up while y counts from the top, so the row
@@ -166,21 +166,20 @@ namespace SavegameEditor {
 
             // A saved language wins. The system language is used only when none is saved, and only
             // English, German and Spanish are mapped.
-            string lan = Get("Language");
-            if (lan == string.Empty) {
-                if (Application.systemLanguage == SystemLanguage.English) lan = "english";
-                if (Application.systemLanguage == SystemLanguage.German) lan = "german";
-                if (Application.systemLanguage == SystemLanguage.Spanish) lan = "spanish";
+            string languageName = Get("Language");
+            if (languageName == string.Empty) {
+                if (Application.systemLanguage == SystemLanguage.English) languageName = "english";
+                if (Application.systemLanguage == SystemLanguage.German) languageName = "german";
+                if (Application.systemLanguage == SystemLanguage.Spanish) languageName = "spanish";
             }
             // English is preferred as the fallback; otherwise the first key in dictionary order is
             // used.
             if (Languages.Count == 0) return ResultCode.ERROR_FILENOTFOUND;
             if (Languages.ContainsKey("english")) StandardLanguage = Languages["english"];
             else {
-                string[] langsA = Languages.Keys.ToArray();
-                StandardLanguage = Languages[langsA[0]];
+                StandardLanguage = Languages[Languages.Keys.ToArray()[0]];
             }
-            if (Languages.ContainsKey(lan)) CurrentLanguage = Languages[lan];
+            if (Languages.ContainsKey(languageName)) CurrentLanguage = Languages[languageName];
             else CurrentLanguage = StandardLanguage;
 
             return ResultCode.OK;

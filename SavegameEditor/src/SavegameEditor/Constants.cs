@@ -158,7 +158,7 @@ namespace SavegameEditor
         /// <summary>
         /// Building-type IDs run from 100 to 360 in steps of 10, giving 27 types. Each value is
         /// used as a key in several dictionaries below, so values must stay distinct from each
-        /// other. Some values also feed MaxValues: BASIC_WALL supplies the Armor cap of 100.
+        /// other.
         /// </summary>
         public const int BASIC_WALL = 100;
         public const int WALL_DOORWAY = 110;
@@ -199,8 +199,6 @@ namespace SavegameEditor
 
         /// <summary>
         /// Category IDs run from 10 to 90 and do not overlap the building IDs.
-        /// CATEGORY_CUSTOMBUILDINGS (10) and CATEGORY_SHELTERS (20) are also used as caps in
-        /// MaxValues, so changing either value changes those caps.
         /// </summary>
         public const int CATEGORY_CUSTOMBUILDINGS = 10;
         public const int CATEGORY_SHELTERS = 20;
@@ -480,9 +478,7 @@ namespace SavegameEditor
                     _BuildingToCategory = new Dictionary<int, int>();
                     // Reading BuildingCategories here builds that table, and BuildingCategoryNames
                     // with it, if they were not built yet.
-                    Dictionary<int, List<int>> cat = BuildingCategories;
-
-                    foreach (KeyValuePair<int, List<int>> entry in cat)
+                    foreach (KeyValuePair<int, List<int>> entry in BuildingCategories)
                     {
                         for (int i = 0; i < entry.Value.Count; ++i)
                         {
@@ -668,11 +664,8 @@ namespace SavegameEditor
                     _MaxValues.Add("Booze", 7);
                     _MaxValues.Add("CBoards", 5);
                     _MaxValues.Add("Meds", 8);
-                    // The cap of 10 for Sodas and ChocolateBars comes from
-                    // CATEGORY_CUSTOMBUILDINGS. If that constant changes, these caps change with
-                    // it.
-                    _MaxValues.Add("Sodas", CATEGORY_CUSTOMBUILDINGS);
-                    _MaxValues.Add("ChocolateBars", CATEGORY_CUSTOMBUILDINGS);
+                    _MaxValues.Add("Sodas", 10);
+                    _MaxValues.Add("ChocolateBars", 10);
                     _MaxValues.Add("Fish", 3);
 
                     // Heads are capped at 1, while Arms and Legs are capped at 2.
@@ -690,15 +683,12 @@ namespace SavegameEditor
                     _MaxValues.Add("BombTimed", 3);
                     _MaxValues.Add("Molotovs", 9);
                     _MaxValues.Add("ThrowFlares", 9);
-                    // The Armor cap of 100 comes from BASIC_WALL.
-                    _MaxValues.Add("Armor", BASIC_WALL);
+                    _MaxValues.Add("Armor", 100);
                     // 7 matches the seven LOGHOLDER_LOGN keys, positions and rotations above.
                     _MaxValues.Add("LogHolderLogs", 7);
 
-                    // 20 comes from CATEGORY_SHELTERS and matches the twenty STICKHOLDER_STICKN
-                    // slots above. Changing either side alone makes the cap and the slot count
-                    // differ.
-                    _MaxValues.Add("StickHolderSticks", CATEGORY_SHELTERS);
+                    // 20 matches the twenty STICKHOLDER_STICKN slots above.
+                    _MaxValues.Add("StickHolderSticks", 20);
                 }
 
                 return _MaxValues;

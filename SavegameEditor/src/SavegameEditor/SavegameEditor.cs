@@ -203,12 +203,12 @@ namespace SavegameEditor
         }
         /// <summary>
         /// Called after the user accepts losing changes. IgnoreChanges stops LoadSavegame from
-        /// asking again, and num arrives as text from the dialog.
+        /// asking again, and savegameIndex arrives as text from the dialog.
         /// </summary>
-        public void ConfirmLoadSavegame(string num)
+        public void ConfirmLoadSavegame(string savegameIndex)
         {
             IgnoreChanges = true;
-            LoadSavegame(Int32.Parse(num));
+            LoadSavegame(Int32.Parse(savegameIndex));
             IgnoreChanges = false;
         }
         /// <summary>
@@ -232,7 +232,7 @@ namespace SavegameEditor
         /// Savegames index must match the combo box index, which UpdateSaveList keeps. If the
         /// current save has unsaved changes, the user is asked first unless IgnoreChanges is set.
         /// </summary>
-        public void LoadSavegame(int num)
+        public void LoadSavegame(int savegameIndex)
         {
             GUI.FocusControl("NoFocus");
             if (CurrentSavegame != null)
@@ -241,11 +241,11 @@ namespace SavegameEditor
             }
             if (CurrentSavegame != null && CurrentSavegame.IsChanged() && !IgnoreChanges)
             {
-                new ConfirmLoadWindow(CancelLoad, ConfirmLoadSavegame, num, string.Empty).Show();
+                new ConfirmLoadWindow(CancelLoad, ConfirmLoadSavegame, savegameIndex, string.Empty).Show();
             }
             else
             {
-                CurrentSavegame = Savegames[num];
+                CurrentSavegame = Savegames[savegameIndex];
                 CurrentSavegame.IsSaving = false;
                 CurrentSavegame.isLoaded = false;
                 if (LoaderIndicator != null)
@@ -254,7 +254,7 @@ namespace SavegameEditor
                 // unstarted thread replaces it.
                 if (LoadSaveThread != null)
                     LoadSaveThread.Abort();
-                LoadSaveThread = new Thread(Savegames[num].Load);
+                LoadSaveThread = new Thread(Savegames[savegameIndex].Load);
                 LoaderIndicator = new Loader("#savegameEditor.loaders.loading");
                 LoadSavegameTime = 2.0f;
                 SavegamePlane.SetVisible(false);
@@ -320,22 +320,22 @@ namespace SavegameEditor
             // adding a new entry and reusing an existing one.
             if (SaveAs)
             {
-                bool New = true;
-                int Replace = -1;
+                bool isNew = true;
+                int replaceIndex = -1;
                 int i = 0;
                 foreach (Savegame item in Savegames)
                 {
                     if (CurrentSavegame != item && CurrentSavegame.Name == item.Name)
                     {
-                        Replace = i;
-                        New = false;
+                        replaceIndex = i;
+                        isNew = false;
                         break;
                     }
                     i++;
                 }
                 Debug.Log(OldName);
                 Debug.Log(OldDisplayName);
-                if (New)
+                if (isNew)
                 {
                     Savegame s = ScriptableObject.CreateInstance<Savegame>();
                     s.Name = CurrentSavegame.Name;
@@ -350,10 +350,10 @@ namespace SavegameEditor
                 CurrentSavegame.SavePrefs.SavegameName = OldDisplayName;
                 CurrentSavegame.IsMain = OldName == "__RESUME__";
                 CurrentSavegame.IsSaving = false;
-                if (Replace == -1)
+                if (replaceIndex == -1)
                     LoadSavegame(Savegames.Count - 1);
                 else
-                    LoadSavegame(Replace);
+                    LoadSavegame(replaceIndex);
             }
             CurrentSavegame.IsSaving = false;
             SaveSaveThread = null;
@@ -374,11 +374,10 @@ namespace SavegameEditor
         {
             // The resume save's file is the test for a valid save folder. While it is missing, the
             // path dialog keeps reopening unless the user chose to ignore it.
-            bool SelectedPath = File.Exists(Configuration.Get("SavePath") + "/PlayerPrefsFile___RESUME__.dat");
-            if (!DevKitWindow.ignoredSelectPath && !PopupWindow.IsOpen(typeof(SelectPathWindow)) && !SelectedPath)
+            bool savePathValid = File.Exists(Configuration.Get("SavePath") + "/PlayerPrefsFile___RESUME__.dat");
+            if (!DevKitWindow.ignoredSelectPath && !PopupWindow.IsOpen(typeof(SelectPathWindow)) && !savePathValid)
             {
-                SelectPathWindow win = new SelectPathWindow();
-                win.Show();
+                new SelectPathWindow().Show();
             }
             if (SaveSavegameTime > 0.0f)
             {
@@ -421,7 +420,7 @@ namespace SavegameEditor
             GUI.skin = Skin;
             // Savegames stays null until the folder is valid and no path dialog is open. From then
             // on the scan does not repeat, because the list is no longer null.
-            if (SelectedPath && Savegames == null && !PopupWindow.IsOpen(typeof(SelectPathWindow)))
+            if (savePathValid && Savegames == null && !PopupWindow.IsOpen(typeof(SelectPathWindow)))
             {
                 if (File.Exists(Configuration.Get("SavePath") + "/PlayerPrefsFile___RESUME__.dat"))
                 {
@@ -458,26 +457,25 @@ namespace SavegameEditor
                                 // Two encoded layers. The file text is base64 for a SaveEntry. The
                                 // entry's Data, after its "NOCOMPRESSION" prefix is cut off, is
                                 // base64 again for the LevelData.
-                                string s = File.ReadAllText(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + Name + ".dat");
-                                byte[] l1 = Convert.FromBase64String(s);
-                                LevelSerializer.SaveEntry l2 = (LevelSerializer.SaveEntry)UnitySerializer.Deserialize(l1);
-                                string l3 = l2.Data.Substring("NOCOMPRESSION".Length);
-                                byte[] l4 = Convert.FromBase64String(l3);
-                                LevelSerializer.LevelData l5 = (LevelSerializer.LevelData)UnitySerializer.Deserialize(l4);
+                                string fileText = File.ReadAllText(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + Name + ".dat");
+                                byte[] entryBytes = Convert.FromBase64String(fileText);
+                                LevelSerializer.SaveEntry saveEntry = (LevelSerializer.SaveEntry)UnitySerializer.Deserialize(entryBytes);
+                                string levelDataText = saveEntry.Data.Substring("NOCOMPRESSION".Length);
+                                byte[] levelDataBytes = Convert.FromBase64String(levelDataText);
+                                LevelSerializer.LevelData levelData = (LevelSerializer.LevelData)UnitySerializer.Deserialize(levelDataBytes);
                                 
                                 bool hasOld = false;
-                                string s1 = string.Empty;
                                 // Editor prefs travel inside the level as a stored object whose
                                 // name is "SAVEGAME_EDITOR_" plus base64. If several such objects
                                 // match, each one deserializes into the same SavePrefs in turn, so
                                 // later ones overwrite earlier ones.
-                                for (int j = 0; j < l5.StoredObjectNames.Count; j++)
+                                for (int j = 0; j < levelData.StoredObjectNames.Count; j++)
                                 {
-                                    if (l5.StoredObjectNames[j].GameObjectName.StartsWith("SAVEGAME_EDITOR_"))
+                                    if (levelData.StoredObjectNames[j].GameObjectName.StartsWith("SAVEGAME_EDITOR_"))
                                     {
-                                        string Enc = l5.StoredObjectNames[j].GameObjectName.Substring("SAVEGAME_EDITOR_".Length);
-                                        byte[] r1 = Convert.FromBase64String(Enc);
-                                        UnitySerializer.DeserializeInto(r1, (object)Normal.SavePrefs);
+                                        string Enc = levelData.StoredObjectNames[j].GameObjectName.Substring("SAVEGAME_EDITOR_".Length);
+                                        byte[] prefsBytes = Convert.FromBase64String(Enc);
+                                        UnitySerializer.DeserializeInto(prefsBytes, Normal.SavePrefs);
                                         hasOld = true;
                                     }
                                 }
@@ -486,10 +484,8 @@ namespace SavegameEditor
                                 // next scan.
                                 if (!hasOld)
                                 {
-                                    s1 = Name;
-                                
                                     Normal.Load();
-                                    Normal.SavePrefs.SavegameName = s1;
+                                    Normal.SavePrefs.SavegameName = Name;
                                     Normal.Save();
                                     Normal.Destroy();
                                 }
@@ -525,8 +521,7 @@ namespace SavegameEditor
             };
             // The left column is at least 300 wide and grows to fit the widest title, label or
             // button plus margins.
-            float leftBoxSize = 300.0f;
-            float leftBoxWidth = leftBoxSize;
+            float leftBoxWidth = 300.0f;
             for (int i = 0; i < Sizes.Length; i++)
             {
                 if (leftBoxWidth < Sizes[i])
@@ -584,8 +579,7 @@ namespace SavegameEditor
 
             if (LoaderIndicator != null)
             {
-                float width = Size.x - leftBoxWidth - 10.0f;
-                LoaderIndicator.LoaderRect = new Rect(Pos.x + leftBoxWidth + 10.0f, Pos.y, width, Size.y);
+                LoaderIndicator.LoaderRect = new Rect(Pos.x + leftBoxWidth + 10.0f, Pos.y, Size.x - leftBoxWidth - 10.0f, Size.y);
             }
         }
         private void Update()
@@ -630,17 +624,17 @@ namespace SavegameEditor
                     md5st = "__RESUME__";
                 if(File.Exists(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + md5st + ".dat"))
                 {
-                    string Path = Configuration.Get("SavePath") + "/Backups_" + md5st + "/";
-                    string File1 = Path + BackupName + ".bkp";
-                    if(File.Exists(File1))
+                    string backupFolder = Configuration.Get("SavePath") + "/Backups_" + md5st + "/";
+                    string backupFile = backupFolder + BackupName + ".bkp";
+                    if(File.Exists(backupFile))
                     {
-                        File.Delete(File1);
+                        File.Delete(backupFile);
                     }
-                    if(!Directory.Exists(Path))
+                    if(!Directory.Exists(backupFolder))
                     {
-                        Directory.CreateDirectory(Path);
+                        Directory.CreateDirectory(backupFolder);
                     }
-                    File.Copy(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + md5st + ".dat", File1, true);
+                    File.Copy(Configuration.Get("SavePath") + "/PlayerPrefsFile_" + md5st + ".dat", backupFile, true);
                 }
             }
             // Same display name means a plain save. Otherwise Name is cleared and SaveAs is set,

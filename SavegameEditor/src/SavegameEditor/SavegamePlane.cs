@@ -57,18 +57,18 @@ namespace SavegameEditor
 
             float x = 0f;
             float height = 40f;
-            Rect pressedTab = new Rect();
+            Rect selectedTabRect = new Rect();
             GUIStyle Tab = GUI.skin.GetStyle("Tab");
             GUIStyle TabSelected = GUI.skin.GetStyle("TabSelected");
             for (int i = 0; i < SubPanels.Length; i++)
             {
-                GUIContent T = new GUIContent(Configuration.GetLang("savegameEditor.tab." + SubPanels[i].Name));
-                Vector2 tabSize = Tab.CalcSize(T);
+                GUIContent tabLabel = new GUIContent(Configuration.GetLang("savegameEditor.tab." + SubPanels[i].Name));
+                Vector2 tabSize = Tab.CalcSize(tabLabel);
                 Rect TabRect = new Rect(x, 0f, tabSize.x, height + 2f);
                 // As in ModAPI, the active tab is drawn after the box so it covers the box edge.
                 if (selectedTab != i)
                 {
-                    if (GUI.Button(TabRect, T, Tab))
+                    if (GUI.Button(TabRect, tabLabel, Tab))
                     {
                         selectedTab = i;
                         GUI.FocusControl("NoFocus");
@@ -76,20 +76,20 @@ namespace SavegameEditor
                 }
                 else
                 {
-                    pressedTab = TabRect;
+                    selectedTabRect = TabRect;
                 }
                 x += tabSize.x + 10f;
             }
 
-            GUIStyle TextStyle = GUI.skin.GetStyle("TabBox");
-            GUI.Box(new Rect(0f, height, Size.x, Size.y - height), string.Empty, TextStyle);
+            GUIStyle tabBoxStyle = GUI.skin.GetStyle("TabBox");
+            GUI.Box(new Rect(0f, height, Size.x, Size.y - height), string.Empty, tabBoxStyle);
 
             SubPanel panel = SubPanels[selectedTab];
-            panel.Pos = new Vector2(TextStyle.margin.left + TextStyle.border.left + 10f, height + TextStyle.margin.top + TextStyle.border.top + 10f);
-            panel.Size = Size - new Vector2(TextStyle.margin.left + TextStyle.border.left + TextStyle.margin.right + TextStyle.border.right + 20f, height + TextStyle.margin.top + TextStyle.border.top + TextStyle.border.bottom + TextStyle.margin.bottom + 20f);
+            panel.Pos = new Vector2(tabBoxStyle.margin.left + tabBoxStyle.border.left + 10f, height + tabBoxStyle.margin.top + tabBoxStyle.border.top + 10f);
+            panel.Size = Size - new Vector2(tabBoxStyle.margin.left + tabBoxStyle.border.left + tabBoxStyle.margin.right + tabBoxStyle.border.right + 20f, height + tabBoxStyle.margin.top + tabBoxStyle.border.top + tabBoxStyle.border.bottom + tabBoxStyle.margin.bottom + 20f);
             panel.DrawGUI();
 
-            GUI.Button(pressedTab, new GUIContent(Configuration.GetLang("savegameEditor.tab." + panel.Name)), TabSelected);
+            GUI.Button(selectedTabRect, new GUIContent(Configuration.GetLang("savegameEditor.tab." + panel.Name)), TabSelected);
         }
     }
 }
