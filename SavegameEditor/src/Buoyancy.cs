@@ -15,7 +15,7 @@ public class Buoyancy {
     /// Only building ID 280 gets values. Any other ID leaves every field unchanged.
     /// </summary>
     public void SetValues (int BuildingID) {
-        if (BuildingID == 280) {
+        if (BuildingID == SavegameEditor.Constants.HOUSE_BOAT) {
             this.density = 200;
             this.localArchimedesForce = new Vector3(0, 1250, 0);
             this.slicesPerAxis = 10;

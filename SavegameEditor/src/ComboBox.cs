@@ -9,7 +9,7 @@ using SavegameEditor;
 /// holds the open path as dot-joined indices, e.g. "1.3".
 /// </summary>
 public class ComboBox : BaseGUIElementWithoutMono {
-	public delegate void OnSelectDelegate(int num);
+	public delegate void OnSelectDelegate(int index);
 
 	
 	public GUIStyle ComboBoxStyle, ComboBoxActiveStyle, ItemStyle, ItemSelectedStyle, LastItemStyle, LastItemSelectedStyle,
@@ -112,12 +112,12 @@ public class ComboBox : BaseGUIElementWithoutMono {
 
 		Vector2 size = ComboBoxStyle.CalcSize(Items[SelectedItem]);
 		r.height = size.y;
-		GUIContent cur = new GUIContent(Items[SelectedItem]);
+		GUIContent shownContent = new GUIContent(Items[SelectedItem]);
 		// Text starting with '#' is a language key looked up without the '#'. The copy leaves the
 		// stored item unchanged.
-		if (cur.text.StartsWith("#"))
-			cur.text = Configuration.GetLang(cur.text.Substring(1));
-		if (GUI.Button(r, cur, IsVisible() ? ComboBoxActiveStyle : ComboBoxStyle)) {
+		if (shownContent.text.StartsWith("#"))
+			shownContent.text = Configuration.GetLang(shownContent.text.Substring(1));
+		if (GUI.Button(r, shownContent, IsVisible() ? ComboBoxActiveStyle : ComboBoxStyle)) {
 			// A click while the list is closing reopens it.
 			if (!IsVisible() || closing) {
 				SetVisible(true);
@@ -248,7 +248,7 @@ public class ComboBox : BaseGUIElementWithoutMono {
 
 		ScrollPositions[depth] = GUI.BeginScrollView(r, ScrollPositions[depth], new Rect(0, 0, 1, maxHeight), InvisibleStyle, InvisibleStyle);
 
-		int cur = 0;
+		int row = 0;
 		foreach (KeyValuePair<int, GUIContent> pair in items) {
 			int key = pair.Key;
 			GUIContent content = new GUIContent(pair.Value.text);
@@ -261,20 +261,20 @@ public class ComboBox : BaseGUIElementWithoutMono {
 			if (ParentsInside.Contains(key)) {
 				if (SelectedItem == key || ExpandedSteps.Contains(key + string.Empty)) {
 					// The last-item styles apply only when there is no scrollbar.
-					if (!hasScroll && cur == items.Count - 1)
+					if (!hasScroll && row == items.Count - 1)
 						style = ExpandableLastItemSelectedStyle;
 					else
 						style = ExpandableItemSelectedStyle;
-				} else if (!hasScroll && cur == items.Count - 1)
+				} else if (!hasScroll && row == items.Count - 1)
 					style = ExpandableLastItemStyle;
 				else
 					style = ExpandableItemStyle;
 			} else if (SelectedItem == key) {
-				if (!hasScroll && cur == items.Count - 1)
+				if (!hasScroll && row == items.Count - 1)
 					style = LastItemSelectedStyle;
 				else
 					style = ItemSelectedStyle;
-			} else if (!hasScroll && cur == items.Count - 1)
+			} else if (!hasScroll && row == items.Count - 1)
 				style = LastItemStyle;
 			else
 				style = ItemStyle;
@@ -288,7 +288,7 @@ public class ComboBox : BaseGUIElementWithoutMono {
 				ID = tparent + "." + ID;
 			}
 
-			Rect itemRect = new Rect(0, (cur) * itemSize.y, width, itemSize.y);
+			Rect itemRect = new Rect(0, (row) * itemSize.y, width, itemSize.y);
 			// Clicks are ignored while closing. A leaf selects, closes and calls OnSelect. A
 			// parent only expands.
 			if (GUI.Button(itemRect, content, style) && !closing) {
@@ -329,10 +329,10 @@ public class ComboBox : BaseGUIElementWithoutMono {
 			if (ExpandedSteps.Contains(key + string.Empty)) {
 				nextParentId = key;
 				// The sublist opens at the right edge, level with its row after scrolling.
-				nextListStart = new Vector2(r.x + r.width, r.y - ScrollPositions[depth].y + (cur) * itemSize.y);
+				nextListStart = new Vector2(r.x + r.width, r.y - ScrollPositions[depth].y + (row) * itemSize.y);
 			}
 
-			cur++;
+			row++;
 		}
 
 

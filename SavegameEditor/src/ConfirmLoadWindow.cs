@@ -2,7 +2,7 @@ using UnityEngine;
 using SavegameEditor;
 
 /// <summary>
-/// Asks before unsaved changes are dropped. Continue hands over num as text when it is 0 or more,
+/// Asks before unsaved changes are dropped. Continue hands over savegameIndex as text when it is 0 or more,
 /// else backupName; Cancel calls cancel, when given.
 /// </summary>
 public class ConfirmLoadWindow : PopupWindow
@@ -12,16 +12,16 @@ public class ConfirmLoadWindow : PopupWindow
 
     protected CancelCallback Cancel;
     protected ConfirmCallback Confirm;
-    protected int Num;
+    protected int SavegameIndex;
     protected string BackupName;
 
-    public ConfirmLoadWindow(CancelCallback cancel, ConfirmCallback confirm, int num, string backupName)
+    public ConfirmLoadWindow(CancelCallback cancel, ConfirmCallback confirm, int savegameIndex, string backupName)
         : base(new Vector2(500, 220))
     {
         Title = "savegameEditor.window.confirmLoad.title";
         Cancel = cancel;
         Confirm = confirm;
-        Num = num;
+        SavegameIndex = savegameIndex;
         BackupName = backupName;
     }
 
@@ -37,7 +37,7 @@ public class ConfirmLoadWindow : PopupWindow
         if (GUI.Button(new Rect(InnerSize.x / 2 + 5, InnerSize.y - 45, InnerSize.x / 2 - 5, 40), new GUIContent(" " + Configuration.GetLang("savegameEditor.button.continue"), SavegameEditor.SavegameEditor.Instance.Icon_Continue)) && !closing)
         {
             Hide();
-            Confirm(Num >= 0 ? Num.ToString() : BackupName);
+            Confirm(SavegameIndex >= 0 ? SavegameIndex.ToString() : BackupName);
         }
     }
 }

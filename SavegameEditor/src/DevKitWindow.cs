@@ -52,12 +52,12 @@ public class DevKitWindow : MonoBehaviour {
     public static Vector3 GlobalScale = new Vector3(1, 1, 1);
 
     /// <summary>
-    /// num is a position in the Languages key order. Start filled the combo box from
+    /// languageIndex is a position in the Languages key order. Start filled the combo box from
     /// Languages.Values, and both enumerate the same unchanged dictionary, so the same position
     /// names the same language.
     /// </summary>
-    public void ChangeLanguage (int num) {
-        string language = Configuration.Languages.Keys.ToArray()[num];
+    public void ChangeLanguage (int languageIndex) {
+        string language = Configuration.Languages.Keys.ToArray()[languageIndex];
         Configuration.CurrentLanguage = Configuration.Languages[language];
         Configuration.Set("Language", language);
         Configuration.Save();
@@ -87,13 +87,13 @@ public class DevKitWindow : MonoBehaviour {
         if (Configuration.Load () == ResultCode.OK) {
             LanguageSelector = new ComboBox ();
             LanguageSelector.Items = new List<GUIContent> ();
-            foreach (Configuration.Language low in Configuration.Languages.Values) {
-                if (low == Configuration.CurrentLanguage) {
+            foreach (Configuration.Language language in Configuration.Languages.Values) {
+                if (language == Configuration.CurrentLanguage) {
                     // Count before the Add is the index this language is about to take, so the
                     // selection points at its own entry.
                     LanguageSelector.SelectedItem = LanguageSelector.Items.Count;
                 }
-                LanguageSelector.Items.Add (new GUIContent(" " + low.Name, low.Icon));
+                LanguageSelector.Items.Add (new GUIContent(" " + language.Name, language.Icon));
             }
             LanguageSelector.OnSelect = ChangeLanguage;
 

@@ -60,17 +60,17 @@ public class ExGUI {
             //gets width of the vertical scrollbar
             XOffset = GUI.skin.verticalScrollbar.fixedWidth;
         }
-        int ki = 0;
+        int row = 0;
         foreach (KeyValuePair<int, GUIContent> pair in Items) {
             if (selected == pair.Key) {
                 currentRendererStyle = elementActive;
             } else {
                 currentRendererStyle = element;
             }
-            if (Renderer (pair.Key, new Rect (0, ki * ItemSize.y, Dimensions.width - 4 - XOffset, ItemSize.y), pair.Value)) {
+            if (Renderer (pair.Key, new Rect (0, row * ItemSize.y, Dimensions.width - 4 - XOffset, ItemSize.y), pair.Value)) {
                 selected = pair.Key;
             }
-            ki++;
+            row++;
         }
 
         GUI.EndScrollView ();

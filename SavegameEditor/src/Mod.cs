@@ -35,9 +35,9 @@ public class Mod
     /// <summary>
     /// The argument is kept as FileName; ID is read later from the XML.
     /// </summary>
-    public Mod(string id)
+    public Mod(string fileName)
     {
-        FileName = id;
+        FileName = fileName;
     }
     /// <summary>
     /// Call only after SetXML, which creates Buttons. Each element's text is a button ID; unknown
@@ -45,11 +45,11 @@ public class Mod
     /// </summary>
     public void SetConfig(XElement e)
     {
-       foreach (XElement Button in e.Elements("button"))
+       foreach (XElement buttonElement in e.Elements("button"))
             {
-                if (Buttons.ContainsKey(Button.Value))
+                if (Buttons.ContainsKey(buttonElement.Value))
                 {
-                    Buttons[Button.Value].Key = Button.Attribute("key").Value;
+                    Buttons[buttonElement.Value].Key = buttonElement.Attribute("key").Value;
                 }
             }
     }
@@ -110,18 +110,18 @@ public class Mod
                 // The first entry per language wins; later duplicates are ignored.
                 if (!Name.ContainsKey(name.Name.ToString()))
                 {
-                    Name.Add(name.Name.ToString(), name.Value.ToString());
+                    Name.Add(name.Name.ToString(), name.Value);
                 }
             }
         }
 
         if(document.Root.Element("description") != null)
         {
-            foreach (XElement descript in document.Root.Element("description").Elements())
+            foreach (XElement description in document.Root.Element("description").Elements())
             {
-                if (!Description.ContainsKey(descript.Name.ToString()))
+                if (!Description.ContainsKey(description.Name.ToString()))
                 {
-                    Description.Add(descript.Name.ToString(), descript.Value.ToString());
+                    Description.Add(description.Name.ToString(), description.Value);
                 }
             }
         }
@@ -140,9 +140,9 @@ public class Mod
         //Start Buttons
         Buttons = new Dictionary<string, Button>();
 
-        foreach( XElement Button in document.Root.Elements("button"))
+        foreach( XElement buttonElement in document.Root.Elements("button"))
         {
-            Button ButtonObject = new Button(Button);
+            Button ButtonObject = new Button(buttonElement);
             // A repeated button ID makes Add throw, unlike names, where the first entry wins.
             Buttons.Add(ButtonObject.ID, ButtonObject);
         }
@@ -150,12 +150,12 @@ public class Mod
 
         foreach (XElement category in document.Root.Elements("category"))
         {
-            string namespace_id = category.Attribute("id").Value.ToString();
+            string categoryId = category.Attribute("id").Value;
 
-            if (!Categories.ContainsKey(namespace_id.ToLower()))
+            if (!Categories.ContainsKey(categoryId.ToLower()))
             {
                 //Create namespace in dictionary
-                Category cat = new Category(namespace_id);
+                Category cat = new Category(categoryId);
                 cat.Name = new Dictionary<string, string>();
                 cat.Description = new Dictionary<string, string>();
 
@@ -164,7 +164,7 @@ public class Mod
                     {
                         if (!cat.Name.ContainsKey(name.Name.ToString()))
                         {
-                            cat.Name.Add(name.Name.ToString(), name.Value.ToString());
+                            cat.Name.Add(name.Name.ToString(), name.Value);
                         }
                     }
                 }
@@ -174,12 +174,12 @@ public class Mod
                     {
                         if (!cat.Description.ContainsKey(description.Name.ToString()))
                         {
-                            cat.Description.Add(description.Name.ToString(), description.Value.ToString());
+                            cat.Description.Add(description.Name.ToString(), description.Value);
                         }
                     }
                 }
                 // The key is lower-cased, so lookups in Categories must use lower case.
-                Categories.Add(namespace_id.ToLower(), cat);
+                Categories.Add(categoryId.ToLower(), cat);
             }
         }
 
@@ -210,20 +210,20 @@ public class Mod
         public string ID;
         public Dictionary<string, string> Name = new Dictionary<string, string>();
 
-        public Button(XElement Button)
+        public Button(XElement element)
         {
             // The "standard" attribute is optional; without it Key stays null until SetConfig sets
             // one.
             try {
-                Key = Button.Attribute("standard").Value;
+                Key = element.Attribute("standard").Value;
             } catch (Exception) { }
             // The id and name child elements are required; a missing one throws here.
-            this.ID = Button.Element("id").Value;
-            foreach (XElement name in Button.Element("name").Elements())//Get the name in different Languages
+            this.ID = element.Element("id").Value;
+            foreach (XElement name in element.Element("name").Elements())//Get the name in different Languages
             {
                 if (!Name.ContainsKey(name.Name.ToString()))
                 {
-                    Name.Add(name.Name.ToString(), name.Value.ToString());
+                    Name.Add(name.Name.ToString(), name.Value);
                 }
             }
         }

@@ -70,11 +70,11 @@ public class ModAPI : Panel
     /// </summary>
     public void CheckPath()
     {
-        List<string> s = new List<string>();
+        List<string> candidates = new List<string>();
 
         string gp = Configuration.Get("GamePath");
         if (gp != string.Empty)
-            s.Add(gp);
+            candidates.Add(gp);
 
         string dir = Path.GetFullPath(".") + "/";
         string steamdir = (string)Registry.GetValue("HKEY_CURRENT_USER\\Software\\Valve\\Steam\\", "SteamPath", string.Empty);
@@ -90,22 +90,22 @@ public class ModAPI : Panel
 
 
         if (steamdir != string.Empty)
-            s.Add(steamdir + "The Forest\\TheForest.exe");
+            candidates.Add(steamdir + "The Forest\\TheForest.exe");
         if (sourcedir != string.Empty)
-            s.Add(sourcedir + "The Forest\\TheForest.exe");
+            candidates.Add(sourcedir + "The Forest\\TheForest.exe");
         if (dir != string.Empty)
         {
-            s.Add(dir + "The Forest\\TheForest.exe");
-            s.Add(dir + "TheForest.exe");
+            candidates.Add(dir + "The Forest\\TheForest.exe");
+            candidates.Add(dir + "TheForest.exe");
         }
 
         // There is no break, so a later match overrides an earlier one. A TheForest.exe in the
         // working directory beats the registry paths, and those beat the configured path.
-        for (int i = 0; i < s.Count; i++)
+        for (int i = 0; i < candidates.Count; i++)
         {
-            if (File.Exists(s[i]))
+            if (File.Exists(candidates[i]))
             {
-                GamePath = s[i];
+                GamePath = candidates[i];
             }
         }
     }
@@ -138,11 +138,11 @@ public class ModAPI : Panel
 
     public override void DrawGUI()
     {
-        bool hasModAPI = false;
+        bool gameFound = false;
         // Every build button needs the game executable to exist.
         if(File.Exists(GamePath))
         {
-            hasModAPI = true;
+            gameFound = true;
         }
 
         GUI.matrix = Matrix4x4.TRS(new Vector3(Pos.x, Pos.y), Quaternion.identity, DevKitWindow.GlobalScale);
@@ -191,7 +191,7 @@ public class ModAPI : Panel
         // The enabled state only ever narrows from here down to the start button. Creating a
         // project also needs ModAPI/ModLib, and creating a mod also needs at least one folder in
         // ModProjects.
-        GUILayer.GUIEnabled = hasModAPI;
+        GUILayer.GUIEnabled = gameFound;
         if (GUI.Button(new Rect(Size.x - buttonsWidth + 20f, 70f, buttonsWidth - 40f, 40f), Texts[1]))
         {
             new CreateModLibWindow(GamePath, false, string.Empty).Show();
@@ -208,19 +208,19 @@ public class ModAPI : Panel
             new CreateModProjectWindow().Show();
         }
 
-        string[] pj = new string[0];
+        string[] projectDirs = new string[0];
         try
         {
-            // A missing ModProjects folder throws here and leaves pj empty, which disables the
+            // A missing ModProjects folder throws here and leaves projectDirs empty, which disables the
             // button.
-            pj = Directory.GetDirectories("ModProjects");
+            projectDirs = Directory.GetDirectories("ModProjects");
         }
         catch (Exception ex)
         {
 
         }
 
-        if (pj.Length == 0)
+        if (projectDirs.Length == 0)
         {
             GUILayer.GUIEnabled = false;
         }
@@ -240,9 +240,9 @@ public class ModAPI : Panel
             config.Add(new XElement("configuration"));
 
             int selectedMods = 0;
-            foreach (Mod m5 in Mods.Values)
+            foreach (Mod m in Mods.Values)
             {
-                if (m5.Selected)
+                if (m.Selected)
                     selectedMods++;
             }
 
@@ -311,7 +311,7 @@ public class ModAPI : Panel
         foreach (Mod m in Mods.Values)
         {
             bool selected = (SelectedMod == m);
-            bool checkOver = m.Selected;
+            bool wasSelected = m.Selected;
             // Core is always selected and never gets a toggle. This toggle is handled before the
             // row button so it takes a click on the box first.
             if (m.ID != "Core")
@@ -330,7 +330,7 @@ public class ModAPI : Panel
             }
 
             // Persists the selection as a semicolon-joined list as soon as any toggle changes.
-            if (m.Selected != checkOver)
+            if (m.Selected != wasSelected)
             {
                 List<string> mods = new List<string>();
                 foreach (Mod m2 in Mods.Values)
@@ -590,8 +590,8 @@ public class ModAPI : Panel
             }
         }
 
-        string o = Encoding.UTF8.GetString(content);
-        string[] lines = o.Split(new string[] { "\n" }, StringSplitOptions.None);
+        string decompressedText = Encoding.UTF8.GetString(content);
+        string[] lines = decompressedText.Split(new string[] { "\n" }, StringSplitOptions.None);
         string part = string.Empty;
         // Joins lines up to and including the first one ending in "</mod>\r", so the header must
         // use CRLF line endings. Without such a line, the whole text is parsed.

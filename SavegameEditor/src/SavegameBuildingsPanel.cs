@@ -41,13 +41,13 @@ public class SavegameBuildingsPanel : SubPanel {
         foreach(KeyValuePair<int, string> catpair in Constants.BuildingCategoryNames) {
             // Category headers are added as top-level items (parent -1), and each category's
             // buildings are added under the header's returned item ID.
-            int catNum = BuildingSelect.AddItem(new GUIContent("#buildingCategory." + catpair.Value), -1);
+            int categoryItem = BuildingSelect.AddItem(new GUIContent("#buildingCategory." + catpair.Value), -1);
 
-            foreach(int s in Constants.BuildingCategories[catpair.Key]) { 
-                int id = BuildingSelect.AddItem(new GUIContent("#building." + Constants.Buildings[s]), catNum);
+            foreach(int buildingId in Constants.BuildingCategories[catpair.Key]) { 
+                int id = BuildingSelect.AddItem(new GUIContent("#building." + Constants.Buildings[buildingId]), categoryItem);
                 // Maps building ID to combo item ID. A building listed in two categories makes Add
                 // throw.
-                BuildingSelectionIDs.Add(s, id);
+                BuildingSelectionIDs.Add(buildingId, id);
             }
         }
     }
@@ -73,26 +73,26 @@ public class SavegameBuildingsPanel : SubPanel {
 
         try {
             if(currentSavegame != null && currentSavegame.isLoaded) {
-                float padding = 50;
+                float rowHeight = 50;
                 float width = 200;
 
                 // Each list row is 50 px high, so 12 buildings give 600 px of scrollable content.
                 // A width of 1 keeps the content narrower than the view.
-                float maxheight = currentSavegame.Buildings.Count * padding;
+                float maxheight = currentSavegame.Buildings.Count * rowHeight;
 
-                Rect player1 = new Rect(Pos.x, Pos.y, width, Size.y - 1);
-                Rect player2 = new Rect(Pos.x + width + 10, Pos.y,  Size.x - width - 10, Size.y);
+                Rect listRect = new Rect(Pos.x, Pos.y, width, Size.y - 1);
+                Rect detailsRect = new Rect(Pos.x + width + 10, Pos.y,  Size.x - width - 10, Size.y);
 
-                Rect player1bg = new Rect(player1.x - 1, player1.y - 1, player1.width + 2, player1.height + 4);
-                Rect player2bg = new Rect(player2.x - 1, player2.y - 1, player2.width + 2, player2.height + 2);
+                Rect listBackground = new Rect(listRect.x - 1, listRect.y - 1, listRect.width + 2, listRect.height + 4);
+                Rect detailsBackground = new Rect(detailsRect.x - 1, detailsRect.y - 1, detailsRect.width + 2, detailsRect.height + 2);
 
-                GUI.Box(player1bg, "", GUI.skin.GetStyle("InnerArea"));
+                GUI.Box(listBackground, "", GUI.skin.GetStyle("InnerArea"));
 
-                ScrollPosition = GUI.BeginScrollView(player1, ScrollPosition,
+                ScrollPosition = GUI.BeginScrollView(listRect, ScrollPosition,
                     new Rect(0, 0, 1, maxheight));
 
                 for(int i = 0; i < currentSavegame.Buildings.Count; i++) {
-                    if(GUI.Button(new Rect(0, i * padding, width, padding), "",
+                    if(GUI.Button(new Rect(0, i * rowHeight, width, rowHeight), "",
                         GUI.skin.GetStyle("listItem" + (SelectedBuilding == currentSavegame.Buildings[i] ? "On" : "")))) {
 
                         // Moves keyboard focus off the edit fields before another building's
@@ -104,35 +104,35 @@ public class SavegameBuildingsPanel : SubPanel {
                         BuildingSelect.SelectedItem = BuildingSelectionIDs[SelectedBuilding.BuildingID];
                     }
                     
-                    GUI.Label(new Rect(10, i * padding + 4, width - 20, 20), Configuration.GetLang("building." + Constants.Buildings[currentSavegame.Buildings[i].BuildingID]),
+                    GUI.Label(new Rect(10, i * rowHeight + 4, width - 20, 20), Configuration.GetLang("building." + Constants.Buildings[currentSavegame.Buildings[i].BuildingID]),
                         GUI.skin.GetStyle((SelectedBuilding == currentSavegame.Buildings[i] ? "White" : "") + "BoldLabel"));
-                    GUI.Label(new Rect(10, i * padding + 28, width - 20, 20), "{x:" + (int)currentSavegame.Buildings[i].Transform.Position.x +
+                    GUI.Label(new Rect(10, i * rowHeight + 28, width - 20, 20), "{x:" + (int)currentSavegame.Buildings[i].Transform.Position.x +
                         "; y:" + (int)currentSavegame.Buildings[i].Transform.Position.y + "; z:" + (int)currentSavegame.Buildings[i].Transform.Position.z + "}",
                         GUI.skin.GetStyle((SelectedBuilding == currentSavegame.Buildings[i] ? "White" : "") + "SmallLabel"));
                 }
 
                 GUI.EndScrollView();
 
-                ScrollPosition2 = GUI.BeginScrollView(player2, ScrollPosition2,
+                ScrollPosition2 = GUI.BeginScrollView(detailsRect, ScrollPosition2,
                     new Rect(0, 0, 300, 100));
 
                 if(SelectedBuilding != null) {
                     GUIStyle labelStyle = GUI.skin.GetStyle("InputLabel");
 
-                    BuildingSelect.Offset = new Vector2(player2.x + 1, player2.y);
+                    BuildingSelect.Offset = new Vector2(detailsRect.x + 1, detailsRect.y);
                     // Every building ID needs a texture named after its Constants.Buildings value.
                     // A missing one makes this lookup throw, and the catch below then skips the
                     // rest of the panel for that frame.
                     Texture BuildingImage = _BuildingTextures[SelectedBuilding.BuildingID];
-                    GUI.Box(new Rect(player2.width - BuildingImage.width - 10, 0, BuildingImage.width, BuildingImage.height), "", GUI.skin.GetStyle("shadow"));
-                    GUI.DrawTexture(new Rect(player2.width - BuildingImage.width - 10, 0, BuildingImage.width, BuildingImage.height), _BuildingTextures[SelectedBuilding.BuildingID]);
+                    GUI.Box(new Rect(detailsRect.width - BuildingImage.width - 10, 0, BuildingImage.width, BuildingImage.height), "", GUI.skin.GetStyle("shadow"));
+                    GUI.DrawTexture(new Rect(detailsRect.width - BuildingImage.width - 10, 0, BuildingImage.width, BuildingImage.height), _BuildingTextures[SelectedBuilding.BuildingID]);
 
                     
                     GUIContent buildingnameContent = new GUIContent(Configuration.GetLang("building." + Constants.Buildings[SelectedBuilding.BuildingID]));
                     
                     // This is the space left of the image after the margins. For example, a 600 px
                     // panel and a 128 px image give 442.
-                    float bwidth = player2.width - 10 - 10 - BuildingImage.width - 10;
+                    float bwidth = detailsRect.width - 10 - 10 - BuildingImage.width - 10;
                     
                     float bheight = GUI.skin.GetStyle("ComboBox").CalcHeight(buildingnameContent, bwidth);
                     
@@ -145,12 +145,12 @@ public class SavegameBuildingsPanel : SubPanel {
 
                     Vector2 mousePosition = Input.mousePosition;
                     mousePosition.y = Camera.main.pixelHeight-mousePosition.y;
-                    Vector2 omousePos = mousePosition-new Vector2(player2.x, player2.y);
+                    Vector2 omousePos = mousePosition-new Vector2(detailsRect.x, detailsRect.y);
 
                     GUIContent removeLabelContent = new GUIContent(" " + Configuration.GetLang("savegameEditor.button.removeBuilding"), SavegameEditor.SavegameEditor.Instance.Icon_Delete);
                     float pwidth = GUI.skin.button.CalcSize(removeLabelContent).x;
 
-                    if(GUI.Button(new Rect(player2.width - pwidth - 10, BuildingImage.height + 10, pwidth, 40),
+                    if(GUI.Button(new Rect(detailsRect.width - pwidth - 10, BuildingImage.height + 10, pwidth, 40),
                         removeLabelContent)) {
 
                         GUI.FocusControl("NoFocus");
@@ -158,11 +158,11 @@ public class SavegameBuildingsPanel : SubPanel {
                         // Deletion waits for the window's confirmation, which calls ConfirmRemove
                         // with the building named in the window selected again.
                         Savegame.Building building = SelectedBuilding;
-                        RemoveBuildingWindow rpw = new RemoveBuildingWindow(
+                        RemoveBuildingWindow removeWindow = new RemoveBuildingWindow(
                             Constants.Buildings[SelectedBuilding.BuildingID],
                             () => { SelectedBuilding = building; ConfirmRemove(); });
 
-                        rpw.Show();
+                        removeWindow.Show();
                     }
 
                     string categoryname = Configuration.GetLang("savegameEditor.label.category") +
@@ -172,7 +172,7 @@ public class SavegameBuildingsPanel : SubPanel {
 
                     float step = 12;
                     float px = bheight + 4 + 25;
-                    int c = 0;
+                    int fieldIndex = 0;
                     // Focus is compared with the previous frame's so that fields can react to
                     // focus moving. lastFocus is only updated while a building is selected.
                     string currentFocus = GUI.GetNameOfFocusedControl();
@@ -191,7 +191,7 @@ public class SavegameBuildingsPanel : SubPanel {
 
                     // If the rows still start beside the image, they are limited to bwidth so they
                     // stay left of it. Otherwise they may use the full panel width.
-                    float xx = player2.width - 10;
+                    float xx = detailsRect.width - 10;
                     if(px < BuildingImage.height + 60) {
                         xx = bwidth;
                     }
@@ -204,7 +204,7 @@ public class SavegameBuildingsPanel : SubPanel {
                         Configuration.GetLang("savegameEditor.label.transformScale"),
                     };
 
-                    if(SelectedBuilding.BuildingID == 230) {
+                    if(SelectedBuilding.BuildingID == Constants.LOG_HOLDER) {
                         labels = new string[] {
                             Configuration.GetLang("savegameEditor.label.transformPosition"),
                             Configuration.GetLang("savegameEditor.label.transformRotation"),
@@ -213,7 +213,7 @@ public class SavegameBuildingsPanel : SubPanel {
                         };
                     }
 
-                    if(SelectedBuilding.BuildingID == 240) {
+                    if(SelectedBuilding.BuildingID == Constants.STICK_HOLDER) {
                         labels = new string[] {
                             Configuration.GetLang("savegameEditor.label.transformPosition"),
                             Configuration.GetLang("savegameEditor.label.transformRotation"),
@@ -253,15 +253,15 @@ public class SavegameBuildingsPanel : SubPanel {
                     Rect textBarPosX3 = new Rect(step + textWidth + (textBarItemWidth * 2) + 10 + 20, px, textBarMaxSizeItem, 30);
 
                     // Controls are named "field0", "field1", … in draw order, so comparing with
-                    // currentFocus identifies the focused field. c must advance after every named
+                    // currentFocus identifies the focused field. fieldIndex must advance after every named
                     // control, including the read-only rotation fields, or later fields change
                     // names between frames.
-                    GUI.SetNextControlName("field" + c); 
-                    FloatTextField(textBarPosX, ref SelectedBuilding.Transform.Position.x, hasFocusChanged, (currentFocus == "field" + c)); c++;
-                    GUI.SetNextControlName("field" + c); 
-                    FloatTextField(textBarPosX2, ref SelectedBuilding.Transform.Position.y, hasFocusChanged, (currentFocus == "field" + c)); c++;
-                    GUI.SetNextControlName("field" + c); 
-                    FloatTextField(textBarPosX3, ref SelectedBuilding.Transform.Position.z, hasFocusChanged, (currentFocus == "field" + c)); c++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    FloatTextField(textBarPosX, ref SelectedBuilding.Transform.Position.x, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    FloatTextField(textBarPosX2, ref SelectedBuilding.Transform.Position.y, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    FloatTextField(textBarPosX3, ref SelectedBuilding.Transform.Position.z, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
 
                     px += 35;
 
@@ -276,14 +276,14 @@ public class SavegameBuildingsPanel : SubPanel {
                     textBarPosX3 = new Rect(step + textWidth + (textBarItemWidth * 2) + 10 + 20, px, textBarMaxSizeItem, 30);
 
                     GUILayer.GUIEnabled = false;
-                    GUI.SetNextControlName("field" + c); 
+                    GUI.SetNextControlName("field" + fieldIndex); 
                     // The returned text is discarded, so rotation is display-only here; only
                     // position and scale are written back.
-                    GUI.TextField(textBarPosX, "" +  SelectedBuilding.Transform.Rotation.eulerAngles.x); c++;
-                    GUI.SetNextControlName("field" + c); 
-                    GUI.TextField(textBarPosX2, "" + SelectedBuilding.Transform.Rotation.eulerAngles.y); c++;
-                    GUI.SetNextControlName("field" + c); 
-                    GUI.TextField(textBarPosX3, "" + SelectedBuilding.Transform.Rotation.eulerAngles.z); c++;
+                    GUI.TextField(textBarPosX, "" +  SelectedBuilding.Transform.Rotation.eulerAngles.x); fieldIndex++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    GUI.TextField(textBarPosX2, "" + SelectedBuilding.Transform.Rotation.eulerAngles.y); fieldIndex++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    GUI.TextField(textBarPosX3, "" + SelectedBuilding.Transform.Rotation.eulerAngles.z); fieldIndex++;
                     GUILayer.GUIEnabled = true;
 
                     px += 35;
@@ -298,27 +298,27 @@ public class SavegameBuildingsPanel : SubPanel {
                     textBarPosX2 = new Rect(step + textWidth + (textBarItemWidth) + 10 + 20, px, textBarMaxSizeItem, 30);
                     textBarPosX3 = new Rect(step + textWidth + (textBarItemWidth * 2) + 10 + 20, px, textBarMaxSizeItem, 30);
 
-                    GUI.SetNextControlName("field" + c); 
-                    FloatTextField(textBarPosX, ref SelectedBuilding.Transform.Scale.x, hasFocusChanged, (currentFocus == "field" + c)); c++;
-                    GUI.SetNextControlName("field" + c); 
-                    FloatTextField(textBarPosX2, ref SelectedBuilding.Transform.Scale.y, hasFocusChanged, (currentFocus == "field" + c)); c++;
-                    GUI.SetNextControlName("field" + c); 
-                    FloatTextField(textBarPosX3, ref SelectedBuilding.Transform.Scale.z, hasFocusChanged, (currentFocus == "field" + c)); c++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    FloatTextField(textBarPosX, ref SelectedBuilding.Transform.Scale.x, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    FloatTextField(textBarPosX2, ref SelectedBuilding.Transform.Scale.y, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
+                    GUI.SetNextControlName("field" + fieldIndex); 
+                    FloatTextField(textBarPosX3, ref SelectedBuilding.Transform.Scale.z, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
 
                     px += 35;
 
-                    if(SelectedBuilding.BuildingID == 230) {
+                    if(SelectedBuilding.BuildingID == Constants.LOG_HOLDER) {
                         GUI.Label(new Rect(step, px, textWidth, 30), Configuration.GetLang("savegameEditor.label.logCount"), labelStyle);
-                        GUI.SetNextControlName("field" + c); 
+                        GUI.SetNextControlName("field" + fieldIndex); 
                         // The DataValue object is passed rather than a ref field, so the field
                         // edits LogHolder.LogsCount through it.
-                        DataValueTextField(new Rect(step + textWidth + 10 + 20, px, 50, 30), SelectedBuilding.LogHolder.LogsCount, hasFocusChanged, (currentFocus == "field" + c)); c++;
+                        DataValueTextField(new Rect(step + textWidth + 10 + 20, px, 50, 30), SelectedBuilding.LogHolder.LogsCount, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
                     }
 
-                    if(SelectedBuilding.BuildingID == 240) {
+                    if(SelectedBuilding.BuildingID == Constants.STICK_HOLDER) {
                         GUI.Label(new Rect(step, px, textWidth, 30), Configuration.GetLang("savegameEditor.label.stickCount"), labelStyle);
-                        GUI.SetNextControlName("field" + c); 
-                        DataValueTextField(new Rect(step + textWidth + 10 + 20, px, 50, 30), SelectedBuilding.StickHolder.SticksCount, hasFocusChanged, (currentFocus == "field" + c)); c++;
+                        GUI.SetNextControlName("field" + fieldIndex); 
+                        DataValueTextField(new Rect(step + textWidth + 10 + 20, px, 50, 30), SelectedBuilding.StickHolder.SticksCount, hasFocusChanged, (currentFocus == "field" + fieldIndex)); fieldIndex++;
                     }
 
                     lastFocus = currentFocus;

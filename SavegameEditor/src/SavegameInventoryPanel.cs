@@ -35,10 +35,10 @@ public class SavegameInventoryPanel : SubPanel {
                 // the next draw.
                 while(CheckedCategories.Count < Constants.ValueTabs.Count) { CheckedCategories.Add(true); }
 
-                int num = 0;
+                int tabIndex = 0;
                 foreach(KeyValuePair<string, List<string>> valuepair in Constants.ValueTabs) {
                     tabs.Add(valuepair.Key);
-                    if(CheckedCategories[num]) {
+                    if(CheckedCategories[tabIndex]) {
                         foreach(string vp in valuepair.Value) {
                             // A value listed under several checked tabs appears once.
                             if(!ShowValues.Contains(vp)) {
@@ -51,7 +51,7 @@ public class SavegameInventoryPanel : SubPanel {
                         }
                     }
 
-                    num++;
+                    tabIndex++;
                 }
 
 
@@ -64,12 +64,12 @@ public class SavegameInventoryPanel : SubPanel {
                     GUIContent catLabelContent = new GUIContent(Configuration.GetLang("savegameEditor.inventory.categories"));
                     GUIContent search = new GUIContent(Configuration.GetLang("savegameEditor.inventory.search"));
 
-                    Vector2 lblsz = GUI.skin.GetStyle("BoldLabel").CalcSize(catLabelContent);
-                    Vector2 ssz = GUI.skin.GetStyle("BoldLabel").CalcSize(search);
+                    Vector2 catLabelSize = GUI.skin.GetStyle("BoldLabel").CalcSize(catLabelContent);
+                    Vector2 searchLabelSize = GUI.skin.GetStyle("BoldLabel").CalcSize(search);
 
 
-                    if(lblsz.x > catWidth) { catWidth = lblsz.x; }
-                    if(ssz.x > catWidth) { catWidth = ssz.x; }
+                    if(catLabelSize.x > catWidth) { catWidth = catLabelSize.x; }
+                    if(searchLabelSize.x > catWidth) { catWidth = searchLabelSize.x; }
 
                     foreach(string tab in tabs) {
                         // The extra 60 px leaves room for the 50 px counter box at the right of
@@ -84,7 +84,7 @@ public class SavegameInventoryPanel : SubPanel {
 
                     GUI.Label(new Rect(Pos.x, Pos.y, 200, 30), catLabelContent, GUI.skin.GetStyle("BoldLabel"));
 
-                    float catYPos = Pos.y + lblsz.y + 5;
+                    float catYPos = Pos.y + catLabelSize.y + 5;
                     float catHeight = 50;
 
                     float extraHeight = 84;
@@ -105,10 +105,10 @@ public class SavegameInventoryPanel : SubPanel {
 
                     if(catHeight < extraMinHeight) { catHeight = extraMinHeight; }
                     
-                    num = 0;
+                    tabIndex = 0;
                     foreach(string tab in tabs) {
-                        CheckedCategories[num] = GUI.Toggle(new Rect(Pos.x, catYPos + (catHeight / 2) - 15, catWidth, (catHeight / 5) * 3),
-                            CheckedCategories[num], Configuration.GetLang("savegameEditor.inventory.category." + tab));
+                        CheckedCategories[tabIndex] = GUI.Toggle(new Rect(Pos.x, catYPos + (catHeight / 2) - 15, catWidth, (catHeight / 5) * 3),
+                            CheckedCategories[tabIndex], Configuration.GetLang("savegameEditor.inventory.category." + tab));
 
                         // Shows the tab's total number of values, regardless of the search.
                         GUI.Box(new Rect(Pos.x + catWidth - 50, catYPos + (catHeight / 2) - 15, 50, (catHeight / 5) * 3),
@@ -118,7 +118,7 @@ public class SavegameInventoryPanel : SubPanel {
 
                         catYPos += catHeight;
 
-                        num++;
+                        tabIndex++;
                     }
 
 
@@ -127,16 +127,16 @@ public class SavegameInventoryPanel : SubPanel {
                         catYPos += 15;
                         GUI.Label(new Rect(Pos.x, catYPos, catWidth, 30), search, GUI.skin.GetStyle("BoldLabel"));
 
-                        catYPos += ssz.y + 10;
+                        catYPos += searchLabelSize.y + 10;
                         searchString = GUI.TextField(new Rect(Pos.x, catYPos, catWidth, 40), searchString);
                     }
 
                     catWidth += 10;
 
-                    float ch = 20;
-                    float step = 15;
-                    float xx = 270;
-                    float height = 35;
+                    float columnX = 20;
+                    float rowY = 15;
+                    float columnWidth = 270;
+                    float rowHeight = 35;
 
                     float textWidth = 130;
                     float textBarMaxSizeItem = 50;
@@ -160,21 +160,21 @@ public class SavegameInventoryPanel : SubPanel {
                     // Column width is label + field + 10 px. When any shown value has min/max, 80
                     // px more is added for the "(Max: …)" label.
                     if(!hasMinMax) {
-                        xx = textWidth + textBarMaxSizeItem + 10;
+                        columnWidth = textWidth + textBarMaxSizeItem + 10;
                     } else {
-                        xx = textWidth + textBarMaxSizeItem + 10 + 80;
+                        columnWidth = textWidth + textBarMaxSizeItem + 10 + 80;
                     }
 
-                    Rect player = new Rect(Pos.x + catWidth, Pos.y,
+                    Rect formRect = new Rect(Pos.x + catWidth, Pos.y,
                         formWidth, Size.y);
 
                     // Content height is rows × 35 + 20, with rows = ceil(count / columns). For
-                    // example, 25 values, a 700 px form and xx 200 give 3 columns, 9 rows and 335
+                    // example, 25 values, a 700 px form and columnWidth 200 give 3 columns, 9 rows and 335
                     // px.
-                    float MaxHeight = (Mathf.Ceil(((float)ShowValues.Count) / Mathf.Floor((float)(player.width / (xx))))) * height + 20;
-                    GUI.Box(player, "", GUI.skin.GetStyle("InnerArea"));
+                    float MaxHeight = (Mathf.Ceil(((float)ShowValues.Count) / Mathf.Floor(formRect.width / columnWidth))) * rowHeight + 20;
+                    GUI.Box(formRect, "", GUI.skin.GetStyle("InnerArea"));
 
-                    ScrollPosition = GUI.BeginScrollView(player, ScrollPosition,
+                    ScrollPosition = GUI.BeginScrollView(formRect, ScrollPosition,
                         new Rect(0, 0, 1, MaxHeight + 10));
 
 
@@ -187,26 +187,26 @@ public class SavegameInventoryPanel : SubPanel {
                     for(int i = 0; i < ShowValues.Count; i++) {
 						Savegame.DataValue val = currentSavegame.InventoryData[ShowValues[i]];
 
-                        GUI.Label(new Rect(ch, step, textWidth, 20), Configuration.GetLang("savegameEditor.label." + ShowValues[i]), labelStyle);
+                        GUI.Label(new Rect(columnX, rowY, textWidth, 20), Configuration.GetLang("savegameEditor.label." + ShowValues[i]), labelStyle);
                         // Names follow the value's key, so a typed value stays with its item when a
                         // filter or the search changes.
                         GUI.SetNextControlName("field" + ShowValues[i]); 
                         if(val.isInt) {
-                            DataValueTextField(new Rect(ch + textWidth, step, textBarMaxSizeItem, 30), val, hasFocusChanged, (currentFocus == "field" + ShowValues[i]));
+                            DataValueTextField(new Rect(columnX + textWidth, rowY, textBarMaxSizeItem, 30), val, hasFocusChanged, (currentFocus == "field" + ShowValues[i]));
                         }
                         if(val.isBoolean) {
-                            val.BoolValue = GUI.Toggle(new Rect(ch + textWidth, step, textBarMaxSizeItem, 30), val.BoolValue, "");
+                            val.BoolValue = GUI.Toggle(new Rect(columnX + textWidth, rowY, textBarMaxSizeItem, 30), val.BoolValue, "");
                         }
                         if(hasMinMax && val.useMinMax) {
-                            GUI.Label(new Rect(ch + textWidth + textBarMaxSizeItem + 5, step, 80, 20), "(Max: " + val.MaxValue + ")", labelStyle);
+                            GUI.Label(new Rect(columnX + textWidth + textBarMaxSizeItem + 5, rowY, 80, 20), "(Max: " + val.MaxValue + ")", labelStyle);
                         }
                         
                         // Starts a new row when one more column would not fit inside the form.
-                        if(ch + xx * 2 < player.width - 10) {
-                            ch += xx;
+                        if(columnX + columnWidth * 2 < formRect.width - 10) {
+                            columnX += columnWidth;
                         } else {
-                            ch = 20;
-                            step += height;
+                            columnX = 20;
+                            rowY += rowHeight;
                         }
                     }
 

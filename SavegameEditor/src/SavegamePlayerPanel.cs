@@ -27,7 +27,7 @@ public class SavegamePlayerPanel : SubPanel {
 				float w = Size.x;
 
 				// These translations only size the label column; the rows below take their labels
-				// from the keys of dv.
+				// from the keys of values.
 				string[] labels = {
 					Configuration.GetLang("savegameEditor.label.health"),
 					Configuration.GetLang("savegameEditor.label.stamina"),
@@ -49,7 +49,7 @@ public class SavegamePlayerPanel : SubPanel {
 					Configuration.GetLang("savegameEditor.label.rabbitIsAlive")
 				};
 
-				int c = 0;
+				int fieldIndex = 0;
 				
 				string currentFocus = GUI.GetNameOfFocusedControl();
 				bool hasFocusChanged = false;
@@ -72,21 +72,21 @@ public class SavegamePlayerPanel : SubPanel {
                 float ResetWidth = GUI.skin.button.CalcSize(new GUIContent(Configuration.GetLang("savegameEditor.button.resetToDefault"))).x;
                 ResetWidth += 10;
 
-                Dictionary<string, Savegame.DataValue> dv = new Dictionary<string, Savegame.DataValue>();
+                Dictionary<string, Savegame.DataValue> values = new Dictionary<string, Savegame.DataValue>();
 				// Each key must exist in its data map, or the whole panel is skipped for the
 				// frame.
-				dv.Add("Health", currentSavegame.StatsData["Health"]);
-				dv.Add("Energy", currentSavegame.StatsData["Energy"]);
-				dv.Add("Stamina", currentSavegame.StatsData["Stamina"]);
-				dv.Add("Fullness", currentSavegame.StatsData["Fullness"]);
-				dv.Add("Armor", currentSavegame.StatsData["Armor"]);
-				dv.Add("BatteryCharge", currentSavegame.ItemsData["BatteryCharge"]);
-				dv.Add("TimeOfDay", currentSavegame.AtmosphereData["TimeOfDay"]);
-				dv.Add("SunRotation", currentSavegame.PrefsData["SunRotation"]);
+				values.Add("Health", currentSavegame.StatsData["Health"]);
+				values.Add("Energy", currentSavegame.StatsData["Energy"]);
+				values.Add("Stamina", currentSavegame.StatsData["Stamina"]);
+				values.Add("Fullness", currentSavegame.StatsData["Fullness"]);
+				values.Add("Armor", currentSavegame.StatsData["Armor"]);
+				values.Add("BatteryCharge", currentSavegame.ItemsData["BatteryCharge"]);
+				values.Add("TimeOfDay", currentSavegame.AtmosphereData["TimeOfDay"]);
+				values.Add("SunRotation", currentSavegame.PrefsData["SunRotation"]);
 
 				GUIStyle labelStyle = GUI.skin.GetStyle("InputLabel");
 
-				foreach(KeyValuePair<string, Savegame.DataValue> pair in dv) {
+				foreach(KeyValuePair<string, Savegame.DataValue> pair in values) {
 					float thisTextBarHeight = 20;
 
 					if(pair.Key == "TimeOfDay") {
@@ -136,7 +136,7 @@ public class SavegamePlayerPanel : SubPanel {
 						pair.Value.IntValue = Mathf.RoundToInt(GUI.HorizontalSlider(new Rect(x + textWidth + 10, y + 4, textBarMaxSizeItem - ResetWidth, 30), pair.Value.IntValue, 0, pair.Value.IntValue > pair.Value.MaxValue ? pair.Value.IntValue : pair.Value.MaxValue));
 					}
 						
-					GUI.SetNextControlName("field" + c); 
+					GUI.SetNextControlName("field" + fieldIndex); 
 
 					if(pair.Key == "TimeOfDay") {
 						float speed = 4f;
@@ -157,12 +157,12 @@ public class SavegamePlayerPanel : SubPanel {
 
 						thisTextBarHeight -= 5;
 					} else {
-						DataValueTextField(new Rect(x + textWidth + 10 + (textBarMaxSizeItem - ResetWidth) + 10, y, ResetWidth - 10, 30), pair.Value, hasFocusChanged, (currentFocus == "field" + c));
+						DataValueTextField(new Rect(x + textWidth + 10 + (textBarMaxSizeItem - ResetWidth) + 10, y, ResetWidth - 10, 30), pair.Value, hasFocusChanged, (currentFocus == "field" + fieldIndex));
 					}
 					
 					// Advances even for TimeOfDay, which has no text field, so the following names
 					// stay fixed.
-					c++;
+					fieldIndex++;
 					
 					y += thisTextBarHeight + 15;
 				}

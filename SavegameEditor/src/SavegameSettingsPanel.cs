@@ -34,64 +34,64 @@ public class SavegameSettingsPanel : SubPanel
 		{	
 			if (CurrentSavegame!=null && CurrentSavegame.isLoaded)
 			{						
-				// Y holds the horizontal and X the vertical coordinate; X advances as each row is
+				// left and top are the drawing position; top advances as each row is
 				// added.
-				float Y = Pos.x;
-				float X = Pos.y;
+				float left = Pos.x;
+				float top = Pos.y;
 				float PanelWidth = Size.x;
 				float actionsWidth = 200f;
 				
 				
-				GUIStyle text = GUI.skin.GetStyle("InputLabel");
+				GUIStyle labelStyle = GUI.skin.GetStyle("InputLabel");
 				
 				// The label column grows to the widest of these three labels plus 5 px, and is
 				// never below 200.
 				string[] actions = new string[3] { SavegameEditor.Configuration.GetLang("savegameEditor.label.saveName"), SavegameEditor.Configuration.GetLang("savegameEditor.label.ignoreValuesMax"),SavegameEditor.Configuration.GetLang("savegameEditor.label.ignoreStatsMax"), };
 				foreach(string action in actions)
 				{
-					float width = (text.CalcSize(new GUIContent(action)).x+5	);
+					float width = (labelStyle.CalcSize(new GUIContent(action)).x+5	);
 					if (width>actionsWidth) actionsWidth = width;			
 				}
 				
 				float inputWidth = PanelWidth - actionsWidth - 10f;
 				
 				// Save name
-				GUI.Label(new Rect(Y,X,actionsWidth,20),SavegameEditor.Configuration.GetLang("savegameEditor.label.saveName")	,text);						
+				GUI.Label(new Rect(left,top,actionsWidth,20),SavegameEditor.Configuration.GetLang("savegameEditor.label.saveName")	,labelStyle);						
 				
 				if ( CurrentSavegame.IsMain ){ 
 					// The main save shows a fixed localized text in a disabled field, so its name
 					// cannot be edited; the GUI is re-enabled after either branch.
 					GUILayer.GUIEnabled = false;
-					GUI.TextField(new Rect(Y+actionsWidth+10f,X,inputWidth,30),SavegameEditor.Configuration.GetLang("savegameEditor.mainSavegame"));	
+					GUI.TextField(new Rect(left+actionsWidth+10f,top,inputWidth,30),SavegameEditor.Configuration.GetLang("savegameEditor.mainSavegame"));	
 				}else{
-					CurrentSavegame.SavePrefs.SavegameName = GUI.TextField(new Rect(Y+actionsWidth+10f,X,inputWidth,30),CurrentSavegame.SavePrefs.SavegameName);	
+					CurrentSavegame.SavePrefs.SavegameName = GUI.TextField(new Rect(left+actionsWidth+10f,top,inputWidth,30),CurrentSavegame.SavePrefs.SavegameName);	
 				}
 				GUILayer.GUIEnabled = true;	
 				
-				X += 35f;
+				top += 35f;
 				
 				// ignore values	
-				GUI.Label(new Rect(Y,X,actionsWidth,20),SavegameEditor.Configuration.GetLang("savegameEditor.label.ignoreValuesMax")	,text);						
+				GUI.Label(new Rect(left,top,actionsWidth,20),SavegameEditor.Configuration.GetLang("savegameEditor.label.ignoreValuesMax")	,labelStyle);						
 				
-				CurrentSavegame.SavePrefs.ignoreInventoryMax = GUI.Toggle(new Rect(Y+actionsWidth+10f,X,30,30),CurrentSavegame.SavePrefs.ignoreInventoryMax,string.Empty);
+				CurrentSavegame.SavePrefs.ignoreInventoryMax = GUI.Toggle(new Rect(left+actionsWidth+10f,top,30,30),CurrentSavegame.SavePrefs.ignoreInventoryMax,string.Empty);
 				// Mirrors the flag into PrefsData so both copies hold the same value every frame.
 				CurrentSavegame.PrefsData["ignoreInventoryMax"].BoolValue = CurrentSavegame.SavePrefs.ignoreInventoryMax;
 				
-				X += 35f;
+				top += 35f;
 				
 				// ignore stats
-				GUI.Label(new Rect(Y,X,actionsWidth,20),SavegameEditor.Configuration.GetLang("savegameEditor.label.ignoreStatsMax")	,text);						
+				GUI.Label(new Rect(left,top,actionsWidth,20),SavegameEditor.Configuration.GetLang("savegameEditor.label.ignoreStatsMax")	,labelStyle);						
 				
-				CurrentSavegame.SavePrefs.ignoreStatsMax = GUI.Toggle(new Rect(Y+actionsWidth+10f,X,30,30),CurrentSavegame.SavePrefs.ignoreStatsMax,string.Empty);
+				CurrentSavegame.SavePrefs.ignoreStatsMax = GUI.Toggle(new Rect(left+actionsWidth+10f,top,30,30),CurrentSavegame.SavePrefs.ignoreStatsMax,string.Empty);
 				CurrentSavegame.PrefsData["ignoreStatsMax"].BoolValue = CurrentSavegame.SavePrefs.ignoreStatsMax;				
 				
-				X += 35f;
+				top += 35f;
 				
 				// -------------------------- Backups
 				
-				GUI.Label(new Rect(Y,X,PanelWidth,25),SavegameEditor.Configuration.GetLang("savegameEditor.label.backups")	,GUI.skin.GetStyle("boldLabel"));						
+				GUI.Label(new Rect(left,top,PanelWidth,25),SavegameEditor.Configuration.GetLang("savegameEditor.label.backups")	,GUI.skin.GetStyle("boldLabel"));						
 				
-				X += 35f;
+				top += 35f;
 				
 				// load button
 				GUIContent[] Actions = new GUIContent[3]{
@@ -107,7 +107,7 @@ public class SavegameSettingsPanel : SubPanel
 				
 				float ListWidth = PanelWidth - itemWidth - 10;
 				
-				Dictionary<string,string> List = new Dictionary<string, string>();
+				Dictionary<string,string> backups = new Dictionary<string, string>();
 				
 				// Same folder layout as CreateBackup, RemoveBackup and RemoveAllBackups use; they
 				// must stay in step.
@@ -119,21 +119,21 @@ public class SavegameSettingsPanel : SubPanel
 					string name = CurrentSavegame.SavePrefs.SavegameName;
 					if ( name=="__RESUME__" ) name = SavegameEditor.Configuration.GetLang("savegameEditor.mainSavegame");
 					
-					List.Add("9##", name);
+					backups.Add("9##", name);
 				}
 				
 				
 				if (System.IO.Directory.Exists(path))
 				{					
 					string[] Files = System.IO.Directory.GetFiles(path);			
-					foreach(string File in Files)
+					foreach(string file in Files)
 					{										
-						if (System.IO.Path.GetExtension(File) == ".bkp")
+						if (System.IO.Path.GetExtension(file) == ".bkp")
 						{						
 							// Keys are creation times to 1/10000 s, so they sort chronologically
 							// as strings, followed by the name, so files with the same time each
 							// keep their own key.
-							List.Add( System.IO.File.GetCreationTime(File).ToString("yyyyMMddHHmmssffff") + System.IO.Path.GetFileNameWithoutExtension(File) ,System.IO.Path.GetFileNameWithoutExtension(File) );
+							backups.Add( System.IO.File.GetCreationTime(file).ToString("yyyyMMddHHmmssffff") + System.IO.Path.GetFileNameWithoutExtension(file) ,System.IO.Path.GetFileNameWithoutExtension(file) );
 						}
 					}
 				}
@@ -148,7 +148,7 @@ public class SavegameSettingsPanel : SubPanel
 				
 				
 				// create
-				if (GUI.Button(new Rect(Y,X-3f,CreateActionSize.x,40),CreateActionIcon))
+				if (GUI.Button(new Rect(left,top-3f,CreateActionSize.x,40),CreateActionIcon))
 				{		
 					DateTime now = System.DateTime.Now;
 					// The suggested name is the current time to the minute, 12 digits.
@@ -158,10 +158,10 @@ public class SavegameSettingsPanel : SubPanel
 				
 				// Remove-all is disabled for an empty list; the GUI stays disabled until it is
 				// re-enabled at the end.
-				if (List.Count==0)		GUILayer.GUIEnabled = false;								
+				if (backups.Count==0)		GUILayer.GUIEnabled = false;								
 				
 				// Remove all
-				if 	(GUI.Button(new Rect(Y+CreateActionSize.x+10f,X-3f,RemoveallActionSize.x,40),RemoveallActionActionIcon))
+				if 	(GUI.Button(new Rect(left+CreateActionSize.x+10f,top-3f,RemoveallActionSize.x,40),RemoveallActionActionIcon))
 				{									
 					string name = CurrentSavegame.SavePrefs.SavegameName;
 					if ( name=="__RESUME__" ) name = SavegameEditor.Configuration.GetLang("savegameEditor.mainSavegame");
@@ -170,29 +170,29 @@ public class SavegameSettingsPanel : SubPanel
 				}
 				
 				
-				X += 45f;
+				top += 45f;
 
 				// The list fills the panel's remaining height below the current row.
-				Rect ListPos = new Rect(Y,X,ListWidth,Size.y - (X - Pos.y));
+				Rect ListPos = new Rect(left,top,ListWidth,Size.y - (top - Pos.y));
 				GUI.Box(ListPos,string.Empty,GUI.skin.GetStyle("InnerArea"));																
 				
 				// 40 px per row, matching the button height in the loop below.
-				float ScrollHeight = List.Count * 40;		
+				float ScrollHeight = backups.Count * 40;		
 				
 				Rect ViewPos = new Rect(ListPos.x + 2, ListPos.y + 2, ListPos.width - 4, ListPos.height - 4);
 				ScrollPosition = GUI.BeginScrollView(ViewPos, ScrollPosition, new Rect(0, 0, 1, ScrollHeight));																
 				
-				List<string> files = List.Keys.ToList();
-				files.Sort();
-				files.Reverse();
+				List<string> backupKeys = backups.Keys.ToList();
+				backupKeys.Sort();
+				backupKeys.Reverse();
 				
 				// Clears a selection left past the end when the list has shrunk since the last
 				// frame.
-				if (SelectedBackup>=files.Count) SelectedBackup = -1;
+				if (SelectedBackup>=backupKeys.Count) SelectedBackup = -1;
 				
-				for(int i=0;i<files.Count;i++)
+				for(int i=0;i<backupKeys.Count;i++)
 				{					
-					if (GUI.Button(new Rect(0,i*40,ViewPos.width,40 ),List[files[i]],GUI.skin.GetStyle("ListItem"+(SelectedBackup==i ? "On" : string.Empty))))
+					if (GUI.Button(new Rect(0,i*40,ViewPos.width,40 ),backups[backupKeys[i]],GUI.skin.GetStyle("ListItem"+(SelectedBackup==i ? "On" : string.Empty))))
 					{																		
 						if (SelectedBackup==i)
 						{
@@ -204,7 +204,7 @@ public class SavegameSettingsPanel : SubPanel
 						}						
 					}
 					
-					if (files[i]=="9##")
+					if (backupKeys[i]=="9##")
 					{
 						GUI.Label(new Rect(ViewPos.width-150,i*40+10,150,20),SavegameEditor.Configuration.GetLang("savegameEditor.loadedSavegame"));						
 					}
@@ -212,7 +212,7 @@ public class SavegameSettingsPanel : SubPanel
 					{
 						// Entries show the file name, so the time is read again from the .bkp
 						// file.
-						DateTime FileTime = System.IO.File.GetCreationTime(path + "/" + List[files[i]] +".bkp");
+						DateTime FileTime = System.IO.File.GetCreationTime(path + "/" + backups[backupKeys[i]] +".bkp");
 					
 						GUI.Label(new Rect(ViewPos.width-150,i*40+10,150,20),FileTime.ToString("yyyy/MM/dd HH:mm:ss"));
 					}
@@ -221,12 +221,12 @@ public class SavegameSettingsPanel : SubPanel
 				GUI.EndScrollView();
 				
 				// With no selection the else branch still draws its buttons, but disabled, so
-				// files[SelectedBackup] is read only on a click and never at -1.
+				// backupKeys[SelectedBackup] is read only on a click and never at -1.
 				if (SelectedBackup==-1) GUILayer.GUIEnabled = false;				
 					
-				if (SelectedBackup>=0 && files[SelectedBackup]=="9##")
+				if (SelectedBackup>=0 && backupKeys[SelectedBackup]=="9##")
 				{										
-					if (GUI.Button(new Rect(Y+ListWidth+10,X,itemWidth,40),Actions[1]))
+					if (GUI.Button(new Rect(left+ListWidth+10,top,itemWidth,40),Actions[1]))
 					{						
 						if (CurrentSavegame.IsChanged())
 						{
@@ -242,24 +242,24 @@ public class SavegameSettingsPanel : SubPanel
 				}
 				else
 				{										
-					if (GUI.Button(new Rect(Y+ListWidth+10,X,itemWidth,40),Actions[0]))
+					if (GUI.Button(new Rect(left+ListWidth+10,top,itemWidth,40),Actions[0]))
 					{						
 						if (CurrentSavegame.IsChanged())
 						{
-							new ConfirmLoadWindow( null,new ConfirmLoadWindow.ConfirmCallback(this.LoadBackup), -1,List[files[SelectedBackup]] ).Show();
+							new ConfirmLoadWindow( null,new ConfirmLoadWindow.ConfirmCallback(this.LoadBackup), -1,backups[backupKeys[SelectedBackup]] ).Show();
 						}
 						else
 						{
-							SavegameEditor.SavegameEditor.Instance.LoadBackup(List[files[SelectedBackup]]);
+							SavegameEditor.SavegameEditor.Instance.LoadBackup(backups[backupKeys[SelectedBackup]]);
 							SelectedBackup = -1;
 						}
 					}
 					
-					X+=50f;
+					top+=50f;
 					
-					if (GUI.Button(new Rect(Y+ListWidth+10,X,itemWidth,40),Actions[2]))
+					if (GUI.Button(new Rect(left+ListWidth+10,top,itemWidth,40),Actions[2]))
 					{												
-						string name =  List[files[SelectedBackup]] ;
+						string name =  backups[backupKeys[SelectedBackup]] ;
 						new RemoveBackupWindow( name,new RemoveBackupWindow.ConfirmCallback(RemoveBackup) ).Show();
 					}
 				}
