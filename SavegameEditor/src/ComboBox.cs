@@ -280,12 +280,12 @@ public class ComboBox : BaseGUIElementWithoutMono {
 				style = ItemStyle;
 
 			// Builds the root-to-item path. Item 7 under 3 under 1 gives "1.3.7".
-			int tparent = key;
-			string ID = tparent + string.Empty;
+			int ancestor = key;
+			string path = ancestor + string.Empty;
 			while (true) {
-				if (!ItemParents.ContainsKey(tparent)) break;
-				tparent = ItemParents[tparent];
-				ID = tparent + "." + ID;
+				if (!ItemParents.ContainsKey(ancestor)) break;
+				ancestor = ItemParents[ancestor];
+				path = ancestor + "." + path;
 			}
 
 			Rect itemRect = new Rect(0, (row) * itemSize.y, width, itemSize.y);
@@ -300,7 +300,7 @@ public class ComboBox : BaseGUIElementWithoutMono {
 					currentHover = -1;
 					if (OnSelect != null) OnSelect(key);
 				} else {
-					Expanded = ID;
+					Expanded = path;
 				}
 				Event.current.Use();
 			}
@@ -320,7 +320,7 @@ public class ComboBox : BaseGUIElementWithoutMono {
 					hover += Time.deltaTime;
 					currentHover = key;
 					if (hover > 1f) {
-						Expanded = ID;
+						Expanded = path;
 						currentHover = -1;
 					}
 				}

@@ -112,18 +112,18 @@ public class DevKitWindow : MonoBehaviour {
                     FadeBackground.SetPixel(x, y, new Color(0.4f, 0.4f, 0.4f, 0.5f));
                 }
             }
-            Color c = new Color(0, 0, 0, 0.7f);
-            Color cO = new Color(0.2f, 0.2f, 0.2f, 0.7f);
-            FadeBackground.SetPixel(4, 4, c);
-            FadeBackground.SetPixel(3, 3, c);
-            FadeBackground.SetPixel(2, 2, c);
-            FadeBackground.SetPixel(1, 1, c);
-            FadeBackground.SetPixel(0, 0, c);
-            FadeBackground.SetPixel(0, 4, cO);
-            FadeBackground.SetPixel(4, 3, cO);
-            FadeBackground.SetPixel(3, 2, cO);
-            FadeBackground.SetPixel(2, 1, cO);
-            FadeBackground.SetPixel(1, 0, cO);
+            Color darkStripe = new Color(0, 0, 0, 0.7f);
+            Color lightStripe = new Color(0.2f, 0.2f, 0.2f, 0.7f);
+            FadeBackground.SetPixel(4, 4, darkStripe);
+            FadeBackground.SetPixel(3, 3, darkStripe);
+            FadeBackground.SetPixel(2, 2, darkStripe);
+            FadeBackground.SetPixel(1, 1, darkStripe);
+            FadeBackground.SetPixel(0, 0, darkStripe);
+            FadeBackground.SetPixel(0, 4, lightStripe);
+            FadeBackground.SetPixel(4, 3, lightStripe);
+            FadeBackground.SetPixel(3, 2, lightStripe);
+            FadeBackground.SetPixel(2, 1, lightStripe);
+            FadeBackground.SetPixel(1, 0, lightStripe);
             FadeBackground.Apply();
 
             GameObject BackgroundGUIObject = new GameObject ("Background");
@@ -371,9 +371,9 @@ public class DevKitWindow : MonoBehaviour {
         // Coordinates past 1 repeat the tile under the texture's default repeat wrap.
         if (BackgroundFader.value > 0) {
             GUI.color = new Color(1, 1, 1, BackgroundFader.value);
-            int MaxSide = (int) Mathf.Ceil(size.x / FadeBackground.width);
-            int MaxHeight = (int) Mathf.Ceil(size.y / FadeBackground.height);
-            GUI.DrawTextureWithTexCoords(new Rect(0, 0, MaxSide*FadeBackground.width, MaxHeight*FadeBackground.height), FadeBackground, new Rect(0, 0, MaxSide, MaxHeight));
+            int tilesAcross = (int) Mathf.Ceil(size.x / FadeBackground.width);
+            int tilesDown = (int) Mathf.Ceil(size.y / FadeBackground.height);
+            GUI.DrawTextureWithTexCoords(new Rect(0, 0, tilesAcross*FadeBackground.width, tilesDown*FadeBackground.height), FadeBackground, new Rect(0, 0, tilesAcross, tilesDown));
         }
     }
     

@@ -34,10 +34,10 @@ public class Loader : BaseGUIElementWithoutMono {
 
     public override void DrawGUI () {
 
-        string alabel = Label;
+        string labelText = Label;
         // A label starting with "#" is a language key: "#x" shows the text for "x".
-        if (alabel.StartsWith ("#")) {
-            alabel = Configuration.GetLang (alabel.Substring (1));
+        if (labelText.StartsWith ("#")) {
+            labelText = Configuration.GetLang (labelText.Substring (1));
         }
 
         // One unit of Rotation is a full turn, so taking 1 off leaves the angle the same and keeps
@@ -46,7 +46,7 @@ public class Loader : BaseGUIElementWithoutMono {
             Rotation.To (Rotation.nextValue-1, 2, 2);
         }
 
-        Vector2 TextSize = GUI.skin.GetStyle ("CenteredLabel").CalcSize (new GUIContent (alabel));
+        Vector2 TextSize = GUI.skin.GetStyle ("CenteredLabel").CalcSize (new GUIContent (labelText));
 
         Color PreviousColor = GUI.color;
         Matrix4x4 PreviousMatrix = GUI.matrix;
@@ -55,7 +55,7 @@ public class Loader : BaseGUIElementWithoutMono {
 
         Vector2 LoaderSize = new Vector2 (200, 200);
 
-        Vector2 LabelSize = GUI.skin.GetStyle ("CenteredLabel").CalcSize (new GUIContent (alabel));
+        Vector2 LabelSize = GUI.skin.GetStyle ("CenteredLabel").CalcSize (new GUIContent (labelText));
 
         // The box is 40 px wider than the larger of the 200 px spinner and the label. A label 300
         // px wide gives a 340 px box.
@@ -80,7 +80,7 @@ public class Loader : BaseGUIElementWithoutMono {
         GUI.DrawTexture (new Rect (LoaderSize.x / -2, LoaderSize.y / -2, LoaderSize.x, LoaderSize.y), DevKitWindow.Instance.Loader);
 
         GUI.matrix = Matrix4x4.TRS(new Vector3(EditLoaderRect.x + EditLoaderRect.width / 2, EditLoaderRect.y + EditLoaderRect.height / 2+20), Quaternion.identity, DevKitWindow.GlobalScale);
-        GUI.Label (new Rect (TextSize.x / -2, LoaderSize.y / 2 + 10, TextSize.x, 30), alabel, GUI.skin.GetStyle ("CenteredLabel"));
+        GUI.Label (new Rect (TextSize.x / -2, LoaderSize.y / 2 + 10, TextSize.x, 30), labelText, GUI.skin.GetStyle ("CenteredLabel"));
         // Colour and matrix are restored so later elements draw unaffected.
         GUI.color = PreviousColor;
         GUI.matrix = PreviousMatrix;

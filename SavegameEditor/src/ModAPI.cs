@@ -359,7 +359,7 @@ public class ModAPI : Panel
             float x = 290f;
             float top = 70f;
             float height = 40f;
-            Rect pressedTab = new Rect();
+            Rect selectedTabRect = new Rect();
             GUIStyle Tab = GUI.skin.GetStyle("Tab");
             GUIStyle TabSelected = GUI.skin.GetStyle("TabSelected");
             int i = 0;
@@ -369,15 +369,15 @@ public class ModAPI : Panel
             };
 
 
-            foreach (var T in Tabs)
+            foreach (var tabLabel in Tabs)
             {
-                Vector2 tabSize = Tab.CalcSize(T);
+                Vector2 tabSize = Tab.CalcSize(tabLabel);
                 Rect TabRect = new Rect(x, top, tabSize.x, height + 2f);
                 // The active tab is not a button here. Its rect is kept so it can be drawn after
                 // the box and sub panel, on top of the box edge.
                 if (selectedTab != i)
                 {
-                    if (GUI.Button(TabRect, T, Tab))
+                    if (GUI.Button(TabRect, tabLabel, Tab))
                     {
                         selectedTab = i;
                         GUI.FocusControl("NoFocus");
@@ -385,7 +385,7 @@ public class ModAPI : Panel
                 }
                 else
                 {
-                    pressedTab = TabRect;
+                    selectedTabRect = TabRect;
                 }
                 x += tabSize.x + 10f;
                 i++;
@@ -399,21 +399,21 @@ public class ModAPI : Panel
 
 
             GUIContent BoxText = Tabs[selectedTab];
-            GUIStyle TextStyle = GUI.skin.GetStyle("TabBox");
+            GUIStyle tabBoxStyle = GUI.skin.GetStyle("TabBox");
 
-            GUI.Box(new Rect(x, top, Size.x - 290f - buttonsWidth - 25f, Size.y - top - 20f), string.Empty, TextStyle);
+            GUI.Box(new Rect(x, top, Size.x - 290f - buttonsWidth - 25f, Size.y - top - 20f), string.Empty, tabBoxStyle);
 
             // Places the sub panel inside the tab box's margin and border.
-            SubPanels[selectedTab].Pos = new Vector2(x + TextStyle.margin.left + TextStyle.border.left, top + TextStyle.margin.top + TextStyle.border.top);
-            SubPanels[selectedTab].Size = Size - new Vector2(TextStyle.margin.left + TextStyle.border.left + TextStyle.margin.right + TextStyle.border.right, height + TextStyle.margin.top + TextStyle.border.top + TextStyle.border.bottom + TextStyle.margin.bottom);
+            SubPanels[selectedTab].Pos = new Vector2(x + tabBoxStyle.margin.left + tabBoxStyle.border.left, top + tabBoxStyle.margin.top + tabBoxStyle.border.top);
+            SubPanels[selectedTab].Size = Size - new Vector2(tabBoxStyle.margin.left + tabBoxStyle.border.left + tabBoxStyle.margin.right + tabBoxStyle.border.right, height + tabBoxStyle.margin.top + tabBoxStyle.border.top + tabBoxStyle.border.bottom + tabBoxStyle.margin.bottom);
             x = 310f;
             top = 130f;
-            float w2 = Size.x - 290f - buttonsWidth - 25f - 40f;
-            float h2 = Size.y - top - 20f - 20f;
+            float contentWidth = Size.x - 290f - buttonsWidth - 25f - 40f;
+            float contentHeight = Size.y - top - 20f - 20f;
             
             SubPanels[selectedTab].DrawGUI();
 
-            if (GUI.Button(pressedTab, BoxText, TabSelected))
+            if (GUI.Button(selectedTabRect, BoxText, TabSelected))
             {
             }
 
@@ -423,8 +423,8 @@ public class ModAPI : Panel
 
             if (selectedTab == 0)
             {
-                GUI.Label(new Rect(x, top, w2, 30f), Configuration.GetLang("modapi.description"), "BoldLabel");
-                GUI.Label(new Rect(x, top + 30f, w2, 100f), SelectedMod.GetDescription(Configuration.GetLang("LangCode")), GUI.skin.GetStyle("textlabel"));
+                GUI.Label(new Rect(x, top, contentWidth, 30f), Configuration.GetLang("modapi.description"), "BoldLabel");
+                GUI.Label(new Rect(x, top + 30f, contentWidth, 100f), SelectedMod.GetDescription(Configuration.GetLang("LangCode")), GUI.skin.GetStyle("textlabel"));
             }
 
             if (selectedTab == 1)
@@ -439,21 +439,21 @@ public class ModAPI : Panel
                 }
 
 
-                ScrollPosition2 = GUI.BeginScrollView(new Rect(x, top, w2, h2), ScrollPosition2, new Rect(0, 0, 1, SelectedMod.Buttons.Count * 35));
+                ScrollPosition2 = GUI.BeginScrollView(new Rect(x, top, contentWidth, contentHeight), ScrollPosition2, new Rect(0, 0, 1, SelectedMod.Buttons.Count * 35));
 
-                int y2 = 0;
+                int row = 0;
                 foreach (Mod.Button b in SelectedMod.Buttons.Values)
                 {
-                    GUI.Label(new Rect(0f, y2 * 35f, width, 30f), new GUIContent(b.GetName(Configuration.GetLang("LangCode"))), GUI.skin.GetStyle("inputLabel"));
+                    GUI.Label(new Rect(0f, row * 35f, width, 30f), new GUIContent(b.GetName(Configuration.GetLang("LangCode"))), GUI.skin.GetStyle("inputLabel"));
                     // An invisible button over the key field opens the key picker on click. The
                     // text field's return value is discarded, so typing never changes the key.
-                    if (GUI.Button(new Rect(w2 - 120f, y2 * 35f, 100f, 30f), string.Empty, GUI.skin.GetStyle("invisible")))
+                    if (GUI.Button(new Rect(contentWidth - 120f, row * 35f, 100f, 30f), string.Empty, GUI.skin.GetStyle("invisible")))
                     {
                         new SelectKeyWindow(b).Show();
                     }
 
-                    GUI.TextField(new Rect(w2 - 120f, y2 * 35f, 100f, 30f), b.Key);
-                    y2++;
+                    GUI.TextField(new Rect(contentWidth - 120f, row * 35f, 100f, 30f), b.Key);
+                    row++;
                 }
                 GUI.EndScrollView();
             }
